@@ -1,0 +1,21 @@
+using UnityEngine;
+using GameProtocol.COU;
+using GameProtocol.COMMON;
+using GameProtocol.POP;
+
+public class RewardedVideoCallBack : MonoBehaviour
+{
+    /// <summary>
+    /// Action name for the rewarded video callback.
+    /// </summary>
+    const string ACTION_NAME = "rewarded_video";
+
+    private void Start()
+    {
+
+    }
+
+    void OnDestroy()
+    {
+    }
+}
