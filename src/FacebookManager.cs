@@ -1,9 +1,6 @@
 using System;
-using Assets.SimpleAndroidNotifications;
 using Facebook.Unity;
 using GameProtocol.ACC;
-using GameProtocol.COMMON;
-using UI.Popup.EventPopup.HappyWeeklyEvent.Views;
 using UnityEngine;
 using UnityEngine.Advertisements;
 

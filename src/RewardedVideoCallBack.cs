@@ -1,7 +1,5 @@
 using UnityEngine;
 using GameProtocol.COU;
-using GameProtocol.COMMON;
-using GameProtocol.POP;
 
 public class RewardedVideoCallBack : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using Base.Logger;
-using Base.Util;
 using CoreBase.Controller;
 using DG.Tweening;
 using GameProtocol;

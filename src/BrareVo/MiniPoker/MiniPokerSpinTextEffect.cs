@@ -1,5 +1,3 @@
-using Base.Logger;
-using Base.Util;
 using Base.Utils;
 using DG.Tweening;
 using System;

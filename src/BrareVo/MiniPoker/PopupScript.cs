@@ -1,14 +1,8 @@
-using Base.Logger;
-using Base.Util;
 using Base.Utils;
 using CoreBase;
-using CoreBase.Components;
 using CoreBase.Controller;
 using DG.Tweening;
 using Facebook.Unity;
-using TalviDex.Scripts.Utils;
-using BrareVo.Components;
-using BrareVo.Controller;
 using BrareVo.Home.View;
 using BrareVo.Pokemon;
 using UnityEngine;

@@ -1,13 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using Handlers;
-using GameProtocol.COMMON;
 using Listener;
 using GameProtocol;
 using GameProtocol.COU;
 using GameProtocol.PAY;
 using GameProtocol.ACC;
-using BrareVoBasics.Sound;
 
 namespace BrareVo.Home.AccountBox
 {

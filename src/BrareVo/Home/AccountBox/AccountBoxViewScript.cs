@@ -6,7 +6,6 @@ using BrareVo.Home.View;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using View;
 using View.DialogEx;

@@ -1,11 +1,6 @@
-using BrareVo.AssetBundles;
-using BrareVo.Home.Popup;
-using ShopViewScript = BrareVo.Home.Shop.ShopViewScript;
 
 namespace BrareVo.Home.ChargingBox
 {
-    using BaseScript;
-    using Debug;
     using UnityEngine;
 
     /// <summary>

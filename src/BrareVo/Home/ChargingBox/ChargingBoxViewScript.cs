@@ -6,7 +6,6 @@ using GameProtocol.PAY;
 using View.DialogEx;
 using AssetBundles;
 using AppConfig;
-using Application;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using AssetBundles;
 using UnityEngine;
 using CoUp.View;
-using CommonProtocol;
 using UnityEngine.UI;
 using Utilites;
 

@@ -1,8 +1,5 @@
 using CoUp.View;
-using CommonProtocol;
-using FacebookController;
 using AppConfig;
-using Application;
 using GameProtocol.COU;
 using View.DialogEx;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using AppConfig;
-using AppConfig.Config;
 using Broadcast;
 using CoreBase.Controller;
 using ExitGames.Client.Photon;

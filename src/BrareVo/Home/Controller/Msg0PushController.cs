@@ -2,7 +2,7 @@ using CoreBase.Controller;
 using Interface;
 using Network;
 using BrareVo.Home.View;
-using AppConfig.GameConfig;
+using static AppConfig.GameConfig;
 using System.Collections;
 using System.Collections.Generic;
 using GameProtocol.MSG;

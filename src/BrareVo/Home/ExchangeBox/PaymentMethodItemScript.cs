@@ -1,7 +1,6 @@
 using CoUp.View;
 using GameProtocol;
 using AppConfig;
-using Application;
 using View.DialogEx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -138,10 +138,11 @@ namespace BravaTia.Splash.Controller
                 .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.BUNDLE_URL, response.BundleUrl)
                 .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.HOTLINE, response.Hotline)
                 .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.POLICY, response.PolicyUrl)
-                .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.FANPAGE_URL, response.FanpageUrl);
-            // The latest version is passed as empty here. The lost-session path passes the stored
+                .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.FANPAGE_URL, response.FanpageUrl)
+                .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.LATEST_VERSION, response.LatestVersion);
+            // The latest version is passed on here. The lost-session path passes the stored
             // value or null instead.
-            View.OnUpdateView("OnConnectedSuccess", string.Empty, response.BundleUrl);
+            View.OnUpdateView("OnConnectedSuccess", response.LatestVersion, response.BundleUrl);
             // Waits one frame, then ends the coroutine.
             yield return null;
         }

@@ -1,7 +1,6 @@
 using System.Collections;
 using AppConfig;
 using AssetBundles;
-using Coffee.UIExtensions;
 using Core.FloatingScoreText;
 using CoUp.Effects;
 using CoUp.View;
@@ -9,8 +8,6 @@ using CoupLib;
 using DG.Tweening;
 using Interface;
 using BrareVo.Home.ChargingBox;
-using Photon_Handle;
-using SoundManager;
 using UnityEngine;
 using UnityEngine.UI;
 using Utilites;

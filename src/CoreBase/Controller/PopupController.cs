@@ -1,0 +1,9 @@
+namespace CoreBase.Controller
+{
+    public class PopupController : BaseController
+    {
+        public PopupController(Interface.IView view) : base(view)
+        {
+        }
+    }
+}

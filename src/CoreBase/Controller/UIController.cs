@@ -1,0 +1,9 @@
+namespace CoreBase.Controller
+{
+    public class UIController : BaseController
+    {
+        public UIController(Interface.IView view) : base(view)
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+
+// Mini Poker.
+namespace GameProtocol.MPK
+{
+    // MPK2: spin; Rank 0..10 (10 = jackpot)
+    public class MPK2_Request : BaseRequest
+    {
+        public int Blind;
+    }
+
+    public class MPK2_Response : BaseResponse
+    {
+        public MPK2_Response() { }
+        public MPK2_Response(Dictionary<byte, object> data) : base(data) { }
+
+        public long CurrentCash;
+        public byte[] Cards;
+        public byte Rank;
+        public long WinCash;
+    }
+
+    public class PokerHistory : ProtocolObject
+    {
+        public static byte RegisterType = 22;
+
+        public long GameSession;
+        public string CreateTime;
+        public long Blind;
+        public long WinCash;
+        public byte[] Cards;
+
+        public static byte[] Serialize(object o) { return Write(o); }
+        public static object Desserialize(byte[] b) { return Read<PokerHistory>(b); }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the Facebook SDK for Unity (a sign-in service, not on this machine): the access
+// token of the signed-in user. CurrentAccessToken is null until FB signs the local user in, and
+// again after FB.LogOut or a revoke of the permissions (DELETE me/permissions).
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public class AccessToken
+    {
+        internal AccessToken(string tokenString, string userId, List<string> granted, List<string> declined)
+        {
+            TokenString = tokenString;
+            UserId = userId;
+            Granted = granted;
+            Declined = declined;
+        }
+
+        public static AccessToken CurrentAccessToken { get; internal set; }
+
+        internal string TokenString { get; private set; }
+
+        internal string UserId { get; private set; }
+
+        // Permissions the user granted and declined on the sign-in that made this token.
+        internal List<string> Granted { get; private set; }
+
+        internal List<string> Declined { get; private set; }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for Unity's UI layout (UnityEngine.UI): ScrollRect's scroll position and
+// GridLayoutGroup's spacing, kept as values; nothing is laid out.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ScrollRect : UIBehaviour
+    {
+        public Vector2 normalizedPosition { get; set; }
+
+        public float verticalNormalizedPosition
+        {
+            get { return normalizedPosition.y; }
+            set { normalizedPosition = new Vector2(normalizedPosition.x, value); }
+        }
+    }
+
+    public abstract class LayoutGroup : UIBehaviour
+    {
+    }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public Vector2 spacing { get; set; }
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine (the Unity engine is not on this machine): WWW. There is no network: a
+// request is done one frame after it is made, with no error, an empty text and a blank texture.
+namespace UnityEngine
+{
+    public sealed class WWW
+    {
+        private readonly int startFrame;
+
+        private readonly string url;
+
+        private Texture2D blank;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            startFrame = Engine.frameCount;
+        }
+
+        public bool isDone
+        {
+            get { return Engine.frameCount > startFrame; }
+        }
+
+        public string error
+        {
+            get { return null; }
+        }
+
+        public string text
+        {
+            get { return ""; }
+        }
+
+        public Texture2D texture
+        {
+            get
+            {
+                if (blank == null)
+                {
+                    blank = new Texture2D(url, 100, 100);
+                }
+                return blank;
+            }
+        }
+    }
+}

@@ -1,0 +1,104 @@
+// Stand-in for the game server (another program, not on this machine): it accepts the game's
+// connections through the Photon stand-in, decodes each operation with the keys GameProtocol
+// defines, answers it from the state it keeps in memory and sends the pushes the game handles.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ExitGames.Client.Photon;
+using GameProtocol;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        public readonly ServerSettings Settings = new ServerSettings();
+        private readonly List<Connection> connections = new List<Connection>();
+
+        public ServerPeer Accept()
+        {
+            Connection connection = new Connection(this);
+            connections.Add(connection);
+            return connection;
+        }
+
+        /// <summary>
+        /// Closes every connection, as a lost network would.
+        /// </summary>
+        public void Drop()
+        {
+            foreach (Connection connection in connections.ToArray())
+            {
+                connection.Disconnect();
+            }
+            connections.Clear();
+        }
+
+        internal void Closed(Connection connection)
+        {
+            connections.Remove(connection);
+        }
+
+        /// <summary>
+        /// Runs the handler named after the operation's code ("UDT0") with its request decoded.
+        /// </summary>
+        internal BaseResponse Handle(Connection connection, string coderun, Dictionary<byte, object> parameters)
+        {
+            MethodInfo handler = GetType().GetMethod(coderun, BindingFlags.Instance | BindingFlags.NonPublic);
+            if (handler == null)
+            {
+                Console.WriteLine("[server] no handler for " + coderun);
+                return null;
+            }
+            ProtocolObject request = (ProtocolObject)Activator.CreateInstance(handler.GetParameters()[1].ParameterType);
+            request.ReadParameters(parameters);
+            return (BaseResponse)handler.Invoke(this, new object[] { connection, request });
+        }
+
+        private static T Error<T>(string message) where T : BaseResponse, new()
+        {
+            return new T { ErrorCode = 1, ErrorMsg = message };
+        }
+    }
+
+    /// <summary>
+    /// The server's side of one client connection.
+    /// </summary>
+    public class Connection : ServerPeer
+    {
+        private readonly Server server;
+
+        public Connection(Server server)
+        {
+            this.server = server;
+        }
+
+        public override void OnOperationRequest(OperationRequest request)
+        {
+            string coderun = (string)request.Parameters[ParameterKey.CodeRun];
+            BaseResponse response = server.Handle(this, coderun, request.Parameters);
+            if (response != null)
+            {
+                Send(request.OperationCode, coderun, response);
+            }
+        }
+
+        public void Send(byte operationCode, string coderun, ProtocolObject response)
+        {
+            Dictionary<byte, object> parameters = response.ToParameters();
+            parameters[ParameterKey.CodeRun] = coderun;
+            SendOperationResponse(new OperationResponse { OperationCode = operationCode, Parameters = parameters });
+        }
+
+        public void Push(string coderun, ProtocolObject push)
+        {
+            Dictionary<byte, object> parameters = push.ToParameters();
+            parameters[ParameterKey.CodeRun] = coderun;
+            SendEvent(new EventData { Code = 1, Parameters = parameters });
+        }
+
+        public override void OnDisconnect()
+        {
+            server.Closed(this);
+        }
+    }
+}
