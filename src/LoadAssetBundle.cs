@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using AssetBundles;
 using UnityEngine;
@@ -38,6 +39,22 @@ public class LoadAssetBundle : MonoBehaviour
     public static void LoadScene(TagAssetBundle.Tag_Scene tag, TagAssetBundle.SceneName scene, string url, float delay)
     {
         instance.StartCoroutine(instance.LoadSceneAfter(tag, scene, url, delay));
+    }
+
+    /// <summary>
+    /// Hands the prefab of that name to the callback at once.
+    /// </summary>
+    public static void LoadPrefab(TagAssetBundle.Tag_Prefab tag, string prefabName, Action<GameObject> onLoaded, string url = null)
+    {
+        onLoaded(new GameObject(prefabName));
+    }
+
+    /// <summary>
+    /// Hands the sprite of that name in the atlas to the callback.
+    /// </summary>
+    public static void LoadSpriteToAtlas(TagAssetBundle.Tag_UI tag, TagAssetBundle.AtlasName atlas, string spriteName, Action<Sprite> onLoaded)
+    {
+        onLoaded(Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero));
     }
 
     private IEnumerator LoadSceneAfter(TagAssetBundle.Tag_Scene tag, TagAssetBundle.SceneName scene, string url, float delay)

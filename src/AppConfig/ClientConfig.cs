@@ -28,6 +28,50 @@ namespace AppConfig
             public static string LANG = "vi";
         }
 
+        /// <summary>
+        /// Sound settings and what plays. There is no audio device here, so a sound only marks
+        /// what would be heard.
+        /// </summary>
+        public static class Sound
+        {
+            public enum SoundId { Background_Pokemon, Background_Slot33, Slot_ItemMoving, Slot_ItemMoved, Slot_WinLines, Slot_WinLine, Slot33_win_lines, Slot33_win_mega, Slot33_win_jackpot, Slot33_line_win, TaiXiu_shake, TaiXiu_OpenBowl }
+
+            public static bool ENABLE = true;
+            public static bool ENABLE_BGSOUND = true;
+            public static readonly System.Collections.Generic.HashSet<SoundId> PLAYING = new System.Collections.Generic.HashSet<SoundId>();
+
+            public static void PlaySound(SoundId id)
+            {
+                if (ENABLE)
+                {
+                    PLAYING.Add(id);
+                }
+            }
+
+            public static void PlayLoopSound(SoundId id)
+            {
+                if (ENABLE_BGSOUND)
+                {
+                    PLAYING.Add(id);
+                }
+            }
+
+            public static void StopSound(SoundId id)
+            {
+                PLAYING.Remove(id);
+            }
+
+            public static void StopBackgroundSound()
+            {
+                PLAYING.Clear();
+            }
+
+            public static void StopBackgroundSound(SoundId id)
+            {
+                PLAYING.Remove(id);
+            }
+        }
+
         public static class UserInfo
         {
             public enum LoginType { GAME, FACEBOOK }

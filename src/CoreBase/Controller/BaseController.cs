@@ -10,7 +10,7 @@ namespace CoreBase.Controller
     /// Common base of the screen, popup and UI controllers. UI events are registered under the
     /// handler's method name; push handlers are registered while the controller runs.
     /// </summary>
-    public abstract class BaseController : Interface.IController
+    public abstract class BaseController : Interface.IController, Broadcast.Messenger
     {
         private readonly Dictionary<string, DlgHandleUIEvent> eventHandlers = new Dictionary<string, DlgHandleUIEvent>();
 
@@ -54,6 +54,10 @@ namespace CoreBase.Controller
         }
 
         public virtual void UnregisterPushHandlers()
+        {
+        }
+
+        public virtual void HandleMessage(Broadcast.MessageCode Code, Broadcast.MessageType Type, object Msg)
         {
         }
 

@@ -28,6 +28,9 @@ namespace GameProtocol.EVN
     {
         public static byte RegisterType = 26;
 
+        public string Title;
+        public string Content;
+
         public static byte[] Serialize(object o) { return Write(o); }
         public static object Desserialize(byte[] b) { return Read<Popup>(b); }
     }

@@ -17,6 +17,10 @@ namespace UnityEngine
 
     public sealed class Texture2D : Object
     {
+        public Texture2D(int width, int height) : this("", width, height)
+        {
+        }
+
         internal Texture2D(string name, int width, int height)
         {
             this.name = name;

@@ -36,6 +36,8 @@ namespace BrareVo.Home.ChargingBox
             ITEM = 0x05, 
         }
 
+        public enum PayMethods : byte { PAYMENT = PayDefine.TELCO, SMS = PayDefine.SMS, IAP_GOOGLE = PayDefine.GOOGLE, IAP_APPLE = PayDefine.APPLE, GIFTCODE = PayDefine.GIFT_CODE }
+
         /// <summary>
         /// Set only by the first popup to wake and cleared on destroy. Other scripts null-check it
         /// before forwarding requests.
