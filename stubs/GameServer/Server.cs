@@ -12,7 +12,37 @@ namespace GameServer
     public partial class Server
     {
         public readonly ServerSettings Settings = new ServerSettings();
+        public readonly List<Account> Accounts = new List<Account>();
+        public readonly Random Random = new Random();
         private readonly List<Connection> connections = new List<Connection>();
+
+        /// <summary>
+        /// Sends a push to every connection logged in on the account.
+        /// </summary>
+        public void Push(Account account, string coderun, ProtocolObject push)
+        {
+            foreach (Connection connection in connections.ToArray())
+            {
+                if (connection.Account == account)
+                {
+                    connection.Push(coderun, push);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs what the server does on its own clock (the rounds of the live games), once per
+        /// client frame; the clock is the game time the start runs.
+        /// </summary>
+        internal void Update()
+        {
+            UpdateMBS();
+            UpdateBSF();
+        }
+
+        partial void UpdateMBS();
+
+        partial void UpdateBSF();
 
         public ServerPeer Accept()
         {
@@ -67,6 +97,11 @@ namespace GameServer
     {
         private readonly Server server;
 
+        /// <summary>
+        /// The account logged in on this connection, or null.
+        /// </summary>
+        public Account Account;
+
         public Connection(Server server)
         {
             this.server = server;
@@ -94,6 +129,11 @@ namespace GameServer
             Dictionary<byte, object> parameters = push.ToParameters();
             parameters[ParameterKey.CodeRun] = coderun;
             SendEvent(new EventData { Code = 1, Parameters = parameters });
+        }
+
+        public override void OnService()
+        {
+            server.Update();
         }
 
         public override void OnDisconnect()

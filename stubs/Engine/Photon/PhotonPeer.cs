@@ -129,6 +129,10 @@ namespace ExitGames.Client.Photon
                 PeerState = PeerStateValue.Connected;
                 listener.OnStatusChanged(StatusCode.Connect);
             }
+            if (server != null && server.Connected)
+            {
+                server.OnService();
+            }
             // Requests first: the server answers them into the incoming queue.
             while (server != null && server.Connected && outgoing.Count > 0)
             {
@@ -202,6 +206,11 @@ namespace ExitGames.Client.Photon
         public bool Connected { get { return peer != null; } }
 
         public abstract void OnOperationRequest(OperationRequest request);
+
+        // Stand-in only: called on each Service() of the client, so a server can run its clock.
+        public virtual void OnService()
+        {
+        }
 
         public virtual void OnDisconnect()
         {
