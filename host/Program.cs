@@ -6,23 +6,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using AppConfig;
-using BravaTia.Splash.View;
 using ExitGames.Client.Photon;
 using GameServer;
 using UnityEngine;
-using View.DialogEx;
 
 public static class Program
 {
-    public const string SPLASH_SCENE = "SPLASH_SCENE";
+    public const string SPLASH_SCENE = Scenes.SPLASH_SCENE;
 
     /// <summary>
     /// The scene table and the server, as a build of the game would have them.
     /// </summary>
     public static void Setup(Server server)
     {
-        Engine.AddScene(SPLASH_SCENE, typeof(MonoInstance), typeof(LoadAssetBundle), typeof(DialogExViewScript), typeof(SplashScript));
-        Engine.AddScene("LOGIN_SCENE");
+        Scenes.Add();
         PhotonPeer.Listen(ServerConfig.GAMESERVER_HOST, server.Accept);
     }
 

@@ -3,13 +3,13 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Number, time and delay helpers of the mini-games. Numbers are grouped by dots: 1.234.567.
+/// Number, time and delay helpers of the mini-games. Numbers are grouped by commas: 1,234,567.
 /// </summary>
 public static class Utils
 {
     public static string formatNumber(long value)
     {
-        return value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture).Replace(',', '.');
+        return value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static long StringToLong(string text)

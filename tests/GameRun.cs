@@ -49,6 +49,11 @@ public class GameRun
         return Screen.Any(line => line.Contains(text));
     }
 
+    public void Run(float seconds)
+    {
+        Engine.Run(seconds);
+    }
+
     public void Click(string name)
     {
         Assert.Null(EngineScreen.Click(name));

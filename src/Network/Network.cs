@@ -91,9 +91,9 @@ namespace Network
         private static void OnConnected()
         {
             Notify(ScreenController.NetworkState.Connected, null);
-            if (reconnectTries > 0 && ClientConfig.UserInfo.IS_LOGGED_IN)
+            reconnectTries = 0;
+            if (ClientConfig.UserInfo.IS_LOGGED_IN)
             {
-                reconnectTries = 0;
                 ATH0_Request request = new ATH0_Request
                 {
                     Username = ClientConfig.UserInfo.UNAME,
@@ -105,7 +105,6 @@ namespace Network
                 SendOperation(request, listener);
                 return;
             }
-            reconnectTries = 0;
             Notify(ScreenController.NetworkState.Ready, null);
         }
 

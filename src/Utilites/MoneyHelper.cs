@@ -7,12 +7,12 @@ namespace Utilites
     {
         public static string FormatAbsoluteWithoutUnit(long money)
         {
-            return Utils.formatNumber(money);
+            return Utils.formatNumber(money).Replace(',', '.');
         }
 
         public static string FormatNumberAbsolute(long money)
         {
-            return Utils.formatNumber(money);
+            return Utils.formatNumber(money).Replace(',', '.');
         }
 
         public static string FormatRelativelyWithoutUnit(long money)

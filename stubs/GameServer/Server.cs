@@ -38,6 +38,7 @@ namespace GameServer
         {
             UpdateMBS();
             UpdateBSF();
+            UpdateHOL();
         }
 
         partial void UpdateMBS();

@@ -1,4 +1,9 @@
-// Stand-in for the game server: what its operators set (handshake flags and links, versions).
+// Stand-in for the game server: what its operators set (handshake flags and links, versions,
+// the games and their blinds, the event popups, the cash a new account starts with).
+using System.Collections.Generic;
+using GameProtocol.ATH;
+using GameProtocol.EVN;
+
 namespace GameServer
 {
     public class ServerSettings
@@ -13,5 +18,21 @@ namespace GameServer
         public string FanpageUrl = "http://localhost/fanpage";
         public string LatestVersion = "1.0.0";
         public string MinVersion = "1.0.0";
+        public long StartCash = 50000;
+        public int StartSpin = 3;
+
+        public List<GameConfig> Games = new List<GameConfig>
+        {
+            new GameConfig { GameId = "MINI_POKER", Blinds = new long[] { 100, 1000, 10000 } },
+            new GameConfig { GameId = "CAO_THAP", Blinds = new long[] { 1000, 10000, 50000 } },
+            new GameConfig { GameId = "SLOT5", Blinds = new long[] { 100, 1000, 10000 } },
+            new GameConfig { GameId = "SLOT3", Blinds = new long[] { 100, 500, 1000, 10000 } },
+            new GameConfig { GameId = "BSF", Blinds = new long[] { 1000, 10000, 100000 } }
+        };
+
+        public List<Popup> Events = new List<Popup>
+        {
+            new Popup { Title = "Sự kiện nạp thẻ", Content = "Nạp thẻ trong tuần nhận thêm 10% giá trị." }
+        };
     }
 }

@@ -61,6 +61,8 @@ namespace BrareVo.Home
 
 		private void Start()
 		{
+			animator = GetComponent<Animator>();
+			AddButtonListener();
 		}
 
 		private void AddButtonListener()
@@ -68,6 +70,7 @@ namespace BrareVo.Home
 			btnCaoThap.onClick.AddListener(BtnCaoThapClicked);
 			btnTrenDuoi.onClick.AddListener(BtnTrenDuoiClicked);
 			btnMiniPoker.onClick.AddListener(BtnMiniPokerClicked);
+			btnPanel.onClick.AddListener(() => { if (!btnButton.isDraged) animator.SetBool("Show", isShow = !isShow); });
 		}
 
 		public void BtnCaoThapClicked()

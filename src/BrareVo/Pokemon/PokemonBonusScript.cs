@@ -78,7 +78,7 @@ namespace BrareVo.Pokemon
                     if(ball.IsOpen)
                         return;
                     
-                    ball.Open(dataBonus[curNumber]);
+                    ball.Open(dataBonus[curNumber], null);
                     cashOpen += dataBonus[curNumber];
                     curNumber++;
                     textBallNumberLeft.text = "SỐ BÓNG CÒN LẠI: " + (dataBonus.Length - curNumber);

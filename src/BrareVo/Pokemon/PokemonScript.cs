@@ -211,6 +211,7 @@ namespace BrareVo.Pokemon
             this.RegisterUpdateEvent(Response_UpdateJackpotSLT0);
             this.RegisterUpdateEvent(Push_ATH0);
             this.RegisterUpdateEvent(Push_ACC5);
+            this.RegisterUpdateEvent(ResetGame);
 
             if (coroutineUpdateJackpot != null) StopCoroutine(coroutineUpdateJackpot);
             coroutineUpdateJackpot = StartCoroutine(_UpdateJackpot());

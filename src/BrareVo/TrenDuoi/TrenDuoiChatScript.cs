@@ -36,6 +36,7 @@ namespace BrareVo.TrenDuoi
 
             RegisterUpdateEvent(Response_MSG1);
             RegisterUpdateEvent(Response_MSG0);            
+            RegisterUpdateEvent(ShowErrorDialog);
 
             if(btnClose)
                 btnClose.onClick.AddListener(BtnCloseClicked);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using GameProtocol.MPK;
 
-// Cao Thap (high/low). Cards are rank*10 + suit; below 20 means no card. CaoThapController, which sends HOL0..HOL2, is not in src.
+// Cao Thap (high/low). Cards are rank*10 + suit; below 20 means no card.
 namespace GameProtocol.HOL
 {
     // HOL0: current round state
@@ -64,6 +65,19 @@ namespace GameProtocol.HOL
         public long LowCash;
         public int RemainTime;
         public bool IsContinue;
+    }
+
+    // HOL3: the player's rounds, newest first; a round is a PokerHistory of its cards
+    public class HOL3_Request : BaseRequest
+    {
+    }
+
+    public class HOL3_Response : BaseResponse
+    {
+        public HOL3_Response() { }
+        public HOL3_Response(Dictionary<byte, object> data) : base(data) { }
+
+        public PokerHistory[] Histories;
     }
 
     // HOL5: the server closed the round

@@ -50,6 +50,19 @@ namespace GameProtocol.MBS
         public long CurrentCash;
     }
 
+    // MBS3: the player's own rounds, newest first
+    public class MBS3_Request : BaseRequest
+    {
+    }
+
+    public class MBS3_Response : BaseResponse
+    {
+        public MBS3_Response() { }
+        public MBS3_Response(Dictionary<byte, object> data) : base(data) { }
+
+        public BigSmallHistory[] Histories;
+    }
+
     public class BigSmallHistory : ProtocolObject
     {
         public static byte RegisterType = 23;

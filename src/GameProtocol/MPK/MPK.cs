@@ -20,6 +20,19 @@ namespace GameProtocol.MPK
         public long WinCash;
     }
 
+    // MPK3: the player's last hands
+    public class MPK3_Request : BaseRequest
+    {
+    }
+
+    public class MPK3_Response : BaseResponse
+    {
+        public MPK3_Response() { }
+        public MPK3_Response(Dictionary<byte, object> data) : base(data) { }
+
+        public PokerHistory[] Histories;
+    }
+
     public class PokerHistory : ProtocolObject
     {
         public static byte RegisterType = 22;

@@ -53,6 +53,7 @@ namespace GameProtocol.PAY
     // PAY3: Apple billing
     public class PAY3_Request : BaseRequest
     {
+        public string Receipt;
     }
 
     public class PAY3_Response : BaseResponse

@@ -58,6 +58,9 @@ namespace GameProtocol.SLF
         public long Blind;
         public long TotalBet;
         public long WinCash;
+        // The spin's reels and winning lines, for the detail popup
+        public byte[][] MainSlots;
+        public Slot5WinLine[] WinLines;
 
         public static byte[] Serialize(object o) { return Write(o); }
         public static object Desserialize(byte[] b) { return Read<Slot5History>(b); }

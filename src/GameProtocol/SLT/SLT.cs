@@ -33,6 +33,38 @@ namespace GameProtocol.SLT
         public TopGame[] Tops;
     }
 
+    // SLT1: a spin of the 3-reel slot ("SLOT3") at a stake
+    public class SLT1_Request : BaseRequest
+    {
+        public int Blind;
+    }
+
+    public class SLT1_Response : BaseResponse
+    {
+        public SLT1_Response() { }
+        public SLT1_Response(Dictionary<byte, object> data) : base(data) { }
+
+        public long TotalWin;
+        public byte[][] Result3x3;
+        public WinLine[] WinLines;
+        public byte WinType;
+        public byte[][] Result2x3;
+        public long Cash;
+    }
+
+    // SLT2: the player's spins of the 3-reel slot
+    public class SLT2_Request : BaseRequest
+    {
+    }
+
+    public class SLT2_Response : BaseResponse
+    {
+        public SLT2_Response() { }
+        public SLT2_Response(Dictionary<byte, object> data) : base(data) { }
+
+        public Slot3History[] Histories;
+    }
+
     public class WinLine : ProtocolObject
     {
         public static byte RegisterType = 14;
@@ -47,6 +79,12 @@ namespace GameProtocol.SLT
     public class Slot3History : ProtocolObject
     {
         public static byte RegisterType = 15;
+
+        public long Session;
+        public string CreateTime;
+        public long Blind;
+        public long WinCash;
+        public byte WinType;
 
         public static byte[] Serialize(object o) { return Write(o); }
         public static object Desserialize(byte[] b) { return Read<Slot3History>(b); }

@@ -29,6 +29,11 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
+            if (Engine.IsLooping(stateName))
+            {
+                Engine.animators.Remove(this);
+                return;
+            }
             clipLeft = ClipTime * (1f - Math.Max(0f, Math.Min(1f, normalizedTime)));
             if (!Engine.animators.Contains(this))
             {

@@ -39,6 +39,11 @@ namespace UnityEngine
         private static readonly Dictionary<KeyValuePair<Type, string>, int> counts = new Dictionary<KeyValuePair<Type, string>, int>();
 
         private static readonly HashSet<KeyValuePair<Type, string>> leftEmpty = new HashSet<KeyValuePair<Type, string>>();
+        private static readonly string[] Backdrops = { "bgHide", "btnBgHide", "background", "backgroundColor" };
+        private static readonly HashSet<string> loopingStates = new HashSet<string>();
+        private static readonly Dictionary<Type, List<KeyValuePair<string, string[]>>> nests = new Dictionary<Type, List<KeyValuePair<string, string[]>>>();
+        private static readonly Dictionary<Type, string> defaultStates = new Dictionary<Type, string>();
+        private static readonly Dictionary<KeyValuePair<Type, string>, Action<GameObject>> setUps = new Dictionary<KeyValuePair<Type, string>, Action<GameObject>>();
 
         private static string pendingScene;
 
@@ -72,6 +77,69 @@ namespace UnityEngine
         public static void LeaveEmpty(Type owner, string field)
         {
             leftEmpty.Add(new KeyValuePair<Type, string>(owner, field));
+        }
+
+        // The object filling this serialized field of owner (or a subclass) is set up as the scene
+        // has it (inactive, scaled to zero...) before its components wake.
+        public static void SetUp(Type owner, string field, Action<GameObject> setUp)
+        {
+            setUps[new KeyValuePair<Type, string>(owner, field)] = setUp;
+        }
+
+        // The objects filling these serialized fields of owner (or a subclass) sit inside the
+        // container, a child path of the owner's object (made if missing), as in the scene; "*"
+        // names every other field but the backdrop behind a popup.
+        public static void Nest(Type owner, string container, params string[] fields)
+        {
+            if (!nests.ContainsKey(owner))
+            {
+                nests[owner] = new List<KeyValuePair<string, string[]>>();
+            }
+            nests[owner].Add(new KeyValuePair<string, string[]>(container, fields));
+        }
+
+        internal static void ApplyNests(Component c)
+        {
+            for (Type t = c.GetType(); t != null; t = t.BaseType)
+            {
+                List<KeyValuePair<string, string[]>> rules;
+                if (!nests.TryGetValue(t, out rules))
+                {
+                    continue;
+                }
+                foreach (KeyValuePair<string, string[]> rule in rules)
+                {
+                    Transform box = c.transform.Find(rule.Key);
+                    List<Transform> parts = rule.Value.Length == 1 && rule.Value[0] == "*"
+                        ? c.transform.children.FindAll(child => child != box && !Backdrops.Contains(child.name))
+                        : c.transform.children.FindAll(child => Array.IndexOf(rule.Value, child.name) >= 0);
+                    foreach (Transform part in parts)
+                    {
+                        Vector3 scale = part.localScale;
+                        part.SetParent(box);
+                        part.localScale = scale;
+                    }
+                }
+            }
+        }
+
+        // Animator states the scene's clips loop (an idle pose, a spinning column): they never end,
+        // so they call no animation events.
+        public static void SetLooping(params string[] states)
+        {
+            loopingStates.UnionWith(states);
+        }
+
+        // An object carrying this behaviour has an Animator whose controller starts in this state:
+        // it plays each time the object becomes active.
+        public static void SetDefaultState(Type behaviour, string state)
+        {
+            defaultStates[behaviour] = state;
+        }
+
+        internal static bool IsLooping(string state)
+        {
+            return loopingStates.Contains(state);
         }
 
         // At the end of the current frame, or at once when called outside a frame.
@@ -188,6 +256,19 @@ namespace UnityEngine
             return false;
         }
 
+        internal static void SetUp(Type type, string field, GameObject go)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                Action<GameObject> setUp;
+                if (setUps.TryGetValue(new KeyValuePair<Type, string>(t, field), out setUp))
+                {
+                    setUp(go);
+                    return;
+                }
+            }
+        }
+
         // The scene table's count for this field, or -1.
         internal static int CountOf(Type type, string field)
         {
@@ -246,6 +327,11 @@ namespace UnityEngine
                     pendingStart.Add(mb);
                 }
                 Call(mb, "OnEnable");
+                string state;
+                if (defaultStates.TryGetValue(mb.GetType(), out state) && !mb.destroyed && mb.go.activeInHierarchy)
+                {
+                    mb.GetComponent<Animator>().Play(state);
+                }
             }
             else if (!enable && mb.onEnabled)
             {

@@ -23,6 +23,10 @@ namespace BrareVo.Home.AccountBox
         /// then resets it.
         /// </summary>
         private bool is_update_nickname_first_time;
+        /// <summary>
+        /// The phone number a change-info request binds, read by the ACC1 response.
+        /// </summary>
+        private string cachePhoneNumber;
 
         public AccountBoxController(Interface.IView view) : base(view)
         {
@@ -106,6 +110,7 @@ namespace BrareVo.Home.AccountBox
 
             // Create action and send
             is_update_nickname_first_time = !string.IsNullOrEmpty(_nickname);
+            cachePhoneNumber = _phoneNumber;
             // The display name is set before the server answers. A failed response then sets it to
             // empty, not back to the previous name.
             if (!string.IsNullOrEmpty(_nickname))
@@ -284,6 +289,12 @@ namespace BrareVo.Home.AccountBox
             }
             // The success message from the server is shown through the same dialog as errors.
             View.OnUpdateView("ShowErrorDialog", new object[] { response.ErrorMsg });
+
+            if (!string.IsNullOrEmpty(cachePhoneNumber))
+            {
+                AppConfig.ClientConfig.UserInfo.PHONE = cachePhoneNumber;
+                View.OnUpdateView("Secure_UpdatePhone", new object[] { cachePhoneNumber });
+            }
 
             // The first-nickname event fires only when the request carried a nickname. After an
             // error the flag stays set until the next request overwrites it.

@@ -128,6 +128,10 @@ namespace BrareVo.Home.AccountBox
             // get the tab-switch listener.
             listTabs = new Dictionary<Button, GameObject>();
             listTabs.Add(BtnTabProfile, goTabProfile);
+            listTabs.Add(BtnTabVIP, goTabVIP);
+            listTabs.Add(BtnTabSecure, goTabSecure);
+            listTabs.Add(BtnTabSafebox, goTabSafebox);
+            listTabs.Add(BtnTabHistory, goTabHistory);
         }
 
         private void AddButtonListeners()
@@ -140,6 +144,26 @@ namespace BrareVo.Home.AccountBox
             if (BtnTabProfile)
             {
                 BtnTabProfile.onClick.AddListener(BtnTabProfileClicked);
+            }
+
+            if (BtnTabVIP)
+            {
+                BtnTabVIP.onClick.AddListener(BtnTabVIPClicked);
+            }
+
+            if (BtnTabSecure)
+            {
+                BtnTabSecure.onClick.AddListener(BtnTabSecureClicked);
+            }
+
+            if (BtnTabSafebox)
+            {
+                BtnTabSafebox.onClick.AddListener(BtnTabSafeboxClicked);
+            }
+
+            if (BtnTabHistory)
+            {
+                BtnTabHistory.onClick.AddListener(BtnTabHistoryClicked);
             }
 
             foreach (var button in listTabs.Keys)

@@ -64,6 +64,7 @@ namespace BrareVo.Home.AccountBox
             // Closing without a nickname is treated as leaving the account, so stored info is
             // cleared and the player is logged out.
             if (BrareVo.Home.View.HomeScript.Instance) BrareVo.Home.View.HomeScript.Instance.ClearInforAndLogout();
+            else if (global::View.GamePlay.DuaCho.RacingDogView.Instance) global::View.GamePlay.DuaCho.RacingDogView.Instance.ClearInforAndLogout();
         }
 
         private void BtnSubmitClicked()

@@ -47,6 +47,7 @@ namespace BrareVo.Home.AccountBox
             txtUsername.text = username;
             txtNickname.text = nickname;
             txtMoney.text = string.Format("{0}", MoneyHelper.FormatAbsoluteWithoutUnit(money));
+            txtPhone.text = phone;
 
             // Coroutines cannot start on an inactive object, so the avatar is not loaded while the
             // tab is hidden.

@@ -196,6 +196,7 @@ namespace BrareVo.Home.ChargingBox
 				AgencyItemScript component = gameObject.GetComponent<AgencyItemScript>();
 				// Numbering shown to the player starts at 1.
 				component.UpdateInfor(i + 1, distributor.Id, distributor.Name, distributor.PhoneNumber, distributor.Address, distributor.FbUrl, distributor.Level);
+				component.ItemClickHandler = (id, level) => OnSuggestAgencyItemClicked(id, level, distributor.Name);
 			}
 		}
 	}

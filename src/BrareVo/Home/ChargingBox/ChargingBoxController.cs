@@ -258,7 +258,7 @@ namespace BrareVo.Home.ChargingBox
         {
             var listener = new DataListener(OnResponse_AppleBillingPAY3);
 
-            var optSend = new PAY3_Request ();
+            var optSend = new PAY3_Request { Receipt = (string)param[0] };
 
             Network.Network.SendOperation(optSend, listener);
         }

@@ -1,3 +1,4 @@
+using AssetBundles;
 
 namespace BrareVo.Home.ChargingBox
 {
@@ -88,18 +89,44 @@ namespace BrareVo.Home.ChargingBox
 
         public void ShowPopupAndOpenAgency()
         {
-
+            ShowPopup(popup => popup.ShowPopupAndOpenAgency());
         }
 
         public void ShowPopupAndOpenExchange()
         {
-
+            ShowPopup(popup => popup.ShowPopupAndOpenExchange());
         }
 
 
         public void ShowPopupAndOpenTransfer()
         {
+            ShowPopup(popup => popup.ShowPopupAndOpenTransfer());
+        }
 
+        /// <summary>
+        /// Opens the popup one way, loading the prefab first if needed.
+        /// </summary>
+        private void ShowPopup(System.Action<ChargingBoxViewScript> open)
+        {
+            if (view != null)
+            {
+                open(view);
+                return;
+            }
+            LoadAssetBundle.LoadPrefab(TagAssetBundle.Tag_Prefab.TAG_PREFAB_HOME, "ChargingBoxPopup", go =>
+            {
+                go.transform.SetParent(transform);
+                go.transform.localScale = Vector3.one;
+                go.transform.localPosition = Vector3.zero;
+                go.name = "ChargingBoxPopup";
+
+                view = go.GetComponent<ChargingBoxViewScript>();
+
+                if (view != null)
+                {
+                    open(view);
+                }
+            });
         }
 
         #endregion

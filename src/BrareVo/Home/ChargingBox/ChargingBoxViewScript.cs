@@ -59,11 +59,21 @@ namespace BrareVo.Home.ChargingBox
         public Sprite sprTabActive;
         [SerializeField]
         public Sprite sprTabInactive;
+        [SerializeField]
+        private RewardedVideo btnFreeCoin;
 
         
         [Header("Tab Buttons")]
         [SerializeField]
         private Button BtnTabPayment;
+        [SerializeField]
+        private Button BtnTabExchange;
+        [SerializeField]
+        private Button BtnTabAgency;
+        [SerializeField]
+        private Button BtnTabAgencyTransfer;
+        [SerializeField]
+        private Button BtnTabTransfer;
         [SerializeField]
         private Button BtnClose;
 
@@ -124,6 +134,10 @@ namespace BrareVo.Home.ChargingBox
             RegisterUpdateEvent(this.Payment_ShowListIapApple);
             RegisterUpdateEvent(this.Sms_ShowListPackages);
             RegisterUpdateEvent(this.BillingResponseHandler);
+            RegisterUpdateEvent(this.Exchange_ShowListCate);
+            RegisterUpdateEvent(this.Exchange_ShowListTelcom);
+            RegisterUpdateEvent(this.Exchange_ShowListExchangeItems);
+            RegisterUpdateEvent(this.Agency_ShowListAgency);
 
             EventManager.Instance.SubscribeTopic(EventManager.CLOSE_FEATURE_POPUP, BtnCloseClicked);
         }
@@ -131,9 +145,12 @@ namespace BrareVo.Home.ChargingBox
         private void InitLogicData()
         {
             // Must be filled before AddButtonListeners, which attaches one click listener per key.
-            // Only the payment tab is mapped, so OnTabClicked toggles only goTabPayment.
             listTabs = new Dictionary<Button, GameObject>();
             listTabs.Add(BtnTabPayment, goTabPayment);
+            listTabs.Add(BtnTabExchange, goTabExchange);
+            listTabs.Add(BtnTabAgency, goTabAgency);
+            listTabs.Add(BtnTabAgencyTransfer, goTabAgencyTransfer);
+            listTabs.Add(BtnTabTransfer, goTabTransfer);
            
         }
 
@@ -147,6 +164,28 @@ namespace BrareVo.Home.ChargingBox
             if (BtnTabPayment)
             {
                 BtnTabPayment.onClick.AddListener(BtnTabPaymentClicked);
+            }
+
+            if (BtnTabExchange)
+            {
+                BtnTabExchange.onClick.AddListener(BtnExchangeClicked);
+            }
+
+            if (BtnTabAgency)
+            {
+                BtnTabAgency.onClick.AddListener(BtnTabAgencyClicked);
+            }
+
+            if (BtnTabAgencyTransfer)
+            {
+                BtnTabAgencyTransfer.onClick.AddListener(BtnTabAgencyClicked);
+            }
+
+            // The free-coin button plays a rewarded video; a video watched to the end claims the coins.
+            if (btnFreeCoin)
+            {
+                btnFreeCoin.GetComponent<UIButton>().onClick.AddListener(btnFreeCoin.ShowRewardedAds);
+                btnFreeCoin.videoWatchedEvent.AddListener(count => RequestGetFreeCoin());
             }
  
             foreach (var button in listTabs.Keys)
@@ -207,7 +246,7 @@ namespace BrareVo.Home.ChargingBox
 
         public void BtnTabTransferClicked()
         {
-            
+            OnTabClicked(BtnTabTransfer);
         }
 
         public void RequestGetListIAPPackage(PayDefine type)
@@ -220,9 +259,9 @@ namespace BrareVo.Home.ChargingBox
             Controller.OnHandleUIEvent("Request_ChargingCardTelcomPAY2", telcomBranch, cardNum, cardSerial);
         }
 
-        public void RequestAppleBilling()
+        public void RequestAppleBilling(string receipt)
         {
-           
+            Controller.OnHandleUIEvent("Request_AppleBillingPAY3", receipt);
         }
 
         /// <summary>
@@ -370,6 +409,29 @@ namespace BrareVo.Home.ChargingBox
             }
         }
 
+        public void ShowPopupAndOpenExchange()
+        {
+            ShowPopup(true, () =>
+            {
+                OnTabClicked(BtnTabExchange);
+                BtnExchangeClicked();
+            });
+        }
+
+        public void ShowPopupAndOpenAgency()
+        {
+            ShowPopup(true, () =>
+            {
+                OnTabClicked(BtnTabAgency);
+                BtnTabAgencyClicked();
+            });
+        }
+
+        public void ShowPopupAndOpenTransfer()
+        {
+            ShowPopup(true, BtnTabTransferClicked);
+        }
+
         private void ShowLoading(bool isShow)
         {
             DialogExViewScript.Instance.ShowLoading(isShow);
@@ -493,6 +555,38 @@ namespace BrareVo.Home.ChargingBox
             SmsDetail[] smsCkc = (SmsDetail[])param[1];
 
             _payment.ShowListSmsPackage(smsSms, smsCkc);
+        }
+        #endregion
+
+        #region UPDATE FROM EXCHANGE AND AGENCY
+        /// <summary>
+        /// Each tab's view is on its tab container.
+        /// </summary>
+        private void Exchange_ShowListCate(params object[] param)
+        {
+            byte[] cates = (byte[])param[0];
+            goTabExchange.GetComponent<ExchangeViewScript>().ShowActiveCates(cates);
+        }
+
+        private void Exchange_ShowListTelcom(params object[] param)
+        {
+            TelcoDetail[] listTelcom = (TelcoDetail[])param[0];
+            long[] kindOfCashout = (long[])param[1];
+            float rate = (float)param[2];
+            goTabExchange.GetComponent<ExchangeViewScript>().ShowListTelcom(listTelcom, kindOfCashout, rate);
+        }
+
+        private void Exchange_ShowListExchangeItems(params object[] param)
+        {
+            GameProtocol.COU.ItemCashout[] items = (GameProtocol.COU.ItemCashout[])param[0];
+            goTabExchange.GetComponent<ExchangeViewScript>().ShowListExchangeIems(items);
+        }
+
+        private void Agency_ShowListAgency(params object[] param)
+        {
+            GameProtocol.ACC.Distributor[] distributors = (GameProtocol.ACC.Distributor[])param[0];
+            goTabAgency.GetComponent<AgencyViewScript>().ShowListAgency(distributors);
+            goTabAgencyTransfer.GetComponent<AgencyTransferViewScript>().ShowListAgency(distributors);
         }
         #endregion
         

@@ -111,6 +111,7 @@ namespace BrareVo.Home.ChargingBox
             listCates.Add(BtnSMS, goSMS);
             listCates.Add(BtnIAPGoogle, goIAPGoogle);
             listCates.Add(BtnIAPApple, goIAPApple);
+            listCates.Add(BtnGiftCode, goGiftCode);
 
             foreach (UIButton button in listCates.Keys)
             {
@@ -350,6 +351,10 @@ namespace BrareVo.Home.ChargingBox
                 script.UpdateInfor(product.PakageId, product.Price, product.Cash);
                 script.ItemClickHandler = OnIapProductItemClicked;
             }
+            if (IAPManager.Instance)
+            {
+                IAPManager.Instance.InitPurchasePackage(listIap, true);
+            }
         }
 
         //The The Chien
@@ -370,7 +375,9 @@ namespace BrareVo.Home.ChargingBox
             }
         }
         void BtnGiftCodeClicked()
-        { }
+        {
+            BtnGetCaptchaClicked();
+        }
         void BtnIAPGoogleClicked()
         {
             if (ChargingBoxViewScript.Instance)

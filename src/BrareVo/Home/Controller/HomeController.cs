@@ -272,9 +272,8 @@ namespace BrareVo.Home.Controller
             // A flag is true only for the value 1. For example, 0 or 2 both give false.
             ClientConfig.UserInfo.IS_ACTIVE_EXCHANGE = response.IsExChange == 1;
             ClientConfig.UserInfo.IS_ACTIVE_AGENCY = response.IsDistributor == 1;
-            // The WelvaTo flag is true only when the WelvaTo URL is null or empty; a non-empty URL
-            // sets it to false.
-            ClientConfig.UserInfo.IS_ACTIVE_WELVATO = string.IsNullOrEmpty(response.WelvaToUrl);
+            // The WelvaTo flag is true only when the server sends a non-empty WelvaTo URL.
+            ClientConfig.UserInfo.IS_ACTIVE_WELVATO = !string.IsNullOrEmpty(response.WelvaToUrl);
             // Hotline, policy, WelvaTo and fanpage links are stored under the HOME key for other
             // screens to read.
             DataDispatcher.Instance().SetExtras(GameConfig.KeyDatadispatcher.HOME

@@ -55,7 +55,7 @@ namespace BrareVo.Home.Login
 
         public void BtnLoginFBClicked()
         {
-            LoginSceneViewScript.Instance.LoginFBClick();
+            if (LoginSceneViewScript.Instance) LoginSceneViewScript.Instance.LoginFBClick(); else BrareVo.Home.View.HomeScript.Instance.LoginFBClick();
         }
 
         private void BtnCloseClicked()
@@ -85,7 +85,7 @@ namespace BrareVo.Home.Login
             else
             {
                // Reached only when every check passes. msg stays empty, so no dialog is shown.
-               LoginSceneViewScript.Instance.RequestLoginClicked(username,password, AppConfig.ClientConfig.UserInfo.LoginType.GAME);
+               if (LoginSceneViewScript.Instance) LoginSceneViewScript.Instance.RequestLoginClicked(username,password, AppConfig.ClientConfig.UserInfo.LoginType.GAME); else BrareVo.Home.View.HomeScript.Instance.RequestLoginClicked(username, password, AppConfig.ClientConfig.UserInfo.LoginType.GAME);
             }
             if (!string.IsNullOrEmpty(msg))
             {

@@ -99,7 +99,7 @@ namespace BrareVo.Home.Register
 
 		void BtnRefreshCaptchaClicked()
 		{
-			HomeScript.Instance.RequestRefreshCaptchaClicked();
+			if (LoginSceneViewScript.Instance) LoginSceneViewScript.Instance.RequestRefreshCaptchaClicked(); else HomeScript.Instance.RequestRefreshCaptchaClicked();
 			// Clears the typed answer, because it belonged to the previous captcha image.
 			inputCaptcha.text = string.Empty;
 		}
@@ -143,9 +143,10 @@ namespace BrareVo.Home.Register
 			}
 			else
 			{
-				LoginSceneViewScript.Instance.RequestRegisterClicked(
+				if (LoginSceneViewScript.Instance) LoginSceneViewScript.Instance.RequestRegisterClicked(
 					username,
 					password, captcha);
+				else HomeScript.Instance.RequestRegisterClicked(username, password, captcha);
 			}
 
 			// When the request was sent, strError is still empty and no dialog appears.
@@ -157,12 +158,12 @@ namespace BrareVo.Home.Register
 
 		void BtnLoginClicked()
 		{
-			HomeScript.Instance.BtnOpenLoginClicked();
+			if (LoginSceneViewScript.Instance) LoginSceneViewScript.Instance.BtnOpenLoginClicked(); else HomeScript.Instance.BtnOpenLoginClicked();
 		}
 
 		void BtnLoginFBClicked()
 		{
-			LoginSceneViewScript.Instance.BtnLoginFBClicked();
+			if (LoginSceneViewScript.Instance) LoginSceneViewScript.Instance.BtnLoginFBClicked(); else HomeScript.Instance.BtnLoginFBClicked();
 		}
 
 		void ResetForm()

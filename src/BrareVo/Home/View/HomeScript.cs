@@ -11,7 +11,6 @@ using BrareVo.Lobby.View;
 using BrareVo.Utilities.Facebook;
 using CoUp.View;
 using Facebook.Unity;
-using GameProtocol.ATH;
 using GameProtocol.EVN;
 using SimpleJSON;
 using UnityEngine;
@@ -77,6 +76,7 @@ namespace BrareVo.Home.View
         protected override void InitGameScriptInStart()
         {
             base.InitGameScriptInStart();
+            DialogExViewScript.Instance.ShowLoading(false);
             btnCloseForm.onClick.AddListener(HideForms);
         }
 
@@ -298,7 +298,7 @@ namespace BrareVo.Home.View
             {
                 Destroy(child.gameObject);
             }
-            foreach (GameConfig game in param)
+            foreach (GameProtocol.ATH.GameConfig game in param)
             {
                 ButtonMiniGameScript.DicGameConfig[game.GameId] = game;
                 GameObject button = Instantiate(btnGameTemplate.gameObject, gameList);

@@ -135,7 +135,7 @@ namespace BrareVo.Home.View
         public void HideSettingPanel()
         {
             // The background blocker turns off only after the 0.2 s shrink completes.
-            transform.DOScale(Vector3.zero, 0.2f).OnComplete(() =>
+            container.DOScale(Vector3.zero, 0.2f).OnComplete(() =>
             {
                 bgHide.SetActive(false);
             });

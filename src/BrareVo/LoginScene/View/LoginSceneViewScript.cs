@@ -233,7 +233,7 @@ namespace BrareVo.LoginScene.View
             Controller.OnHandleUIEvent("Request_LoginATH7");
         }
 
-        private void BtnOpenLoginClicked()
+        public void BtnOpenLoginClicked()
         {
             currentActiveWidget = LoginSceneWidget.LoginWidget;
             // Opens the login popup, and BtnBackClicked undoes these same steps in reverse.
@@ -249,6 +249,7 @@ namespace BrareVo.LoginScene.View
             widgetMainButtons.SetActive(false);
             _loginScript.gameObject.SetActive(false);
             _registerScript.gameObject.SetActive(true);
+            RequestRefreshCaptchaClicked();
         }
 
         public void BtnLoginFBClicked()

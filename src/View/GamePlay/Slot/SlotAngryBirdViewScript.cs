@@ -1,10 +1,8 @@
 using System.Collections;
 using AppConfig;
 using AssetBundles;
-using Core.FloatingScoreText;
 using CoUp.Effects;
 using CoUp.View;
-using CoupLib;
 using DG.Tweening;
 using Interface;
 using BrareVo.Home.ChargingBox;

@@ -27,6 +27,8 @@ namespace View.GamePlay.TaiXiu
         {
             tranMove = transform.Find("Background");
             gridParent = tranMove.Find("Grid");
+            btnClose = tranMove.Find("btnClose").GetComponent<UIButton>();
+            btnClose.onClick.AddListener(BtnClickClose);
         }
 
         #region Override Method

@@ -198,9 +198,17 @@ namespace UnityEngine
         }
 
         // The last visible element of type T whose object matches name (topmost drawn).
+        // NAME#N picks the Nth visible match (from 1); plain NAME the last one.
         private static T Find<T>(string name) where T : Behaviour
         {
+            int nth = 0;
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+            {
+                name = name.Substring(0, hash);
+            }
             T found = null;
+            int seen = 0;
             foreach (Shown shown in Visible())
             {
                 if (!Matches(shown.path, name))
@@ -212,10 +220,14 @@ namespace UnityEngine
                     if (component is T element && element.enabled)
                     {
                         found = element;
+                        if (++seen == nth)
+                        {
+                            return found;
+                        }
                     }
                 }
             }
-            return found;
+            return nth > 0 ? null : found;
         }
 
         private static bool Matches(string path, string name)

@@ -1,0 +1,17 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Coroutine waits that run on the real-time clock, so they are not slowed by the time scale.
+/// </summary>
+public static class CoroutineUtil
+{
+    public static IEnumerator WaitForRealSeconds(float time)
+    {
+        float end = Time.realtimeSinceStartup + time;
+        while (Time.realtimeSinceStartup < end)
+        {
+            yield return null;
+        }
+    }
+}
