@@ -49,7 +49,9 @@ public static class Scenes
         Lobby();
         AccountBox();
         ChargingBox();
-        MiniGames();
+        MiniPoker();
+        CaoThap();
+        TrenDuoi();
         Pokemon();
         AngryBird();
         TaiXiu();
@@ -162,11 +164,10 @@ public static class Scenes
         Engine.SetUp(typeof(ChargingBoxViewScript), "goTabTransfer", go => { go.AddComponent<TransferViewScript>(); go.SetActive(false); });
     }
 
-    private static void MiniGames()
+    private static void MiniPoker()
     {
         // The popups of the mini-games: their parts sit in the container that opens and closes.
         Engine.Nest(typeof(BrareVo.MiniPoker.PopupScript), "container", "*");
-
         Engine.SetCount(typeof(MiniPokerScript), "columns", 5);
         Engine.SetCount(typeof(MiniPokerScript), "sprCards", 52);
         Engine.SetCount(typeof(MiniPokerWinEffect), "sprEffects", 10);
@@ -179,7 +180,10 @@ public static class Scenes
         Engine.SetLooping("Idle", "AminColumnSpin");
         Engine.SetDefaultState(typeof(MiniPokerWinEffect), "Show");
         Engine.SetDefaultState(typeof(MiniPokerSpinTextEffect), "Show");
+    }
 
+    private static void CaoThap()
+    {
         Engine.SetCount(typeof(CaoThapScript), "sprCards", 52);
         Engine.Nest(typeof(CaoThapScript), "inGame", "btnClose", "btnHistory", "btnVinhDanh", "btnGuide", "btnPlay", "btnHight", "btnLow", "btnAnNon",
             "tfButtonPayBets", "imgCurCard", "card", "tfCardAces", "tfHistories", "imgWinEffect", "textCurCash", "textHighCash",
@@ -193,7 +197,10 @@ public static class Scenes
             new GameObject("textCard").transform.SetParent(item.transform);
             new GameObject("imgSuit").transform.SetParent(item.transform);
         });
+    }
 
+    private static void TrenDuoi()
+    {
         Hidden(typeof(TrenDuoiScript), "inGame", "imgWinCashEffect");
         Engine.Nest(typeof(TrenDuoiScript), "inGame", "btnClose", "btnGuide", "btnVinhDanh", "btnHistory", "btnChat", "btnBetUp", "btnBetDown", "btnNan",
             "btnSoiCau", "textSession", "textTotalCoinUp", "textTotalCoinDown", "textUserCoinUp", "textUserCoinDown", "textUserCoinBetedUp",
