@@ -91,7 +91,7 @@ public static class Scenes
     /// </summary>
     private static void ClosedPopup(Type owner)
     {
-        Hidden(owner, "bgHide", "btnBgHide");
+        Hidden(owner, "bgHide");
         Engine.SetUp(owner, "container", go => go.transform.localScale = Vector3.zero);
         Engine.Nest(owner, "container", "*");
     }
@@ -108,6 +108,7 @@ public static class Scenes
 
     private static void Lobby()
     {
+        Engine.Nest(typeof(SettingController), "bgHide", "btnBgHide");
         ClosedPopup(typeof(SettingController));
         Engine.LeaveEmpty(typeof(ButtonMiniGameScript), "caoThapScript");
         Engine.LeaveEmpty(typeof(ButtonMiniGameScript), "miniPokerScript");

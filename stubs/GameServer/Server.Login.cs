@@ -5,12 +5,33 @@ using System.Collections.Generic;
 using GameProtocol;
 using GameProtocol.ATH;
 using GameProtocol.EVN;
+using GameProtocol.MSG;
 
 namespace GameServer
 {
     public partial class Server
     {
         private readonly Dictionary<Connection, string> captchas = new Dictionary<Connection, string>();
+        private readonly List<string> news = new List<string>();
+
+        /// <summary>
+        /// Announces news (a big win) to every player in the lobby, with the latest few before it.
+        /// </summary>
+        public void Broadcast(string message)
+        {
+            news.Insert(0, message);
+            if (news.Count > 5)
+            {
+                news.RemoveAt(news.Count - 1);
+            }
+            foreach (Connection connection in connections.ToArray())
+            {
+                if (connection.Account != null)
+                {
+                    connection.Push("MSG2", new MSG2_Push { Messages = news.ToArray() });
+                }
+            }
+        }
 
         private Account FindAccount(Func<Account, bool> match)
         {

@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using System.Linq;
+using AppConfig;
+using BrareVo.Home;
+using ExitGames.Client.Photon;
+using GameProtocol.ACC;
+using GameProtocol.ATH;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public class LobbyTests
+{
+    private static GameRun InLobby(out Account account)
+    {
+        GameRun game = new GameRun();
+        account = game.Server.CreateAccount("player01", "secret1");
+        account.Nickname = "Người chơi 1";
+        game.Click("btnOpenLogin");
+        game.Type("_loginScript/inputUsername", "player01");
+        game.Type("_loginScript/inputPassword", "secret1");
+        game.Click("_loginScript/btnLogin");
+        game.Run(2f);
+        Assert.Equal("HOME_SCENE", Engine.ActiveScene);
+        return game;
+    }
+
+    /// <summary>
+    /// Another device of the same player: a bare Photon peer that logs in.
+    /// </summary>
+    private class OtherDevice : IPhotonPeerListener
+    {
+        public void DebugReturn(DebugLevel level, string message) { }
+        public void OnOperationResponse(OperationResponse operationResponse) { }
+        public void OnStatusChanged(StatusCode statusCode) { }
+        public void OnEvent(EventData eventData) { }
+
+        public static void LogIn(string username, string password)
+        {
+            PhotonPeer peer = new PhotonPeer(new OtherDevice(), ConnectionProtocol.Udp);
+            peer.Connect(ServerConfig.GAMESERVER_HOST, ServerConfig.APPLICATION_NAME);
+            peer.Service();
+            peer.OpCustom(1, new ATH0_Request { Username = username, Password = password }.ToParameters(), true);
+            peer.Service();
+        }
+    }
+
+    [Fact]
+    public void TheLobbyShowsThePlayerTheGamesAndTheEvents()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+
+        Assert.True(game.Shows("txtDisplayName: \"Người chơi 1\""));
+        Assert.True(game.Shows("txtCash: \"50.000\""));
+        Assert.True(game.Shows("txtVip: \"VIP 0\""));
+        foreach (GameProtocol.ATH.GameConfig config in game.Server.Settings.Games)
+        {
+            Assert.True(game.Shows("btnGame" + config.GameId + ": [button]"));
+            Assert.Equal(config.Blinds, ButtonMiniGameScript.DicGameConfig[config.GameId].Blinds);
+        }
+        Assert.True(game.Shows("EventViewScript/txtTitle: \"" + game.Server.Settings.Events[0].Title + "\""));
+        game.Click("btnNext");
+        Assert.False(game.Shows("EventViewScript/txtTitle"));
+    }
+
+    [Fact]
+    public void AGuestIsSentToTheLoginFormAndCanRegisterFromTheLobby()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+        game.Click("btnLogout");
+        Assert.False(ClientConfig.UserInfo.IS_LOGGED_IN);
+        Assert.False(game.Shows("txtDisplayName"));
+
+        game.Click("btnInbox");
+        Assert.True(game.Shows("HomeScript/_loginScript/inputUsername"));
+
+        game.Click("btnRegister");
+        string captcha = System.Text.RegularExpressions.Regex.Matches(game.Log, @"\[server\] captcha: (\d+)").Last().Groups[1].Value;
+        game.Type("_registerScript/inputUsername", "newplayer");
+        game.Type("_registerScript/inputPassword", "secret2");
+        game.Type("_registerScript/inputConfirmPassword", "secret2");
+        game.Type("_registerScript/inputCaptcha", captcha);
+        game.Click("_registerScript/btnSignUp");
+        game.Run(1f);
+        Assert.True(ClientConfig.UserInfo.IS_LOGGED_IN);
+        Assert.Equal("newplayer", ClientConfig.UserInfo.UNAME);
+        Assert.False(game.Shows("_registerScript/inputUsername"));
+    }
+
+    [Fact]
+    public void FacebookLoginFromTheLobby()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+        game.Click("btnLogout");
+
+        game.Click("btnLoginFB");
+        game.Run(1f);
+
+        Assert.True(game.Shows("txtDisplayName: \"Người chơi Facebook\""));
+    }
+
+    [Fact]
+    public void PushesReachTheLobby()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+
+        game.Server.Broadcast("Người chơi 2 thắng 1.000.000");
+        game.Run(1f);
+        Assert.True(game.Shows("txtBroadcast: \"Người chơi 2 thắng 1.000.000\""));
+
+        account.Cash += 20000;
+        game.Server.Push(account, "ACC5", new ACC5_Push { Cash = account.Cash, Message = "Bạn nhận được 20.000 từ daily1." });
+        game.Run(1f);
+        Assert.True(game.Shows("txtCash: \"70.000\""));
+        Assert.True(game.Shows("Bạn nhận được 20.000 từ daily1."));
+        game.Click("btnOk");
+
+        OtherDevice.LogIn("player01", "secret1");
+        game.Run(1f);
+        Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
+        Assert.False(ClientConfig.UserInfo.IS_LOGGED_IN);
+        Assert.False(game.Shows("txtDisplayName"));
+    }
+
+    [Fact]
+    public void SettingsOpenAndCloseAgainAndToggleTheSound()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+        game.Click("btnNext");
+        for (int i = 0; i < 2; i++)
+        {
+            game.Click("btnMenu");
+            Assert.True(game.Shows("SettingController/container/btnSound"));
+            game.Click("btnBgHide");
+            Assert.False(game.Shows("SettingController/container/btnSound"));
+        }
+        game.Click("btnMenu");
+        game.Click("btnSound");
+        Assert.False(ClientConfig.Sound.ENABLE);
+        game.Click("btnMusic");
+        Assert.False(ClientConfig.Sound.ENABLE_BGSOUND);
+        game.Click("btnPolicy");
+        Assert.Contains("UniWebView shows " + game.Server.Settings.PolicyUrl, game.Log);
+    }
+
+    [Fact]
+    public void HotlineFanpageAndWelvaTo()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+        game.Click("LobbyButtonManager/btnPhoneSupport");
+        game.Click("LobbyButtonManager/btnFanpage");
+        Assert.Contains("OpenURL: tel://" + game.Server.Settings.Hotline, game.Log);
+        Assert.Contains("OpenURL: " + game.Server.Settings.FanpageUrl, game.Log);
+        Assert.True(game.Shows("btnWelvaTo: [button]"));
+    }
+
+    [Fact]
+    public void NoWelvaToButtonWithoutItsAddress()
+    {
+        GameRun game = new GameRun(settings => settings.WelvaToUrl = string.Empty);
+        Account account = game.Server.CreateAccount("player01", "secret1");
+        account.Nickname = "Người chơi 1";
+        game.Click("btnOpenLogin");
+        game.Type("_loginScript/inputUsername", "player01");
+        game.Type("_loginScript/inputPassword", "secret1");
+        game.Click("_loginScript/btnLogin");
+        game.Run(2f);
+        Assert.False(game.Shows("btnWelvaTo"));
+    }
+
+    [Fact]
+    public void TheFloatingButtonDragsOpensThePanelAndTheMiniGames()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+        Assert.Null(EngineScreen.Drag("ButtonMiniGameScript/btnButton", 300, 100));
+        game.Run(1f);
+        game.Click("btnPanel");
+
+        game.Click("ButtonMiniGameScript/btnMiniPoker");
+        game.Run(1f);
+        Assert.True(game.Shows("MiniPoker/inGame/btnSpin: [button]"));
+    }
+}
