@@ -149,7 +149,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void HotlineFanpageAndWelvaTo()
+    public void HotlineFanpageWelvaToAndMoregame()
     {
         Account account;
         GameRun game = InLobby(out account);
@@ -157,7 +157,11 @@ public class LobbyTests
         game.Click("LobbyButtonManager/btnFanpage");
         Assert.Contains("OpenURL: tel://" + game.Server.Settings.Hotline, game.Log);
         Assert.Contains("OpenURL: " + game.Server.Settings.FanpageUrl, game.Log);
-        Assert.True(game.Shows("btnWelvaTo: [button]"));
+        game.Click("LobbyButtonManager/btnWelvaTo");
+        game.Click("WelvaToPopup/btnWelvaTo");
+        Assert.Contains("window.open('" + game.Server.Settings.WelvaToUrl + "'", game.Log);
+        Assert.Null(EngineScreen.Call("Moregame.onlcick"));
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/developer", game.Log);
     }
 
     [Fact]

@@ -139,6 +139,8 @@ namespace BravaTia.Splash.Controller
                 .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.HOTLINE, response.Hotline)
                 .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.POLICY, response.PolicyUrl)
                 .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.FANPAGE_URL, response.FanpageUrl)
+                .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.WELVATO_URL, response.WelvaToUrl)
+                .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.WELVATO_IMG, response.WelvaToImage)
                 .PutExtra(AppConfig.GameConfig.KeyDatadispatcher.LATEST_VERSION, response.LatestVersion);
             // The latest version is passed on here. The lost-session path passes the stored
             // value or null instead.
