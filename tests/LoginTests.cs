@@ -195,4 +195,19 @@ public class LoginTests
         Assert.Equal(session, account.Session);
         Assert.True(ClientConfig.UserInfo.IS_LOGGED_IN);
     }
+
+    [Fact]
+    public void WhenReconnectingFailsTheLoginSceneRetriesUntilTheServerIsBack()
+    {
+        GameRun game = AtLogin();
+        ExitGames.Client.Photon.PhotonPeer.Listen(ServerConfig.GAMESERVER_HOST, null);
+        game.Server.Drop();
+        game.Run(10f);
+        Assert.False(Network.Network.IsNetworkConnected());
+        Assert.False(game.Shows("Đang tải..."));
+
+        ExitGames.Client.Photon.PhotonPeer.Listen(ServerConfig.GAMESERVER_HOST, game.Server.Accept);
+        game.Run(8f);
+        Assert.True(Network.Network.IsNetworkConnected());
+    }
 }
