@@ -113,6 +113,10 @@ public static class Scenes
         Engine.LeaveEmpty(typeof(ButtonMiniGameScript), "caoThapScript");
         Engine.LeaveEmpty(typeof(ButtonMiniGameScript), "miniPokerScript");
         Engine.SetCount(typeof(SpinWheel), "lstSlotItems", 12);
+        Engine.Nest(typeof(SpinWheel), "wheel", Entries("lstSlotItems", 12));
+        ClosedPopup(typeof(SpinWheel));
+        ClosedPopup(typeof(ChatViewScript));
+        ClosedPopup(typeof(InboxScript));
         Engine.SetUp(typeof(ObjectPool), "startupPools[8].prefab", go =>
         {
             new GameObject("txtTime").AddComponent<Text>().transform.SetParent(go.transform);

@@ -1,10 +1,12 @@
 // Stand-in for the game server: the inbox (ANN0 the categories, ANN1 the notices of one category),
 // kept per player. A player's inbox starts with a welcome notice and the event notices; other parts
-// of the server file notices into it with FileNotice (a card won on the wheel).
+// of the server file notices into it with FileNotice (a card won on the wheel), which tells the
+// player's connections of the new mail with an admin notice (the MSG0 push).
 using System;
 using System.Collections.Generic;
 using GameProtocol.ANN;
 using GameProtocol.EVN;
+using GameProtocol.MSG;
 
 namespace GameServer
 {
@@ -29,11 +31,17 @@ namespace GameServer
         private int lastAnnounceId;
 
         /// <summary>
-        /// Puts a notice at the top of a category of the player's inbox.
+        /// Puts a notice at the top of a category of the player's inbox and tells the player.
         /// </summary>
         internal void FileNotice(Account account, byte cateId, string title, string content)
         {
-            Inbox(account)[cateId].Insert(0, new Announce
+            AddNotice(Inbox(account), cateId, title, content);
+            Push(account, "MSG0", new MSG0_Push { Message = "Bạn có thư mới: " + title });
+        }
+
+        private void AddNotice(Dictionary<byte, List<Announce>> inbox, byte cateId, string title, string content)
+        {
+            inbox[cateId].Insert(0, new Announce
             {
                 AnnouneId = ++lastAnnounceId,
                 StartTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm"),
@@ -58,10 +66,10 @@ namespace GameServer
                 inboxes[account] = inbox;
                 foreach (Popup popup in Settings.Events)
                 {
-                    FileNotice(account, INBOX_EVENT, popup.Title, popup.Content);
+                    AddNotice(inbox, INBOX_EVENT, popup.Title, popup.Content);
                 }
                 string name = string.IsNullOrEmpty(account.Nickname) ? account.Username : account.Nickname;
-                FileNotice(account, INBOX_SYSTEM, "Chào mừng " + name,
+                AddNotice(inbox, INBOX_SYSTEM, "Chào mừng " + name,
                     "Chào mừng " + name + " đến với cổng game. Chúc bạn chơi vui và may mắn!");
             }
             return inbox;
