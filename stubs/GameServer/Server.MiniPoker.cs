@@ -93,6 +93,10 @@ namespace GameServer
             List<TopGame> sorted = tops.OrderByDescending(top => top.WinCash).Take(TopGameLength).ToList();
             tops.Clear();
             tops.AddRange(sorted);
+            if (winCash >= Settings.BroadcastWin)
+            {
+                Broadcast(string.Format("{0} thắng {1} ở {2}", tops.Find(top => top.WinCash == winCash).Nickname, Utilites.MoneyHelper.FormatAbsoluteWithoutUnit(winCash), gameId));
+            }
         }
 
         private bool IsBlindOf(string gameId, long blind)

@@ -20,6 +20,7 @@ namespace GameServer
         public string MinVersion = "1.0.0";
         public long StartCash = 50000;
         public int StartSpin = 3;
+        public long BroadcastWin = 100000;
 
         public List<GameConfig> Games = new List<GameConfig>
         {

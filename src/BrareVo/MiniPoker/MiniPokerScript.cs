@@ -332,8 +332,9 @@ namespace BrareVo.MiniPoker
 
         private void BtnAutoSpinClicked()
         {
-            // Turning auto-spin on while idle starts a spin at once.
-            if (!isSpinning)
+            // Turning auto-spin on while idle starts a spin at once. Turning it off spins no
+            // more, so a refused spin that stops auto-spin does not spin again.
+            if (!isAutoSpin && !isSpinning)
             {
                 BtnSpinClicked();
             }
