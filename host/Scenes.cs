@@ -41,8 +41,8 @@ public static class Scenes
             typeof(SettingController), typeof(EventViewScript), typeof(AccountBoxInitializer), typeof(ChargingBoxInitializer),
             typeof(ChatInitializer), typeof(InboxInitializer), typeof(SpinWheelInitializer), typeof(WelvaToInitializer),
             typeof(IAPManager), typeof(Msg0PushScript), typeof(Moregame));
-        Engine.AddScene("POKEMON_SCENE", typeof(PokemonScript), typeof(ChargingBoxInitializer));
-        Engine.AddScene("ANGRYBIRD_SCENE", typeof(SlotAngryBirdViewScript), typeof(ChargingBoxInitializer));
+        Engine.AddScene("POKEMON_SCENE", typeof(ObjectPool), typeof(PokemonScript), typeof(ChargingBoxInitializer));
+        Engine.AddScene("ANGRYBIRD_SCENE", typeof(ObjectPool), typeof(SlotAngryBirdViewScript), typeof(ChargingBoxInitializer));
         Engine.AddScene("TAIXIU_SCENE", typeof(ObjectPool), typeof(TaiXiuViewScript));
         Engine.SetCount(typeof(ObjectPool), "startupPools", 12);
         Login();
@@ -262,6 +262,9 @@ public static class Scenes
         Engine.SetCount(typeof(AtlasSlotAngryBird), "sprItems", 6);
         Engine.SetCount(typeof(AtlasSlotAngryBird), "sprItems2x3", 4);
         Engine.SetCount(typeof(HighLightResultView), "lines", 27);
+        Engine.Nest(typeof(HelpSlotAngryBirdView), "container", "*");
+        Engine.Nest(typeof(HistorySlotAngrybirdView), "container", "*");
+        Engine.Nest(typeof(RichestManViewScript), "container", "*");
     }
 
     private static void TaiXiu()
@@ -279,5 +282,15 @@ public static class Scenes
         Engine.SetCount(typeof(ItemTaiXiuHistoryMyBet), "txtMoneyBet", 29);
         Engine.SetCount(typeof(ItemTaiXiuHistoryMyBet), "imgDices", 3);
         Hidden(typeof(TaiXiuViewScript), "historyView");
+        // A door's highlight is off until its door wins.
+        foreach (string door in Entries("DoorBettings", 29))
+        {
+            Engine.SetUp(typeof(DoorBettingManager), door, go =>
+            {
+                GameObject effect = new GameObject("Effect");
+                effect.SetActive(false);
+                effect.transform.SetParent(go.transform);
+            });
+        }
     }
 }

@@ -24,6 +24,7 @@ public class GameRun
         Engine.Reset();
         typeof(Network.Network).GetField("peer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ClientConfig.UserInfo.ClearUserInfo();
+        ClientConfig.Sound.ENABLE = ClientConfig.Sound.ENABLE_BGSOUND = true;
         if (settings != null)
         {
             settings(Server.Settings);
