@@ -1,8 +1,8 @@
 // Stand-in for the game server: Tren Duoi (over/under dice, MBS). Rounds run on the server's
 // clock: a betting countdown, then three dice (a sum of 11 or more is over), the bets on the
 // winning side paid back double, the MBS0 push to every bettor with their result and cash, and a
-// result phase until the next round. It keeps the last results and each player's own rounds; the
-// house covers every bet, so nothing is refunded.
+// result phase until the next round. It keeps the last results and each player's own rounds, and
+// puts each win on the game's honour board; the house covers every bet, so nothing is refunded.
 using System;
 using System.Collections.Generic;
 using GameProtocol.MBS;
@@ -12,6 +12,7 @@ namespace GameServer
 {
     public partial class Server
     {
+        private const string BigSmallGameId = "TREN_DUOI";
         private const byte BigSmallBetting = 0;
         private const byte BigSmallResult = 1;
 
@@ -109,6 +110,10 @@ namespace GameServer
                     histories.RemoveAt(histories.Count - 1);
                 }
 
+                if (winCash > 0)
+                {
+                    AddTopGame(BigSmallGameId, account, entry.Value[win], winCash, win == BigSmallUp ? "Tài" : "Xỉu");
+                }
                 Push(account, "MBS0", new MBS0_Push { WinCash = winCash, CurrentCash = account.Cash });
             }
 
