@@ -206,7 +206,7 @@ public static class Scenes
 
     private static void TrenDuoi()
     {
-        Hidden(typeof(TrenDuoiScript), "inGame", "imgWinCashEffect");
+        Hidden(typeof(TrenDuoiScript), "inGame", "imgWinCashEffect", "tfLayoutBet");
         Engine.Nest(typeof(TrenDuoiScript), "inGame", "btnClose", "btnGuide", "btnVinhDanh", "btnHistory", "btnChat", "btnBetUp", "btnBetDown", "btnNan",
             "btnSoiCau", "textSession", "textTotalCoinUp", "textTotalCoinDown", "textUserCoinUp", "textUserCoinDown", "textUserCoinBetedUp",
             "textUserCoinBetedDown", "textUserNumberUp", "textUserNumberDown", "imgUp", "imgDown", "tfLayoutBet", "btnCancel", "btnAgree",
@@ -217,13 +217,39 @@ public static class Scenes
         Hidden(typeof(TrenDuoiScript), "popupChat");
         Engine.SetUp(typeof(TrenDuoiScript), "imgWinCashEffect", go => { go.AddComponent<Animator>(); go.SetActive(false); });
         Children(typeof(TrenDuoiScript), "tfLayoutButtonBet", "chip");
-        Children(typeof(TrenDuoiScript), "tfLayoutHistories", "upBlue", "downBlue", "upRed", "downRed");
+        // The result row's templates, labelled as their icons read.
+        Engine.SetUp(typeof(TrenDuoiScript), "tfLayoutHistories", go =>
+        {
+            foreach (string name in new[] { "upBlue", "downBlue", "upRed", "downRed" })
+            {
+                GameObject item = new GameObject(name);
+                item.transform.SetParent(go.transform);
+                Label(item, name.StartsWith("up") ? "Tài" : "Xỉu");
+            }
+        });
+        // The place's bowl and toast are the game's own.
+        Engine.Share(typeof(TrenDuoiScript), "bowl", "toast");
         Children(typeof(TrenDuoiPlace), "tfResultDices", "d1", "d2", "d3");
         Engine.SetCount(typeof(TrenDuoiPlace), "sprDice1", 6);
         Engine.SetCount(typeof(TrenDuoiPlace), "sprDice2", 6);
         Engine.SetCount(typeof(TrenDuoiPlace), "sprDice3", 6);
-        Engine.SetUp(typeof(TrenDuoiPlace), "imgAnimate", go => go.AddComponent<Animator>());
+        Engine.Nest(typeof(TrenDuoiPlace), "imgNumber", "textNumber");
+        Engine.Nest(typeof(TrenDuoiPlace), "imgTextTime", "textTimeLeftNewTurn");
+        Engine.SetUp(typeof(TrenDuoiPlace), "imgAnimate", go => { go.AddComponent<Animator>(); go.SetActive(false); });
+        // The result clip and the win effect play when they are shown; their ends call _AnimEnded.
+        Engine.SetDefaultState(typeof(TrenDuoiAnimateListener), "Show");
+        // The mini indicator: its countdown sits in the clock icon; the winner icons are labelled.
+        Engine.Nest(typeof(TrenDuoiInMiniButton), "imgTime", "textTime");
+        Engine.SetUp(typeof(TrenDuoiInMiniButton), "imgWinUp", go => Label(go, "Tài"));
+        Engine.SetUp(typeof(TrenDuoiInMiniButton), "imgWinDown", go => Label(go, "Xỉu"));
         Children(typeof(TrenDuoiChatScript), "tfLayoutListChat", "row");
+
+        void Label(GameObject go, string text)
+        {
+            GameObject label = new GameObject("Text");
+            label.AddComponent<Text>().text = text;
+            label.transform.SetParent(go.transform);
+        }
     }
 
     private static void Pokemon()

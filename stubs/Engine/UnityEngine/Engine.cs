@@ -39,6 +39,7 @@ namespace UnityEngine
         private static readonly Dictionary<KeyValuePair<Type, string>, int> counts = new Dictionary<KeyValuePair<Type, string>, int>();
 
         private static readonly HashSet<KeyValuePair<Type, string>> leftEmpty = new HashSet<KeyValuePair<Type, string>>();
+        private static readonly HashSet<KeyValuePair<Type, string>> shared = new HashSet<KeyValuePair<Type, string>>();
         private static readonly string[] Backdrops = { "bgHide", "btnBgHide", "background", "backgroundColor" };
         private static readonly HashSet<string> loopingStates = new HashSet<string>();
         private static readonly Dictionary<Type, List<KeyValuePair<string, string[]>>> nests = new Dictionary<Type, List<KeyValuePair<string, string[]>>>();
@@ -77,6 +78,16 @@ namespace UnityEngine
         public static void LeaveEmpty(Type owner, string field)
         {
             leftEmpty.Add(new KeyValuePair<Type, string>(owner, field));
+        }
+
+        // These serialized fields of owner (or a subclass) are also what the same-named fields of
+        // the behaviours on its children refer to, as one object of the scene fills both.
+        public static void Share(Type owner, params string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                shared.Add(new KeyValuePair<Type, string>(owner, field));
+            }
         }
 
         // The object filling this serialized field of owner (or a subclass) is set up as the scene
@@ -249,6 +260,18 @@ namespace UnityEngine
             for (Type t = type; t != null; t = t.BaseType)
             {
                 if (leftEmpty.Contains(new KeyValuePair<Type, string>(t, field)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        internal static bool IsShared(Type type, string field)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                if (shared.Contains(new KeyValuePair<Type, string>(t, field)))
                 {
                     return true;
                 }
