@@ -53,21 +53,29 @@ public static class Program
             }
             string error = null;
             float seconds = 1f;
-            switch (words[0])
+            // What a script throws is logged and the game goes on, as Unity's event system does.
+            try
             {
-                case "look": Show(new List<string>(), true); continue;
-                case "quit": return;
-                case "click": error = EngineScreen.Click(Arg(words, 1)); break;
-                case "type": error = EngineScreen.Type(Arg(words, 1), Arg(words, 2)); break;
-                case "pick": error = EngineScreen.Pick(Arg(words, 1), int.Parse(Arg(words, 2, "0"))); break;
-                case "drag":
-                    string[] delta = Arg(words, 2, "0 0").Split(' ');
-                    error = EngineScreen.Drag(Arg(words, 1), float.Parse(delta[0]), float.Parse(delta.Length > 1 ? delta[1] : "0"));
-                    break;
-                case "call": error = EngineScreen.Call(Arg(words, 1)); break;
-                case "drop": server.Drop(); break;
-                case "wait": seconds = float.Parse(Arg(words, 1, "1")); break;
-                default: error = "unknown command: " + words[0]; break;
+                switch (words[0])
+                {
+                    case "look": Show(new List<string>(), true); continue;
+                    case "quit": return;
+                    case "click": error = EngineScreen.Click(Arg(words, 1)); break;
+                    case "type": error = EngineScreen.Type(Arg(words, 1), Arg(words, 2)); break;
+                    case "pick": error = EngineScreen.Pick(Arg(words, 1), int.Parse(Arg(words, 2, "0"))); break;
+                    case "drag":
+                        string[] delta = Arg(words, 2, "0 0").Split(' ');
+                        error = EngineScreen.Drag(Arg(words, 1), float.Parse(delta[0]), float.Parse(delta.Length > 1 ? delta[1] : "0"));
+                        break;
+                    case "call": error = EngineScreen.Call(Arg(words, 1)); break;
+                    case "drop": server.Drop(); break;
+                    case "wait": seconds = float.Parse(Arg(words, 1, "1")); break;
+                    default: error = "unknown command: " + words[0]; break;
+                }
+            }
+            catch (Exception exception)
+            {
+                error = exception.ToString();
             }
             if (error != null)
             {

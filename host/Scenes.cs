@@ -144,6 +144,28 @@ public static class Scenes
         Engine.Nest(typeof(HistoryViewScript), "goCategories[1]", "holderCharging");
         Engine.Nest(typeof(HistoryViewScript), "goCategories[2]", "holderTransfer");
         Engine.Nest(typeof(SecureViewScript), "goOTP", "inputOTP");
+        Hidden(typeof(SafeboxViewScript), "goTabWithdraw");
+        // The amounts and labels of the safebox's preset buttons (the safebox is made before its tab).
+        Engine.SetUp(typeof(AccountBoxViewScript), "goTabSafebox", go =>
+        {
+            long[] amounts = { 10000, 50000, 100000, 1000000 };
+            string[] labels = { "+10K", "+50K", "+100K", "+1M" };
+            System.Collections.Generic.List<SafeboxItemScript> items = go.transform.parent.Find("_safebox").GetComponent<SafeboxViewScript>().listMoneyValues;
+            for (int i = 0; i < items.Count; i++)
+            {
+                items[i].cash = amounts[i];
+                Text label = new GameObject("txtValue").AddComponent<Text>();
+                label.text = labels[i];
+                label.transform.SetParent(items[i].transform);
+            }
+        });
+        Engine.SetUp(typeof(HistoryViewScript), "goNoData", go =>
+        {
+            Text label = new GameObject("txtNoData").AddComponent<Text>();
+            label.text = "Không có dữ liệu";
+            label.transform.SetParent(go.transform);
+            go.SetActive(false);
+        });
         ClosedPopup(typeof(ChangeAvatarScript));
         ClosedPopup(typeof(ChangePasswordScript));
     }

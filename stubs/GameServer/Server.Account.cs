@@ -296,11 +296,19 @@ namespace GameServer
             {
                 return new ACC6_Response { ErrorCode = 2, ErrorMsg = "Quý khách chưa cập nhật số điện thoại để nhận OTP. Cập nhật ngay?" };
             }
-            if (account.Cash < OtpFee)
+            // The fee comes from the cash, or from the safebox when the cash can't pay it.
+            if (account.Cash >= OtpFee)
+            {
+                account.Cash -= OtpFee;
+            }
+            else if (account.CashSafe >= OtpFee)
+            {
+                account.CashSafe -= OtpFee;
+            }
+            else
             {
                 return Error<ACC6_Response>("Số dư không đủ để trả phí OTP.");
             }
-            account.Cash -= OtpFee;
             AccountRecord record = RecordOf(account);
             record.Otp = Random.Next(100000, 1000000);
             record.OtpPhone = phone;

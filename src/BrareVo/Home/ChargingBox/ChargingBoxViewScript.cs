@@ -520,6 +520,7 @@ namespace BrareVo.Home.ChargingBox
             if (Home.View.HomeScript.Instance)
             {
                 Home.View.HomeScript.Instance.UpdateUserMoney(-1);
+                Home.View.HomeScript.Instance.UpdateVipLevel();
             }
               
             if (Home.AccountBox.AccountBoxViewScript.Instance)
