@@ -214,7 +214,8 @@ public static class Scenes
         Engine.SetCount(typeof(CaoThapScript), "sprCards", 52);
         Engine.Nest(typeof(CaoThapScript), "inGame", "btnClose", "btnHistory", "btnVinhDanh", "btnGuide", "btnPlay", "btnHight", "btnLow", "btnAnNon",
             "tfButtonPayBets", "imgCurCard", "card", "tfCardAces", "tfHistories", "imgWinEffect", "textCurCash", "textHighCash",
-            "textLowCash", "textTimeLeft", "textJackpot", "textWinEffect", "jackpotEffect", "toast");
+            "textLowCash", "textTimeLeft", "textJackpot", "jackpotEffect", "toast");
+        Engine.Nest(typeof(CaoThapScript), "inGame/imgWinEffect", "textWinEffect");
         Children(typeof(CaoThapScript), "tfButtonPayBets", "btnBet0", "btnBet1", "btnBet2", "btnBet3");
         Children(typeof(CaoThapScript), "tfCardAces", "imgAce0", "imgAce1", "imgAce2");
         Engine.SetUp(typeof(CaoThapScript), "tfHistories", go =>

@@ -89,7 +89,7 @@ namespace GameServer
                 return Error<HOL1_Response>("Số dư không đủ, vui lòng nạp thêm.");
             }
             account.Cash -= request.Blind;
-            AddToJackpot(HiLoGameId, request.Blind, request.Blind);
+            AddToJackpot(HiLoGameId, request.Blind, request.Blind / JackpotShare);
 
             HiLoRound round = new HiLoRound { Session = ++hiLoSession, Blind = request.Blind, Prize = request.Blind };
             for (int rank = 2; rank <= 14; rank++)
@@ -258,9 +258,12 @@ namespace GameServer
             return round.Prize + round.Prize * (round.Deck.Count - wins) * 98 / (100 * wins);
         }
 
+        /// <summary>
+        /// Whole seconds left, rounded: the float clock would make a fresh 120 s read as 121.
+        /// </summary>
         private static int HiLoRemainTime(HiLoRound round)
         {
-            return Math.Max(0, (int)Math.Ceiling(round.Deadline - Time.time));
+            return Math.Max(0, (int)Math.Round(round.Deadline - Time.time));
         }
 
         /// <summary>

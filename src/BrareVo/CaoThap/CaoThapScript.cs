@@ -746,7 +746,13 @@ namespace BrareVo.CaoThap
                     else
                     {
                         // Round over. Three or more collected aces play the jackpot effect with
-                        // the current blind.
+                        // the current blind, which the server has paid into the balance.
+                        AppConfig.ClientConfig.UserInfo.CASH = curHOL2Response.CurrentCash;
+                        if (HomeScript.Instance != null)
+                        {
+                            HomeScript.Instance.UpdateUserMoney();
+                        }
+                        BroadcastReceiver.Instance.BroadcastMessage(MessageCode.APP, MessageType.CashChanged);
                         if (curHOL2Response.JackpotCards >= 3)
                         {
                             jackpotEffect.Show(curHOL2Response.CurrentBlind);
