@@ -386,16 +386,16 @@ public class PokemonTests
         reels.Spin(Map(PokemonSpinDemo.ICON_JACKPOT, 5));
 
         game.Click("btnSpin");
-        game.Run(6f);
+        game.Run(8f);
         Assert.Equal("20,000", Text("bigWinEffect/textCash"));
         game.Click("btnSpin");
-        game.Run(6f);
+        game.Run(8f);
         Assert.Equal("60,000", Text("megaWinEffect/textCash"));
         Assert.Equal(50000 - 4000 + 20000 + 60000, account.Cash);
 
         long jackpot = game.Server.Jackpot("SLOT5", 100) + 20;
         game.Click("btnAutoSpin");
-        game.Run(6f);
+        game.Run(8f);
         Assert.Equal(Utils.formatNumber(jackpot), Text("jackpotEffect/textCash"));
         Assert.Equal(126000 - 2000 + jackpot, account.Cash);
         Assert.Equal(500000, game.Server.Jackpot("SLOT5", 100));

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine (the Unity engine is not on this machine): Animator. A played state ends
 // after a short clip (ClipTime of game time while the animator is active and enabled); then the
 // clip's events are called: the public parameterless Anim.../_Anim... methods of the behaviours on
-// its own object, or, if there are none, of the behaviours on the object whose field it fills.
+// its own object, or, if there are none, of the behaviours on the object whose field it fills. A
+// clip with several events calls them EventGap apart, so what one shows stays up until the next.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,6 +12,7 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         internal const float ClipTime = 0.5f;
+        internal const float EventGap = 1.5f;
 
         // The behaviour whose serialized field was filled with this animator.
         internal MonoBehaviour owner;
@@ -20,6 +22,9 @@ namespace UnityEngine
 
         [NonSerialized]
         internal float clipLeft;
+
+        [NonSerialized]
+        private Queue<KeyValuePair<MonoBehaviour, MethodInfo>> pending;
 
         public void Play(string stateName)
         {
@@ -34,6 +39,7 @@ namespace UnityEngine
                 Engine.animators.Remove(this);
                 return;
             }
+            pending = null;
             clipLeft = ClipTime * (1f - Math.Max(0f, Math.Min(1f, normalizedTime)));
             if (!Engine.animators.Contains(this))
             {
@@ -63,19 +69,23 @@ namespace UnityEngine
             {
                 return;
             }
-            Engine.animators.Remove(this);
-            FireEvents();
-        }
-
-        private void FireEvents()
-        {
-            List<KeyValuePair<MonoBehaviour, MethodInfo>> calls = EventsOn(go);
-            if (calls.Count == 0 && owner != null && owner.go != null)
+            if (pending == null)
             {
-                calls = EventsOn(owner.go);
+                List<KeyValuePair<MonoBehaviour, MethodInfo>> calls = EventsOn(go);
+                if (calls.Count == 0 && owner != null && owner.go != null)
+                {
+                    calls = EventsOn(owner.go);
+                }
+                pending = new Queue<KeyValuePair<MonoBehaviour, MethodInfo>>(calls);
             }
-            foreach (KeyValuePair<MonoBehaviour, MethodInfo> call in calls)
+            if (pending.Count <= 1)
             {
+                Engine.animators.Remove(this);
+            }
+            clipLeft = EventGap;
+            if (pending.Count > 0)
+            {
+                KeyValuePair<MonoBehaviour, MethodInfo> call = pending.Dequeue();
                 if (call.Key)
                 {
                     Engine.Invoke(call.Key, call.Value);
