@@ -25,6 +25,7 @@ public class GameRun
         typeof(Network.Network).GetField("peer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ClientConfig.UserInfo.ClearUserInfo();
         ClientConfig.Sound.ENABLE = ClientConfig.Sound.ENABLE_BGSOUND = true;
+        ClientConfig.Sound.PLAYING.Clear();
         if (settings != null)
         {
             settings(Server.Settings);

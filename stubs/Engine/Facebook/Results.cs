@@ -6,7 +6,6 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
         DELETE
     }
 

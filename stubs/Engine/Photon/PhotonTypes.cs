@@ -8,20 +8,19 @@ namespace ExitGames.Client.Photon
 
     public delegate object DeserializeMethod(byte[] serializedCustomObject);
 
-    public enum ConnectionProtocol { Udp, Tcp }
+    public enum ConnectionProtocol { Udp }
 
-    public enum DebugLevel { OFF = 0, ERROR = 1, WARNING = 2, INFO = 3, ALL = 5 }
+    public enum DebugLevel { }
 
     public enum StatusCode
     {
         Connect = 1024,
         Disconnect = 1025,
         ExceptionOnConnect = 1023,
-        DisconnectByServer = 1041,
-        TimeoutDisconnect = 1040
+        DisconnectByServer = 1041
     }
 
-    public enum PeerStateValue : byte { Disconnected = 0, Connecting = 1, Connected = 3, Disconnecting = 4 }
+    public enum PeerStateValue : byte { Disconnected = 0, Connecting = 1, Connected = 3 }
 
     public interface IPhotonPeerListener
     {

@@ -18,9 +18,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
 
         [NonSerialized]
-        internal string state;
-
-        [NonSerialized]
         internal float clipLeft;
 
         [NonSerialized]
@@ -33,7 +30,6 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            state = stateName;
             if (Engine.IsLooping(stateName))
             {
                 Engine.animators.Remove(this);

@@ -19,9 +19,6 @@ namespace UnityEngine
     {
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
-
-        public readonly string header;
     }
 }

@@ -114,17 +114,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines.ToArray())
-            {
-                if (c.owner == this && c.root == routine)
-                {
-                    c.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this);

@@ -45,8 +45,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
 
-        internal readonly IEnumerator root;
-
         private readonly List<IEnumerator> stack = new List<IEnumerator>();
 
         private object waitingOn;
@@ -60,7 +58,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Add(routine);
         }
 

@@ -49,11 +49,6 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)EngineClone.Instantiate(original, null, true, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)EngineClone.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);

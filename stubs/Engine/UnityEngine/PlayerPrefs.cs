@@ -8,41 +8,10 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
         public static string GetString(string key, string defaultValue)
         {
             object value;
             return values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            values[key] = value;
-        }
-
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            object value;
-            return values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            values[key] = value;
-        }
-
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
         }
     }
 }

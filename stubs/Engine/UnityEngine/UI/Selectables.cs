@@ -70,15 +70,10 @@ namespace UnityEngine.UI
         public enum ContentType
         {
             Standard,
-            Autocorrected,
             IntegerNumber,
             DecimalNumber,
-            Alphanumeric,
-            Name,
-            EmailAddress,
             Password,
-            Pin,
-            Custom
+            Pin
         }
 
         public class SubmitEvent : UnityEvent<string>
@@ -153,10 +148,6 @@ namespace UnityEngine.UI
     {
         public class OptionData
         {
-            public OptionData()
-            {
-            }
-
             public OptionData(string text)
             {
                 this.text = text;
