@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppConfig;
-using ExitGames.Client.Photon;
 using GameProtocol.ACC;
-using GameProtocol.ATH;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,14 +14,7 @@ public class AngryBirdTests
     private static GameRun AtSlot(out Account account, long cash = 50000)
     {
         GameRun game = new GameRun();
-        account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        account.Cash = cash;
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        account = game.LogIn(player => player.Cash = cash);
         game.Click("btnNext");
         game.Click("btnGameSLOT3");
         game.Run(2f);
@@ -66,16 +57,6 @@ public class AngryBirdTests
         }
     }
 
-    /// <summary>
-    /// Another device of the same player, which only logs in.
-    /// </summary>
-    private class OtherDevice : IPhotonPeerListener
-    {
-        public void DebugReturn(DebugLevel level, string message) { }
-        public void OnOperationResponse(OperationResponse operationResponse) { }
-        public void OnStatusChanged(StatusCode statusCode) { }
-        public void OnEvent(EventData eventData) { }
-    }
 
     // A middle row of a, b, c over blanks.
     private static int[] MiddleRow(int a, int b, int c)
@@ -304,11 +285,7 @@ public class AngryBirdTests
         game.Click("btnGameSLOT3");
         game.Run(1f);
 
-        PhotonPeer other = new PhotonPeer(new OtherDevice(), ConnectionProtocol.Udp);
-        other.Connect(ServerConfig.GAMESERVER_HOST, ServerConfig.APPLICATION_NAME);
-        other.Service();
-        other.OpCustom(1, new ATH0_Request { Username = "player01", Password = "secret1" }.ToParameters(), true);
-        other.Service();
+        GameRun.OtherDeviceLogIn("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         game.Click("btnOk");

@@ -46,14 +46,7 @@ public class CaoThapTests
     private static GameRun Open(GameRun game, long cash, params byte[] cards)
     {
         typeof(Server).GetField("Random").SetValue(game.Server, new Deal(cards));
-        Account account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        account.Cash = cash;
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        game.LogIn(account => account.Cash = cash);
         game.Click("btnCaoThap");
         return game;
     }

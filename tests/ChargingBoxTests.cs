@@ -21,15 +21,12 @@ public class ChargingBoxTests
     private static GameRun Open(string lobbyButton = "btnIAP", long cash = 50000, string phone = "")
     {
         GameRun game = new GameRun();
-        Account account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "NguoiChoi1";
-        account.Cash = cash;
-        account.Phone = phone;
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        game.LogIn(account =>
+        {
+            account.Nickname = "NguoiChoi1";
+            account.Cash = cash;
+            account.Phone = phone;
+        });
         if (lobbyButton != null)
         {
             game.Click(lobbyButton);

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppConfig;
+using ExitGames.Client.Photon;
+using GameProtocol.ATH;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -66,5 +68,45 @@ public class GameRun
     {
         Assert.Null(EngineScreen.Type(name, text));
         Engine.Run(0.1f);
+    }
+
+    /// <summary>
+    /// A player with a nickname ("player01", "secret1") logs in through the login form and
+    /// reaches the lobby; setUp gives the account what it holds before the login.
+    /// </summary>
+    public Account LogIn(Action<Account> setUp = null)
+    {
+        Account account = Server.CreateAccount("player01", "secret1");
+        account.Nickname = "Người chơi 1";
+        if (setUp != null)
+        {
+            setUp(account);
+        }
+        Click("btnOpenLogin");
+        Type("_loginScript/inputUsername", "player01");
+        Type("_loginScript/inputPassword", "secret1");
+        Click("_loginScript/btnLogin");
+        Run(2f);
+        return account;
+    }
+
+    /// <summary>
+    /// Another device of a player: a bare Photon peer that logs in.
+    /// </summary>
+    public static void OtherDeviceLogIn(string username, string password)
+    {
+        PhotonPeer peer = new PhotonPeer(new OtherDevice(), ConnectionProtocol.Udp);
+        peer.Connect(ServerConfig.GAMESERVER_HOST, ServerConfig.APPLICATION_NAME);
+        peer.Service();
+        peer.OpCustom(1, new ATH0_Request { Username = username, Password = password }.ToParameters(), true);
+        peer.Service();
+    }
+
+    private class OtherDevice : IPhotonPeerListener
+    {
+        public void DebugReturn(DebugLevel level, string message) { }
+        public void OnOperationResponse(OperationResponse operationResponse) { }
+        public void OnStatusChanged(StatusCode statusCode) { }
+        public void OnEvent(EventData eventData) { }
     }
 }

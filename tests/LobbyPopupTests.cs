@@ -1,8 +1,6 @@
 using System.Linq;
 using AppConfig;
 using BrareVo.Home.Wheel;
-using ExitGames.Client.Photon;
-using GameProtocol.ATH;
 using GameProtocol.EVN;
 using GameServer;
 using UnityEngine;
@@ -13,14 +11,7 @@ public class LobbyPopupTests
     private static GameRun InLobby(out Account account, int spins = 3)
     {
         GameRun game = new GameRun(settings => settings.Events.Add(new Popup { Title = "Đua top tuần", Content = "Top 10 người thắng nhiều nhất tuần nhận quà." }));
-        account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        account.TotalSpin = spins;
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        account = game.LogIn(player => player.TotalSpin = spins);
         Assert.Equal("HOME_SCENE", Engine.ActiveScene);
         return game;
     }
@@ -36,25 +27,6 @@ public class LobbyPopupTests
         }
     }
 
-    /// <summary>
-    /// Another device of the same player: a bare Photon peer that logs in.
-    /// </summary>
-    private class OtherDevice : IPhotonPeerListener
-    {
-        public void DebugReturn(DebugLevel level, string message) { }
-        public void OnOperationResponse(OperationResponse operationResponse) { }
-        public void OnStatusChanged(StatusCode statusCode) { }
-        public void OnEvent(EventData eventData) { }
-
-        public static void LogIn(string username, string password)
-        {
-            PhotonPeer peer = new PhotonPeer(new OtherDevice(), ConnectionProtocol.Udp);
-            peer.Connect(ServerConfig.GAMESERVER_HOST, ServerConfig.APPLICATION_NAME);
-            peer.Service();
-            peer.OpCustom(1, new ATH0_Request { Username = username, Password = password }.ToParameters(), true);
-            peer.Service();
-        }
-    }
 
     [Fact]
     public void TheAdminChatShowsTheConversationAndTheMessageSent()
@@ -182,7 +154,7 @@ public class LobbyPopupTests
         game.Click("btnChatAdmin");
         game.Click("btnLuckyWheel");
 
-        OtherDevice.LogIn("player01", "secret1");
+        GameRun.OtherDeviceLogIn("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         Assert.False(game.Shows("ChatAdminPopup"));

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AppConfig;
 using BrareVo.Home;
-using ExitGames.Client.Photon;
 using GameProtocol.ACC;
 using GameProtocol.ATH;
 using GameServer;
@@ -14,35 +13,9 @@ public class LobbyTests
     private static GameRun InLobby(out Account account)
     {
         GameRun game = new GameRun();
-        account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        account = game.LogIn();
         Assert.Equal("HOME_SCENE", Engine.ActiveScene);
         return game;
-    }
-
-    /// <summary>
-    /// Another device of the same player: a bare Photon peer that logs in.
-    /// </summary>
-    private class OtherDevice : IPhotonPeerListener
-    {
-        public void DebugReturn(DebugLevel level, string message) { }
-        public void OnOperationResponse(OperationResponse operationResponse) { }
-        public void OnStatusChanged(StatusCode statusCode) { }
-        public void OnEvent(EventData eventData) { }
-
-        public static void LogIn(string username, string password)
-        {
-            PhotonPeer peer = new PhotonPeer(new OtherDevice(), ConnectionProtocol.Udp);
-            peer.Connect(ServerConfig.GAMESERVER_HOST, ServerConfig.APPLICATION_NAME);
-            peer.Service();
-            peer.OpCustom(1, new ATH0_Request { Username = username, Password = password }.ToParameters(), true);
-            peer.Service();
-        }
     }
 
     [Fact]
@@ -119,7 +92,7 @@ public class LobbyTests
         Assert.True(game.Shows("Bạn nhận được 20.000 từ daily1."));
         game.Click("btnOk");
 
-        OtherDevice.LogIn("player01", "secret1");
+        GameRun.OtherDeviceLogIn("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         Assert.False(ClientConfig.UserInfo.IS_LOGGED_IN);
@@ -168,13 +141,7 @@ public class LobbyTests
     public void NoWelvaToButtonWithoutItsAddress()
     {
         GameRun game = new GameRun(settings => settings.WelvaToUrl = string.Empty);
-        Account account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        game.LogIn();
         Assert.False(game.Shows("btnWelvaTo"));
     }
 

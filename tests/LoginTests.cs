@@ -180,13 +180,7 @@ public class LoginTests
         game.Run(3f);
         Assert.False(game.Shows("Đang tải..."));
 
-        Account account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        Account account = game.LogIn();
         string session = account.Session;
 
         game.Server.Drop();

@@ -31,18 +31,11 @@ public class MiniPokerTests
     private static GameRun AtMiniPoker(long cash = 50000, int[] hand = null, Action<ServerSettings> settings = null)
     {
         GameRun game = new GameRun(settings);
-        Account account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        account.Cash = cash;
         if (hand != null)
         {
             typeof(Server).GetField("Random").SetValue(game.Server, new StackedDeck(hand));
         }
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        game.LogIn(account => account.Cash = cash);
         game.Click("ButtonMiniGameScript/btnMiniPoker");
         return game;
     }

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppConfig;
 using BrareVo.Pokemon;
-using ExitGames.Client.Photon;
 using GameProtocol.ACC;
-using GameProtocol.ATH;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,39 +46,13 @@ public class PokemonTests
         }
     }
 
-    /// <summary>
-    /// Another device of the same player: a bare Photon peer that logs in.
-    /// </summary>
-    private class OtherDevice : IPhotonPeerListener
-    {
-        public void DebugReturn(DebugLevel level, string message) { }
-        public void OnOperationResponse(OperationResponse operationResponse) { }
-        public void OnStatusChanged(StatusCode statusCode) { }
-        public void OnEvent(EventData eventData) { }
-
-        public static void LogIn(string username, string password)
-        {
-            PhotonPeer peer = new PhotonPeer(new OtherDevice(), ConnectionProtocol.Udp);
-            peer.Connect(ServerConfig.GAMESERVER_HOST, ServerConfig.APPLICATION_NAME);
-            peer.Service();
-            peer.OpCustom(1, new ATH0_Request { Username = username, Password = password }.ToParameters(), true);
-            peer.Service();
-        }
-    }
 
     private static GameRun InSlot(out Account account, out Reels reels, long cash = 50000)
     {
         GameRun game = new GameRun();
-        account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        account.Cash = cash;
         reels = new Reels();
         typeof(Server).GetField("Random").SetValue(game.Server, reels);
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        account = game.LogIn(player => player.Cash = cash);
         game.Click("btnGameSLOT5");
         game.Run(1f);
         Assert.Equal("POKEMON_SCENE", Engine.ActiveScene);
@@ -366,7 +338,7 @@ public class PokemonTests
         Assert.True(game.Shows("Bạn nhận được 20.000 từ daily1."));
         Assert.True(game.Shows("textSoDu: \"70,000\""));
 
-        OtherDevice.LogIn("player01", "secret1");
+        GameRun.OtherDeviceLogIn("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         game.Click("btnOk");

@@ -44,13 +44,8 @@ public class TaiXiuTests
     private static GameRun AtTable(out Account account, float inLobby = 0f)
     {
         GameRun game = new GameRun();
-        account = game.Server.CreateAccount("player01", "secret1");
-        account.Nickname = "Người chơi 1";
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", "secret1");
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f + inLobby);
+        account = game.LogIn();
+        game.Run(inLobby);
         game.Click("btnGameBSF");
         Assert.Equal("TAIXIU_SCENE", Engine.ActiveScene);
         return game;

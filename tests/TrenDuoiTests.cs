@@ -22,14 +22,7 @@ public class TrenDuoiTests
     private static GameRun InLobby(long cash = 50000)
     {
         GameRun game = new GameRun();
-        Account account = game.Server.CreateAccount("player01", Password);
-        account.Nickname = "Người chơi 1";
-        account.Cash = cash;
-        game.Click("btnOpenLogin");
-        game.Type("_loginScript/inputUsername", "player01");
-        game.Type("_loginScript/inputPassword", Password);
-        game.Click("_loginScript/btnLogin");
-        game.Run(2f);
+        game.LogIn(account => account.Cash = cash);
         Assert.Equal("HOME_SCENE", Engine.ActiveScene);
         return game;
     }
