@@ -108,24 +108,14 @@ namespace GameServer
                 AddTopGame(Slot3GameId, account, blind, totalWin, Slot3WinNames[winType]);
             }
 
-            List<Slot3History> histories;
-            if (!slot3Histories.TryGetValue(account, out histories))
-            {
-                histories = new List<Slot3History>();
-                slot3Histories[account] = histories;
-            }
-            histories.Insert(0, new Slot3History
+            Record(slot3Histories, account, new Slot3History
             {
                 Session = ++slot3Session,
                 CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
                 Blind = blind,
                 WinCash = totalWin,
                 WinType = winType
-            });
-            if (histories.Count > Slot3HistoryLength)
-            {
-                histories.RemoveAt(Slot3HistoryLength);
-            }
+            }, Slot3HistoryLength);
 
             return new SLT1_Response
             {

@@ -149,24 +149,14 @@ namespace GameServer
                 AddTopGame(MiniPokerGameId, account, blind, winCash, PokerRankNames[rank]);
             }
 
-            List<PokerHistory> histories;
-            if (!pokerHistories.TryGetValue(account, out histories))
-            {
-                histories = new List<PokerHistory>();
-                pokerHistories[account] = histories;
-            }
-            histories.Insert(0, new PokerHistory
+            Record(pokerHistories, account, new PokerHistory
             {
                 GameSession = ++pokerSession,
                 CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
                 Blind = blind,
                 WinCash = winCash,
                 Cards = cards
-            });
-            if (histories.Count > PokerHistoryLength)
-            {
-                histories.RemoveAt(PokerHistoryLength);
-            }
+            }, PokerHistoryLength);
 
             return new MPK2_Response { CurrentCash = account.Cash, Cards = cards, Rank = rank, WinCash = winCash };
         }

@@ -185,23 +185,13 @@ namespace GameServer
                 account.Cash += winCash;
                 players.Add(new PlayerWinLose { Username = account.Username, WinCash = winCash, CurrentCash = account.Cash });
 
-                List<BSFHistoryByUser> histories;
-                if (!taiXiuHistories.TryGetValue(account, out histories))
-                {
-                    histories = new List<BSFHistoryByUser>();
-                    taiXiuHistories[account] = histories;
-                }
-                histories.Insert(0, new BSFHistoryByUser
+                Record(taiXiuHistories, account, new BSFHistoryByUser
                 {
                     GameSession = taiXiuSession,
                     TotalMoney = winCash - staked,
                     DoorBets = doorBets.ToArray(),
                     Dices = (byte[])taiXiuDices.Clone()
-                });
-                if (histories.Count > TaiXiuHistoryCount)
-                {
-                    histories.RemoveAt(histories.Count - 1);
-                }
+                }, TaiXiuHistoryCount);
             }
 
             BSF4_Push push = new BSF4_Push

@@ -90,13 +90,7 @@ namespace GameServer
                 long winCash = entry.Value[win] * 2;
                 account.Cash += winCash;
 
-                List<BigSmallHistory> histories;
-                if (!bigSmallHistories.TryGetValue(account, out histories))
-                {
-                    histories = new List<BigSmallHistory>();
-                    bigSmallHistories[account] = histories;
-                }
-                histories.Insert(0, new BigSmallHistory
+                Record(bigSmallHistories, account, new BigSmallHistory
                 {
                     GameSession = bigSmallSession,
                     CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
@@ -104,11 +98,7 @@ namespace GameServer
                     TotalSmallBet = entry.Value[BigSmallDown],
                     Dices = (byte[])bigSmallDices.Clone(),
                     WinCash = winCash
-                });
-                if (histories.Count > BigSmallHistoryCount)
-                {
-                    histories.RemoveAt(histories.Count - 1);
-                }
+                }, BigSmallHistoryCount);
 
                 if (winCash > 0)
                 {

@@ -85,6 +85,24 @@ namespace GameServer
             return (BaseResponse)handler.Invoke(this, new object[] { connection, request });
         }
 
+        /// <summary>
+        /// Puts a record first in the account's list, which keeps the newest length records.
+        /// </summary>
+        private static void Record<T>(Dictionary<Account, List<T>> lists, Account account, T record, int length)
+        {
+            List<T> list;
+            if (!lists.TryGetValue(account, out list))
+            {
+                list = new List<T>();
+                lists[account] = list;
+            }
+            list.Insert(0, record);
+            if (list.Count > length)
+            {
+                list.RemoveAt(length);
+            }
+        }
+
         private static T Error<T>(string message) where T : BaseResponse, new()
         {
             return new T { ErrorCode = 1, ErrorMsg = message };
