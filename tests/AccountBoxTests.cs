@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using AppConfig;
 using ExitGames.Client.Photon;
 using GameProtocol;
@@ -34,11 +33,6 @@ public class AccountBoxTests
     private static Account Player(GameRun game)
     {
         return game.Server.Accounts[0];
-    }
-
-    private static string Otp(GameRun game)
-    {
-        return Regex.Matches(game.Log, @"\[server\] OTP sent to \d+: (\d+)").Last().Groups[1].Value;
     }
 
     /// <summary>
@@ -126,7 +120,7 @@ public class AccountBoxTests
         game.Click("btnOk");
 
         game.Type("inputPhoneNumber", "0912345678");
-        game.Type("inputOTP", Otp(game));
+        game.Type("inputOTP", game.Otp);
         game.Click("_secure/btnSubmit");
 
         Assert.Equal("0912345678", Player(game).Phone);
@@ -158,7 +152,7 @@ public class AccountBoxTests
         game.Click("btnOk");
         game.Click("btnOk");
         game.Type("inputPhoneNumber", "0987654321");
-        game.Type("inputOTP", Otp(game));
+        game.Type("inputOTP", game.Otp);
         game.Click("_secure/btnSubmit");
         Assert.True(game.Shows("Mã xác thực không đúng hoặc đã hết hạn."));
         Assert.Equal(string.Empty, Player(game).Phone);
@@ -234,7 +228,7 @@ public class AccountBoxTests
         game.Click("btnWithdrawGetOTP");
         game.Click("btnOk");
         game.Click("btnOk");
-        game.Type("inputWithdrawOTP", Otp(game));
+        game.Type("inputWithdrawOTP", game.Otp);
         game.Click("btnWithdrawSubmit");
 
         Assert.True(game.Shows("Đã rút 20.000 KON khỏi két."));
@@ -266,7 +260,7 @@ public class AccountBoxTests
         game.Click("btnOk");
         Assert.Equal(9500, Player(game).CashSafe);
         game.Click("btnOk");
-        string otp = Otp(game);
+        string otp = game.Otp;
         game.Type("inputWithdrawOTP", otp);
         game.Click("btnWithdrawSubmit");
         game.Click("btnOk");
@@ -294,7 +288,7 @@ public class AccountBoxTests
         Elsewhere(game, player, new PAY2_Request { Telco = "VTT", CardNumber = card.Number, Seri = card.Serial });
         Elsewhere(game, player, new COU1_Request { ItemId = "", Telco = "VMS", Cash = 10000 });
         Elsewhere(game, player, new ACC6_Request { PhoneNumber = "" });
-        Elsewhere(game, player, new ACC5_Request { UserId = friend.UserId, Cash = 7000, Note = "", OTP = int.Parse(Otp(game)) });
+        Elsewhere(game, player, new ACC5_Request { UserId = friend.UserId, Cash = 7000, Note = "", OTP = int.Parse(game.Otp) });
 
         game.Click("btnProfileBottom");
         game.Click("BtnTabHistory");

@@ -39,11 +39,6 @@ public class ChargingBoxTests
         return game.Server.Accounts[0];
     }
 
-    private static string Otp(GameRun game)
-    {
-        return Regex.Matches(game.Log, @"\[server\] OTP sent to \d+: (\d+)").Last().Groups[1].Value;
-    }
-
     private static void Pick(GameRun game, string name, int entry)
     {
         Assert.Null(EngineScreen.Pick(name, entry));
@@ -250,7 +245,7 @@ public class ChargingBoxTests
         game.Click("goTabAgencyTransfer/btnGetOTP");
         Assert.Equal(49500, Player(game).Cash);
         game.Click("btnOk");
-        game.Type("goTabAgencyTransfer/inputOTP", Otp(game));
+        game.Type("goTabAgencyTransfer/inputOTP", game.Otp);
         game.Click("goTabAgencyTransfer/btnSubmit");
 
         Assert.True(game.Shows("Đã chuyển 20.000 KON cho Đại lý Kim Ngân."));
@@ -287,7 +282,7 @@ public class ChargingBoxTests
         game.Click("btnOk");
         game.Type("goTabTransfer/inputMoney", "5000");
         game.Type("goTabTransfer/inputNote", "qua tang");
-        game.Type("goTabTransfer/inputOTP", Otp(game));
+        game.Type("goTabTransfer/inputOTP", game.Otp);
         game.Click("goTabTransfer/btnSubmit");
 
         Assert.True(game.Shows("Đã chuyển 5.000 KON cho friend01."));
@@ -312,7 +307,7 @@ public class ChargingBoxTests
         game.Click("goTabTransfer/btnGetOTP");
         game.Click("btnOk");
         game.Click("btnOk");
-        string otp = Otp(game);
+        string otp = game.Otp;
         string[][] tries =
         {
             new[] { "999999", "1000", "Không tìm thấy người nhận 999999." },
@@ -341,7 +336,7 @@ public class ChargingBoxTests
         friend.Phone = "0987654321";
         Connection friendsClient = new Connection(game.Server) { Account = friend };
         friendsClient.OnOperationRequest(new OperationRequest { Parameters = new ACC6_Request { PhoneNumber = "" }.ToParameters() });
-        ACC5_Request gift = new ACC5_Request { UserId = Player(game).UserId, Cash = 5000, Note = "quà", OTP = int.Parse(Otp(game)) };
+        ACC5_Request gift = new ACC5_Request { UserId = Player(game).UserId, Cash = 5000, Note = "quà", OTP = int.Parse(game.Otp) };
         friendsClient.OnOperationRequest(new OperationRequest { Parameters = gift.ToParameters() });
         game.Run(1f);
 

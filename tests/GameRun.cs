@@ -43,6 +43,14 @@ public class GameRun
         get { return output.ToString(); }
     }
 
+    /// <summary>
+    /// The last OTP the server stand-in wrote out.
+    /// </summary>
+    public string Otp
+    {
+        get { return System.Text.RegularExpressions.Regex.Matches(Log, @"\[server\] OTP sent to \d+: (\d+)").Last().Groups[1].Value; }
+    }
+
     public List<string> Screen
     {
         get { return EngineScreen.Lines(); }
