@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using AppConfig;
 using BrareVo.Pokemon;
 using GameProtocol.ACC;
@@ -183,12 +184,15 @@ public class PokemonTests
         Account account;
         Reels reels;
         GameRun game = InSlot(out account, out reels);
+        typeof(PokemonSpinDemo).GetField("random", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(PokemonSpinDemo.GetInstance(), reels);
+        reels.Spin(Map(4, 3));
 
         game.Click("btnTestSpin");
         game.Click("btnSpin");
         game.Run(6f);
 
-        Assert.True(game.Shows("textWinNow"));
+        Assert.True(game.Shows("textWinNow: \"800\""));
         Assert.True(game.Shows("textSoDu: \"50,000\""));
         Assert.Equal(50000, account.Cash);
         Assert.Equal(50000, ClientConfig.UserInfo.CASH);
