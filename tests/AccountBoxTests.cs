@@ -1,7 +1,6 @@
 using System.Linq;
 using AppConfig;
 using ExitGames.Client.Photon;
-using GameProtocol;
 using GameProtocol.ACC;
 using GameProtocol.COU;
 using GameProtocol.PAY;
@@ -10,45 +9,12 @@ using Xunit;
 
 public class AccountBoxTests
 {
-    /// <summary>
-    /// A player logged in from the login form, in the lobby, with the account box opened by the
-    /// lobby button (none: the lobby only).
-    /// </summary>
-    private static GameRun Open(string lobbyButton = "btnProfileBottom", long cash = 50000, string phone = "")
-    {
-        GameRun game = new GameRun();
-        game.LogIn(account =>
-        {
-            account.Nickname = "NguoiChoi1";
-            account.Cash = cash;
-            account.Phone = phone;
-        });
-        if (lobbyButton != null)
-        {
-            game.Click(lobbyButton);
-        }
-        return game;
-    }
-
-    private static Account Player(GameRun game)
-    {
-        return game.Server.Accounts[0];
-    }
-
-    /// <summary>
-    /// What an account does from another device: the request goes to the server on its own connection.
-    /// </summary>
-    private static void Elsewhere(GameRun game, Account account, BaseRequest request)
-    {
-        new Connection(game.Server) { Account = account }.OnOperationRequest(new OperationRequest { Parameters = request.ToParameters() });
-    }
-
     [Fact]
     public void TheProfileShowsTheAccountAndCloses()
     {
-        GameRun game = Open(phone: "0912345678");
+        GameRun game = GameRun.Open("btnProfileBottom", phone: "0912345678");
 
-        Assert.True(game.Shows("_profile/txtUserId: \"" + Player(game).UserId + "\""));
+        Assert.True(game.Shows("_profile/txtUserId: \"" + game.Player.UserId + "\""));
         Assert.True(game.Shows("_profile/txtUsername: \"player01\""));
         Assert.True(game.Shows("_profile/txtNickname: \"NguoiChoi1\""));
         Assert.True(game.Shows("_profile/txtMoney: \"50.000\""));
@@ -62,10 +28,10 @@ public class AccountBoxTests
     [Fact]
     public void ChangeTheAvatarAndThePassword()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnProfileBottom");
         game.Click("_profile/btnAvatar");
         game.Click("listAvatars[3]");
-        Assert.Equal("3", Player(game).Avatar);
+        Assert.Equal("3", game.Player.Avatar);
         Assert.True(game.Shows("Cập nhật thông tin thành công."));
         game.Click("btnOk");
 
@@ -76,13 +42,13 @@ public class AccountBoxTests
         game.Click("_changePassword/container/btnSubmit");
 
         Assert.True(game.Shows("Cập nhật thông tin thành công."));
-        Assert.Equal("newpass1", Player(game).Password);
+        Assert.Equal("newpass1", game.Player.Password);
     }
 
     [Fact]
     public void ThePasswordFormIsCheckedInOrderAndAWrongOldPasswordIsRefused()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnProfileBottom");
         game.Click("_profile/btnChangePass");
         string[][] steps =
         {
@@ -103,13 +69,13 @@ public class AccountBoxTests
             Assert.True(game.Shows(step[2]), step[2]);
             game.Click("btnOk");
         }
-        Assert.Equal("secret1", Player(game).Password);
+        Assert.Equal("secret1", game.Player.Password);
     }
 
     [Fact]
     public void BindAPhoneWithAnOtpThenItShowsMasked()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnProfileBottom");
         game.Click("_profile/btnUpdatePhone");
         Assert.False(game.Shows("_profile/"));
         game.Type("inputPhoneNumber", "0912345678");
@@ -123,7 +89,7 @@ public class AccountBoxTests
         game.Type("inputOTP", game.Otp);
         game.Click("_secure/btnSubmit");
 
-        Assert.Equal("0912345678", Player(game).Phone);
+        Assert.Equal("0912345678", game.Player.Phone);
         Assert.Equal("0912345678", ClientConfig.UserInfo.PHONE);
         Assert.True(game.Shows("_secure/inputPhoneNumber: [input] \"09******78\""));
         Assert.False(game.Shows("_secure/btnSubmit"));
@@ -132,7 +98,7 @@ public class AccountBoxTests
     [Fact]
     public void ThePhoneFormIsCheckedAndAWrongNumberOrOtpIsRefused()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnProfileBottom");
         game.Click("_profile/btnUpdatePhone");
         game.Click("_secure/btnGetOTP");
         Assert.True(game.Shows("Quý khách chưa nhập Số điện thoại"));
@@ -141,7 +107,7 @@ public class AccountBoxTests
         game.Click("_secure/btnGetOTP");
         game.Click("btnOk");
         Assert.True(game.Shows("Số điện thoại không hợp lệ."));
-        Assert.Equal(50000, Player(game).Cash);
+        Assert.Equal(50000, game.Player.Cash);
         game.Click("btnOk");
 
         game.Type("inputPhoneNumber", "0912345678");
@@ -155,20 +121,20 @@ public class AccountBoxTests
         game.Type("inputOTP", game.Otp);
         game.Click("_secure/btnSubmit");
         Assert.True(game.Shows("Mã xác thực không đúng hoặc đã hết hạn."));
-        Assert.Equal(string.Empty, Player(game).Phone);
+        Assert.Equal(string.Empty, game.Player.Phone);
     }
 
     [Fact]
     public void ADepositOrAnOtpWithoutAPhoneSendsThePlayerToTheSecureTab()
     {
-        GameRun game = Open("btnSafebox");
+        GameRun game = GameRun.Open("btnSafebox");
         game.Type("inputDepositCash", "1000");
         game.Click("btnDepositSubmit");
         Assert.True(game.Shows("Quý khách cần cập nhật số điện thoại để dùng két sắt. Cập nhật ngay?"));
         game.Click("btnOk");
         Assert.True(game.Shows("_secure/inputPhoneNumber"));
         Assert.False(game.Shows("_safebox/"));
-        Assert.Equal(0, Player(game).CashSafe);
+        Assert.Equal(0, game.Player.CashSafe);
 
         game.Click("BtnTabSafebox");
         game.Click("BtnTabWithdraw");
@@ -177,15 +143,15 @@ public class AccountBoxTests
         Assert.True(game.Shows("Quý khách chưa cập nhật số điện thoại để nhận OTP. Cập nhật ngay?"));
         game.Click("btnOk");
         Assert.True(game.Shows("_secure/btnGetOTP"));
-        Assert.Equal(50000, Player(game).Cash);
+        Assert.Equal(50000, game.Player.Cash);
     }
 
     [Fact]
     public void TheVipTabShowsLevelPointsAndTiers()
     {
-        GameRun game = Open();
-        Player(game).VipPoint = 600;
-        Player(game).Vip = 2;
+        GameRun game = GameRun.Open("btnProfileBottom");
+        game.Player.VipPoint = 600;
+        game.Player.Vip = 2;
         game.Click("BtnTabProfile");
         game.Click("BtnTabVIP");
 
@@ -200,7 +166,7 @@ public class AccountBoxTests
     [Fact]
     public void DepositAndWithdrawWithAnOtpUpdateTheBoxAndTheLobby()
     {
-        GameRun game = Open("btnSafebox", phone: "0912345678");
+        GameRun game = GameRun.Open("btnSafebox", phone: "0912345678");
         game.Click("btnDepositSubmit");
         Assert.True(game.Shows("Quý khách chưa nhập KON"));
         game.Click("btnOk");
@@ -232,8 +198,8 @@ public class AccountBoxTests
         game.Click("btnWithdrawSubmit");
 
         Assert.True(game.Shows("Đã rút 20.000 KON khỏi két."));
-        Assert.Equal(20000, Player(game).Cash);
-        Assert.Equal(29500, Player(game).CashSafe);
+        Assert.Equal(20000, game.Player.Cash);
+        Assert.Equal(29500, game.Player.CashSafe);
         Assert.True(game.Shows("_safebox/inputSafeCash: [input] \"29.500\""));
         Assert.True(game.Shows("HomeScript/txtCash: \"20.000\""));
     }
@@ -241,8 +207,8 @@ public class AccountBoxTests
     [Fact]
     public void AWithdrawNeedsTheSafeboxCashAndAFreshOtp()
     {
-        GameRun game = Open("btnSafebox", cash: 300, phone: "0912345678");
-        Player(game).CashSafe = 10000;
+        GameRun game = GameRun.Open("btnSafebox", cash: 300, phone: "0912345678");
+        game.Player.CashSafe = 10000;
         game.Click("BtnTabWithdraw");
         game.Type("inputWithdrawCash", "20000");
         game.Type("inputWithdrawOTP", "123456");
@@ -258,7 +224,7 @@ public class AccountBoxTests
 
         game.Click("btnWithdrawGetOTP");
         game.Click("btnOk");
-        Assert.Equal(9500, Player(game).CashSafe);
+        Assert.Equal(9500, game.Player.CashSafe);
         game.Click("btnOk");
         string otp = game.Otp;
         game.Type("inputWithdrawOTP", otp);
@@ -267,10 +233,10 @@ public class AccountBoxTests
         game.Type("inputWithdrawOTP", otp);
         game.Click("btnWithdrawSubmit");
         Assert.True(game.Shows("Mã xác thực không đúng hoặc đã hết hạn."));
-        Assert.Equal(5300, Player(game).Cash);
+        Assert.Equal(5300, game.Player.Cash);
 
-        Player(game).Cash = 0;
-        Player(game).CashSafe = 0;
+        game.Player.Cash = 0;
+        game.Player.CashSafe = 0;
         game.Click("btnOk");
         game.Click("btnWithdrawGetOTP");
         game.Click("btnOk");
@@ -280,15 +246,17 @@ public class AccountBoxTests
     [Fact]
     public void TheHistoryTabShowsExchangesTopUpsAndTransfers()
     {
-        GameRun game = Open(null, cash: 1000000, phone: "0912345678");
-        Account player = Player(game);
+        GameRun game = GameRun.Open(null, cash: 1000000, phone: "0912345678");
+        Account player = game.Player;
         Account friend = game.Server.CreateAccount("friend01", "secret1");
         friend.Nickname = "BanCuaToi";
         Server.ScratchCard card = game.Server.IssueCard("VTT", 50000);
-        Elsewhere(game, player, new PAY2_Request { Telco = "VTT", CardNumber = card.Number, Seri = card.Serial });
-        Elsewhere(game, player, new COU1_Request { ItemId = "", Telco = "VMS", Cash = 10000 });
-        Elsewhere(game, player, new ACC6_Request { PhoneNumber = "" });
-        Elsewhere(game, player, new ACC5_Request { UserId = friend.UserId, Cash = 7000, Note = "", OTP = int.Parse(game.Otp) });
+        // What the account does from another device, on a connection of its own.
+        ServerPeer elsewhere = new Connection(game.Server) { Account = player };
+        GameRun.Send(elsewhere, new PAY2_Request { Telco = "VTT", CardNumber = card.Number, Seri = card.Serial });
+        GameRun.Send(elsewhere, new COU1_Request { ItemId = "", Telco = "VMS", Cash = 10000 });
+        GameRun.Send(elsewhere, new ACC6_Request { PhoneNumber = "" });
+        GameRun.Send(elsewhere, new ACC5_Request { UserId = friend.UserId, Cash = 7000, Note = "", OTP = int.Parse(game.Otp) });
 
         game.Click("btnProfileBottom");
         game.Click("BtnTabHistory");
@@ -306,7 +274,7 @@ public class AccountBoxTests
     [Fact]
     public void AnEmptyHistorySaysSo()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnProfileBottom");
         game.Click("BtnTabHistory");
         Assert.True(game.Shows("_history/goNoData/txtNoData: \"Không có dữ liệu\""));
     }

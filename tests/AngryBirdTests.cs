@@ -285,7 +285,7 @@ public class AngryBirdTests
         game.Click("btnGameSLOT3");
         game.Run(1f);
 
-        GameRun.OtherDeviceLogIn("player01", "secret1");
+        game.OtherDevice("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         game.Click("btnOk");

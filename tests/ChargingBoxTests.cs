@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using AppConfig;
-using ExitGames.Client.Photon;
-using GameProtocol;
 using GameProtocol.ACC;
 using GameServer;
 using UnityEngine;
@@ -14,41 +12,10 @@ public class ChargingBoxTests
 {
     private const string Package = "startupPools[3].prefab(Clone)";
 
-    /// <summary>
-    /// A player logged in from the login form, in the lobby, with the charging box opened by the
-    /// lobby button (none: the lobby only).
-    /// </summary>
-    private static GameRun Open(string lobbyButton = "btnIAP", long cash = 50000, string phone = "")
-    {
-        GameRun game = new GameRun();
-        game.LogIn(account =>
-        {
-            account.Nickname = "NguoiChoi1";
-            account.Cash = cash;
-            account.Phone = phone;
-        });
-        if (lobbyButton != null)
-        {
-            game.Click(lobbyButton);
-        }
-        return game;
-    }
-
-    private static Account Player(GameRun game)
-    {
-        return game.Server.Accounts[0];
-    }
-
-    private static void Pick(GameRun game, string name, int entry)
-    {
-        Assert.Null(EngineScreen.Pick(name, entry));
-        game.Run(0.1f);
-    }
-
     [Fact]
     public void TheTopUpButtonAndAGameLackingCashOpenTheBox()
     {
-        GameRun game = Open(cash: 0);
+        GameRun game = GameRun.Open("btnIAP", cash: 0);
         Assert.True(game.Shows("iapGoogleHolder/" + Package + "/txtKon: \"52.000 KON\""));
         Assert.False(game.Shows("goTabTransfer/"));
         game.Click("ChargingBoxPopup/container/BtnClose");
@@ -64,7 +31,7 @@ public class ChargingBoxTests
     [Fact]
     public void TopUpWithAScratchCard()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnIAP");
         Server.ScratchCard card = game.Server.IssueCard("VTT", 100000);
         game.Click("BtnPaymentTelcom");
         Assert.True(game.Shows("dropdownTelcom: [dropdown] \"Viettel\" (3 options)"));
@@ -76,7 +43,7 @@ public class ChargingBoxTests
         game.Click("btnSubmitTelcom");
 
         Assert.True(game.Shows("Nạp thẻ 100.000 thành công, bạn nhận được 120.000 KON."));
-        Assert.Equal(170000, Player(game).Cash);
+        Assert.Equal(170000, game.Player.Cash);
         Assert.Equal(100, ClientConfig.UserInfo.VIP_POINT);
         Assert.True(game.Shows("HomeScript/txtCash: \"170.000\""));
         Assert.True(game.Shows("HomeScript/txtVip: \"VIP 1\""));
@@ -85,7 +52,7 @@ public class ChargingBoxTests
     [Fact]
     public void ACardNeedsItsNumberSerialAndTelcoAndIsCreditedOnce()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnIAP");
         Server.ScratchCard card = game.Server.IssueCard("VMS", 20000);
         game.Click("BtnPaymentTelcom");
         game.Click("btnSubmitTelcom");
@@ -100,43 +67,43 @@ public class ChargingBoxTests
         Assert.True(game.Shows("Thẻ không hợp lệ: sai nhà mạng, mã thẻ hoặc số seri."));
         game.Click("btnOk");
 
-        Pick(game, "dropdownTelcom", 1);
+        game.Pick("dropdownTelcom", 1);
         game.Click("btnSubmitTelcom");
         game.Click("btnOk");
         game.Type("inputCardNum", card.Number);
         game.Type("inputCardSerial", card.Serial);
         game.Click("btnSubmitTelcom");
         Assert.True(game.Shows("Thẻ đã được sử dụng."));
-        Assert.Equal(74000, Player(game).Cash);
+        Assert.Equal(74000, game.Player.Cash);
     }
 
     [Fact]
     public void TopUpBySmsOpensTheSmsAddress()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnIAP");
         game.Click("BtnSMS");
         Assert.True(game.Shows("smsPackageHolder/" + Package + "/txtVnd: \"100.000\""));
         game.Click("smsPackageHolder/" + Package + "/btnCharging#3");
         Assert.True(game.Shows("listTelco[1]/Name: \"Mobifone\""));
         game.Click("listTelco[1]");
         game.Click("_popupSelectTelco/container/btnSubmit");
-        Assert.Contains("OpenURL: sms:8898?body=KON SMS100 " + Player(game).UserId, game.Log);
+        Assert.Contains("OpenURL: sms:8898?body=KON SMS100 " + game.Player.UserId, game.Log);
     }
 
     [Fact]
     public void AStorePurchaseIsCreditedOnlyWhenPaidAndOnce()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnIAP");
         game.Click("iapGoogleHolder/" + Package + "/btnCharging#2");
         Assert.True(game.Shows("Giao dịch chưa được thanh toán."));
-        Assert.Equal(50000, Player(game).Cash);
+        Assert.Equal(50000, game.Player.Cash);
         game.Click("btnOk");
 
         Store.PayNextPurchase();
         game.Click("iapGoogleHolder/" + Package + "/btnCharging#2");
         game.Run(7f);
         Assert.True(game.Shows("Mua gói thành công, bạn nhận được 52.000 KON."));
-        Assert.Equal(102000, Player(game).Cash);
+        Assert.Equal(102000, game.Player.Cash);
         Assert.True(game.Shows("HomeScript/txtCash: \"102.000\""));
         game.Click("btnOk");
 
@@ -144,14 +111,14 @@ public class ChargingBoxTests
         Assert.False(game.Shows("iapGoogleHolder/"));
         Store.PayNextPurchase();
         game.Click("iapAppleHolder/" + Package + "/btnCharging#5");
-        Assert.Equal(702000, Player(game).Cash);
-        Assert.Equal(new[] { "App Store", "Google Play" }, game.Server.RecordOf(Player(game)).Chargings.Select(c => c.Telco));
+        Assert.Equal(702000, game.Player.Cash);
+        Assert.Equal(new[] { "App Store", "Google Play" }, game.Server.RecordOf(game.Player).Chargings.Select(c => c.Telco));
     }
 
     [Fact]
     public void AGiftCodeNeedsTheCaptchaAndCountsOncePerAccount()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnIAP");
         game.Click("BtnGiftCode");
         Assert.False(game.Shows("goIAPGoogle/"));
         game.Click("btnSubmitGiftcode");
@@ -176,24 +143,24 @@ public class ChargingBoxTests
             Assert.True(game.Shows(attempt[2]), attempt[2]);
             game.Click("btnOk");
         }
-        Assert.Equal(60000, Player(game).Cash);
+        Assert.Equal(60000, game.Player.Cash);
         Assert.True(game.Shows("HomeScript/txtCash: \"60.000\""));
     }
 
     [Fact]
     public void CashOutToAPhoneCardAndExchangeForAnItem()
     {
-        GameRun game = Open("btnExchange", cash: 600000);
+        GameRun game = GameRun.Open("btnExchange", cash: 600000);
         const string card = "exchangeTelcomHolder/startupPools[4].prefab(Clone)/";
         Assert.True(game.Shows("listKidOfCashout[3]: \". Thẻ 100K cần 125K Kon.\""));
         Assert.False(game.Shows("goTabPayment/"));
-        Pick(game, card + "dropdownMoney#3", 1);
+        game.Pick(card + "dropdownMoney#3", 1);
         game.Click(card + "btnExchange#3");
         Assert.True(game.Shows("Bạn muốn đổi 25K KON lấy Thẻ VNP 20K?"));
         game.Click("btnOk");
         Server.ScratchCard paid = game.Server.ScratchCards.Last();
         Assert.True(game.Shows("Đổi thưởng thành công: thẻ Vinaphone 20.000, mã thẻ " + paid.Number + ", seri " + paid.Serial + "."));
-        Assert.Equal(575000, Player(game).Cash);
+        Assert.Equal(575000, game.Player.Cash);
         Assert.True(game.Shows("HomeScript/txtCash: \"575.000\""));
         game.Click("btnOk");
 
@@ -203,31 +170,31 @@ public class ChargingBoxTests
         Assert.True(game.Shows("Bạn muốn đổi 500.000 KON lấy Tai nghe Bluetooth?"));
         game.Click("btnOk");
         Assert.True(game.Shows("Đổi thưởng thành công: Tai nghe Bluetooth. Chúng tôi sẽ liên hệ để trao thưởng."));
-        Assert.Equal(75000, Player(game).Cash);
-        Assert.Equal(2, game.Server.RecordOf(Player(game)).Cashouts.Count);
+        Assert.Equal(75000, game.Player.Cash);
+        Assert.Equal(2, game.Server.RecordOf(game.Player).Cashouts.Count);
     }
 
     [Fact]
     public void AnExchangeBeyondTheCashIsRefusedAndACancelledOneSendsNothing()
     {
-        GameRun game = Open("btnExchange", cash: 100000);
+        GameRun game = GameRun.Open("btnExchange", cash: 100000);
         game.Click("exchangeTelcomHolder/startupPools[4].prefab(Clone)/btnExchange#1");
         game.Click("btnCancel");
-        Pick(game, "exchangeTelcomHolder/startupPools[4].prefab(Clone)/dropdownMoney#1", 3);
+        game.Pick("exchangeTelcomHolder/startupPools[4].prefab(Clone)/dropdownMoney#1", 3);
         game.Click("exchangeTelcomHolder/startupPools[4].prefab(Clone)/btnExchange#1");
         Assert.True(game.Shows("Số dư không đủ."));
         game.Click("btnOk");
         game.Click("BtnExchangeItem");
         game.Click("exchangeItemHolder/startupPools[5].prefab(Clone)/btnExchange#3");
         Assert.True(game.Shows("Số dư không đủ."));
-        Assert.Equal(100000, Player(game).Cash);
-        Assert.Empty(game.Server.RecordOf(Player(game)).Cashouts);
+        Assert.Equal(100000, game.Player.Cash);
+        Assert.Empty(game.Server.RecordOf(game.Player).Cashouts);
     }
 
     [Fact]
     public void TransferToAnAgencyWithAnOtp()
     {
-        GameRun game = Open("btnAgency", phone: "0912345678");
+        GameRun game = GameRun.Open("btnAgency", phone: "0912345678");
         Assert.True(game.Shows("goTabAgency/holder/startupPools[7].prefab(Clone)/txtName: \"Đại lý Kim Ngân\""));
         game.Click("goTabAgency/holder/startupPools[7].prefab(Clone)/btnFanpage#3");
         Assert.Contains("OpenURL: http://localhost/fanpage/daily3", game.Log);
@@ -243,7 +210,7 @@ public class ChargingBoxTests
         Assert.True(game.Shows("goTabAgencyTransfer/inputReceiver: [input] \"Đại lý Kim Ngân\""));
         Assert.True(game.Shows("iconVerify/label: \"Đại lý C2\""));
         game.Click("goTabAgencyTransfer/btnGetOTP");
-        Assert.Equal(49500, Player(game).Cash);
+        Assert.Equal(49500, game.Player.Cash);
         game.Click("btnOk");
         game.Type("goTabAgencyTransfer/inputOTP", game.Otp);
         game.Click("goTabAgencyTransfer/btnSubmit");
@@ -256,7 +223,7 @@ public class ChargingBoxTests
     [Fact]
     public void SendCoinsToAnotherPlayer()
     {
-        GameRun game = Open("btnGiftbox", phone: "0912345678");
+        GameRun game = GameRun.Open("btnGiftbox", phone: "0912345678");
         Account friend = game.Server.CreateAccount("friend01", "secret1");
         Assert.False(game.Shows("goTabPayment/"));
         string[][] steps =
@@ -286,7 +253,7 @@ public class ChargingBoxTests
         game.Click("goTabTransfer/btnSubmit");
 
         Assert.True(game.Shows("Đã chuyển 5.000 KON cho friend01."));
-        Assert.Equal(44500, Player(game).Cash);
+        Assert.Equal(44500, game.Player.Cash);
         Assert.Equal(game.Server.Settings.StartCash + 5000, friend.Cash);
         Assert.True(game.Shows("HomeScript/txtCash: \"44.500\""));
     }
@@ -294,7 +261,7 @@ public class ChargingBoxTests
     [Fact]
     public void ATransferNeedsAReceiverTheCashAPhoneAndAFreshOtp()
     {
-        GameRun game = Open("btnGiftbox", cash: 10000);
+        GameRun game = GameRun.Open("btnGiftbox", cash: 10000);
         game.Click("goTabTransfer/btnGetOTP");
         game.Click("btnOk");
         Assert.True(game.Shows("Quý khách chưa cập nhật số điện thoại để nhận OTP. Cập nhật ngay?"));
@@ -302,7 +269,7 @@ public class ChargingBoxTests
         Assert.True(game.Shows("AccountBoxPopup/container/goTabSecure/_secure/inputPhoneNumber"));
         game.Click("AccountBoxPopup/container/BtnClose");
 
-        Player(game).Phone = "0912345678";
+        game.Player.Phone = "0912345678";
         Account friend = game.Server.CreateAccount("friend01", "secret1");
         game.Click("goTabTransfer/btnGetOTP");
         game.Click("btnOk");
@@ -311,7 +278,7 @@ public class ChargingBoxTests
         string[][] tries =
         {
             new[] { "999999", "1000", "Không tìm thấy người nhận 999999." },
-            new[] { Player(game).UserId.ToString(), "1000", "Không thể chuyển cho chính mình." },
+            new[] { game.Player.UserId.ToString(), "1000", "Không thể chuyển cho chính mình." },
             new[] { friend.UserId.ToString(), "20000", "Số dư không đủ." },
             new[] { friend.UserId.ToString(), "1000", "Đã chuyển 1.000 KON cho friend01." },
             new[] { friend.UserId.ToString(), "1000", "Mã xác thực không đúng hoặc đã hết hạn." },
@@ -325,19 +292,19 @@ public class ChargingBoxTests
             Assert.True(game.Shows(attempt[2]), attempt[2]);
             game.Click("btnOk");
         }
-        Assert.Equal(8500, Player(game).Cash);
+        Assert.Equal(8500, game.Player.Cash);
     }
 
     [Fact]
     public void TheReceiverSeesTheCashArrive()
     {
-        GameRun game = Open(null);
+        GameRun game = GameRun.Open(null);
         Account friend = game.Server.CreateAccount("friend01", "secret1");
         friend.Phone = "0987654321";
         Connection friendsClient = new Connection(game.Server) { Account = friend };
-        friendsClient.OnOperationRequest(new OperationRequest { Parameters = new ACC6_Request { PhoneNumber = "" }.ToParameters() });
-        ACC5_Request gift = new ACC5_Request { UserId = Player(game).UserId, Cash = 5000, Note = "quà", OTP = int.Parse(game.Otp) };
-        friendsClient.OnOperationRequest(new OperationRequest { Parameters = gift.ToParameters() });
+        GameRun.Send(friendsClient, new ACC6_Request { PhoneNumber = "" });
+        ACC5_Request gift = new ACC5_Request { UserId = game.Player.UserId, Cash = 5000, Note = "quà", OTP = int.Parse(game.Otp) };
+        GameRun.Send(friendsClient, gift);
         game.Run(1f);
 
         Assert.Equal(55000, ClientConfig.UserInfo.CASH);
@@ -348,13 +315,13 @@ public class ChargingBoxTests
     [Fact]
     public void WatchARewardedVideoForFreeCoins()
     {
-        GameRun game = Open();
+        GameRun game = GameRun.Open("btnIAP");
         game.Click("btnFreeCoin");
         Assert.Contains("Unity Ads: playing video 'rewardedVideo'", game.Log);
-        Assert.Equal(50000, Player(game).Cash);
+        Assert.Equal(50000, game.Player.Cash);
         game.Run(15f);
         Assert.True(game.Shows("Bạn nhận được 1.000 KON miễn phí."));
-        Assert.Equal(51000, Player(game).Cash);
+        Assert.Equal(51000, game.Player.Cash);
         Assert.True(game.Shows("HomeScript/txtCash: \"51.000\""));
     }
 }

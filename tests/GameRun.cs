@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using AppConfig;
 using ExitGames.Client.Photon;
+using GameProtocol;
 using GameProtocol.ATH;
 using GameServer;
 using UnityEngine;
@@ -78,6 +79,20 @@ public class GameRun
         Engine.Run(0.1f);
     }
 
+    public void Pick(string name, int entry)
+    {
+        Assert.Null(EngineScreen.Pick(name, entry));
+        Engine.Run(0.1f);
+    }
+
+    /// <summary>
+    /// The account the player logs in with.
+    /// </summary>
+    public Account Player
+    {
+        get { return Server.Accounts.First(account => account.Username == "player01"); }
+    }
+
     /// <summary>
     /// A player with a nickname ("player01", "secret1") logs in through the login form and
     /// reaches the lobby; setUp gives the account what it holds before the login.
@@ -99,22 +114,37 @@ public class GameRun
     }
 
     /// <summary>
-    /// Another device of a player: a bare Photon peer that logs in.
+    /// A player logged in from the login form, in the lobby, with a popup opened by the lobby
+    /// button (none: the lobby only).
     /// </summary>
-    public static void OtherDeviceLogIn(string username, string password)
+    public static GameRun Open(string lobbyButton, long cash = 50000, string phone = "")
     {
-        PhotonPeer peer = new PhotonPeer(new OtherDevice(), ConnectionProtocol.Udp);
-        peer.Connect(ServerConfig.GAMESERVER_HOST, ServerConfig.APPLICATION_NAME);
-        peer.Service();
-        peer.OpCustom(1, new ATH0_Request { Username = username, Password = password }.ToParameters(), true);
-        peer.Service();
+        GameRun game = new GameRun();
+        game.LogIn(account =>
+        {
+            account.Nickname = "NguoiChoi1";
+            account.Cash = cash;
+            account.Phone = phone;
+        });
+        if (lobbyButton != null)
+        {
+            game.Click(lobbyButton);
+        }
+        return game;
     }
 
-    private class OtherDevice : IPhotonPeerListener
+    /// <summary>
+    /// Another device on the same server: a connection of its own that logs in; what the server
+    /// sends it is lost.
+    /// </summary>
+    public ServerPeer OtherDevice(string username, string password)
     {
-        public void DebugReturn(DebugLevel level, string message) { }
-        public void OnOperationResponse(OperationResponse operationResponse) { }
-        public void OnStatusChanged(StatusCode statusCode) { }
-        public void OnEvent(EventData eventData) { }
+        return Send(Server.Accept(), new ATH0_Request { Username = username, Password = password });
+    }
+
+    public static ServerPeer Send(ServerPeer peer, BaseRequest request)
+    {
+        peer.OnOperationRequest(new OperationRequest { OperationCode = 1, Parameters = request.ToParameters() });
+        return peer;
     }
 }

@@ -154,7 +154,7 @@ public class LobbyPopupTests
         game.Click("btnChatAdmin");
         game.Click("btnLuckyWheel");
 
-        GameRun.OtherDeviceLogIn("player01", "secret1");
+        game.OtherDevice("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         Assert.False(game.Shows("ChatAdminPopup"));

@@ -3,7 +3,6 @@ using System.Linq;
 using AppConfig;
 using BrareVo.Home;
 using GameProtocol.ACC;
-using GameProtocol.ATH;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -92,7 +91,7 @@ public class LobbyTests
         Assert.True(game.Shows("Bạn nhận được 20.000 từ daily1."));
         game.Click("btnOk");
 
-        GameRun.OtherDeviceLogIn("player01", "secret1");
+        game.OtherDevice("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         Assert.False(ClientConfig.UserInfo.IS_LOGGED_IN);

@@ -342,7 +342,7 @@ public class PokemonTests
         Assert.True(game.Shows("Bạn nhận được 20.000 từ daily1."));
         Assert.True(game.Shows("textSoDu: \"70,000\""));
 
-        GameRun.OtherDeviceLogIn("player01", "secret1");
+        game.OtherDevice("player01", "secret1");
         game.Run(1f);
         Assert.True(game.Shows("Tài khoản của bạn vừa đăng nhập trên thiết bị khác."));
         game.Click("btnOk");

@@ -4,8 +4,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using AppConfig;
 using ExitGames.Client.Photon;
-using GameProtocol;
-using GameProtocol.ATH;
 using GameProtocol.BSF;
 using GameServer;
 using UnityEngine;
@@ -81,17 +79,10 @@ public class TaiXiuTests
     /// <summary>
     /// Another player on a connection of their own, logged in; what the server sends it is lost.
     /// </summary>
-    private static Connection OtherPlayer(GameRun game, string username)
+    private static ServerPeer OtherPlayer(GameRun game, string username)
     {
         game.Server.CreateAccount(username, "secret2");
-        Connection connection = (Connection)game.Server.Accept();
-        Send(connection, new ATH0_Request { Username = username, Password = "secret2" });
-        return connection;
-    }
-
-    private static void Send(Connection connection, BaseRequest request)
-    {
-        connection.OnOperationRequest(new OperationRequest { OperationCode = 1, Parameters = request.ToParameters() });
+        return game.OtherDevice(username, "secret2");
     }
 
     private static DoorBettingView Door(int index)
@@ -293,13 +284,13 @@ public class TaiXiuTests
     public void OthersAtTheTableTakeSeatsBetAndChat()
     {
         GameRun game = AtTable(out Account account);
-        Connection other = OtherPlayer(game, "player02");
-        Send(other, new BSF0_Request());
+        ServerPeer other = OtherPlayer(game, "player02");
+        GameRun.Send(other, new BSF0_Request());
         game.Run(0.2f);
         Assert.True(game.Shows(Seat1 + "txtUserName: \"player02\""));
         Assert.True(game.Shows(Seat1 + "txtMoney: \"50.000\""));
 
-        Send(other, new BSF1_Request { Slot = 22, CashBet = 10000 });
+        GameRun.Send(other, new BSF1_Request { Slot = 22, CashBet = 10000 });
         game.Run(0.2f);
         Assert.True(game.Shows(Seat1 + "txtMoney: \"40.000\""));
         Assert.True(game.Shows(Doors + "[22]/txtTotal: \"10K\""));
@@ -311,7 +302,7 @@ public class TaiXiuTests
         Assert.Equal(new[] { "player02", "player01" }, Door(22).listChipInDoor.Select(chip => chip.OWNER));
 
         // A message shows in its sender's bubble for 3 s.
-        Send(other, new BSF9_Request { Message = "chào cả bàn" });
+        GameRun.Send(other, new BSF9_Request { Message = "chào cả bàn" });
         game.Type("inputChat", "chào bạn");
         game.Click("btnChat");
         Assert.True(game.Shows("Players[1]/Chat/Text: \"chào cả bàn\""));
@@ -319,7 +310,7 @@ public class TaiXiuTests
         game.Run(2.5f);
         Assert.False(game.Shows("Players[1]/Chat/Text"));
 
-        Send(other, new BSF6_Request());
+        GameRun.Send(other, new BSF6_Request());
         game.Run(0.2f);
         Assert.False(game.Shows(Seat1 + "txtUserName"));
     }

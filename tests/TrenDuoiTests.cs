@@ -3,8 +3,6 @@ using System.Linq;
 using AppConfig;
 using BrareVo.TrenDuoi;
 using ExitGames.Client.Photon;
-using GameProtocol;
-using GameProtocol.ATH;
 using GameProtocol.MBS;
 using GameProtocol.MSG;
 using GameServer;
@@ -32,25 +30,6 @@ public class TrenDuoiTests
         GameRun game = InLobby(cash);
         game.Click("btnTrenDuoi");
         return game;
-    }
-
-    private static Account Player(GameRun game)
-    {
-        return game.Server.Accounts.First(a => a.Username == "player01");
-    }
-
-    /// <summary>
-    /// Another device talking to the same server: it logs in as username and sends requests.
-    /// </summary>
-    private static ServerPeer OtherDevice(GameRun game, string username)
-    {
-        return Send(game.Server.Accept(), new ATH0_Request { Username = username, Password = Password });
-    }
-
-    private static ServerPeer Send(ServerPeer peer, BaseRequest request)
-    {
-        peer.OnOperationRequest(new OperationRequest { Parameters = request.ToParameters() });
-        return peer;
     }
 
     /// <summary>
@@ -96,10 +75,10 @@ public class TrenDuoiTests
     {
         GameRun game = InLobby();
         Account other = game.Server.CreateAccount("player02", Password);
-        ServerPeer peer = Send(OtherDevice(game, "player02"), new MBS2_Request { Slot = 1, CashBet = 1000 });
+        ServerPeer peer = GameRun.Send(game.OtherDevice("player02", Password), new MBS2_Request { Slot = 1, CashBet = 1000 });
         RunUntil(() => Time.time > 56f);
         bool upWon = other.Cash > game.Server.Settings.StartCash;
-        Send(peer, new MBS2_Request { Slot = 0, CashBet = 5000 });
+        GameRun.Send(peer, new MBS2_Request { Slot = 0, CashBet = 5000 });
 
         game.Click("btnTrenDuoi");
 
@@ -126,7 +105,7 @@ public class TrenDuoiTests
         Assert.Equal("6,000", Text("textUserCoinBetedUp"));
         Assert.Equal("6,000", Text("textTotalCoinUp"));
         Assert.Equal("0", Text("textUserCoinUp"));
-        Assert.Equal(44000, Player(game).Cash);
+        Assert.Equal(44000, game.Player.Cash);
         Assert.Equal("44.000", Text("HomeScript/txtCash"));
         game.Run(3f);
         Assert.Equal("1", Text("textUserNumberUp"));
@@ -136,7 +115,7 @@ public class TrenDuoiTests
         Assert.Equal("44,000", Text("textUserCoinDown"));
         game.Click("btnAgree");
         Assert.Equal("44,000", Text("textUserCoinBetedDown"));
-        Assert.Equal(0, Player(game).Cash);
+        Assert.Equal(0, game.Player.Cash);
         Assert.Equal(0, ClientConfig.UserInfo.CASH);
     }
 
@@ -166,7 +145,7 @@ public class TrenDuoiTests
         Assert.True(game.Shows("Số dư không đủ, vui lòng nạp thêm."));
         game.Click("btnOk");
         Assert.True(game.Shows("ChargingBoxPopup/container/BtnClose: [button]"));
-        Assert.Equal(1000, Player(game).Cash);
+        Assert.Equal(1000, game.Player.Cash);
     }
 
     [Fact]
@@ -181,7 +160,7 @@ public class TrenDuoiTests
 
         Assert.Equal("Đã hết thời gian đặt cược, vui lòng chờ phiên sau.", Text("toast/textMsg"));
         Assert.Equal("0", Text("textUserCoinUp"));
-        Assert.Equal(50000, Player(game).Cash);
+        Assert.Equal(50000, game.Player.Cash);
     }
 
     [Fact]
@@ -189,7 +168,7 @@ public class TrenDuoiTests
     {
         GameRun game = AtTrenDuoi();
         BetBothSides(game);
-        Assert.Equal(48500, Player(game).Cash);
+        Assert.Equal(48500, game.Player.Cash);
 
         RunUntil(() => Text("imgNumber/textNumber") != null);
 
@@ -200,7 +179,7 @@ public class TrenDuoiTests
         Assert.Equal(up, Place("imgUp").GetComponent<Animator>().enabled);
         Assert.Equal(!up, Place("imgDown").GetComponent<Animator>().enabled);
         Assert.Equal(up ? "+2,000" : "+1,000", Text("textWinCashEffect"));
-        Assert.Equal(48500 + (up ? 2000 : 1000), Player(game).Cash);
+        Assert.Equal(48500 + (up ? 2000 : 1000), game.Player.Cash);
         Assert.Equal(up ? "50.500" : "49.500", Text("HomeScript/txtCash"));
         Assert.Equal(up ? "Tài" : "Xỉu", Text("tfLayoutHistories/" + (up ? "upRed" : "downRed") + "(Clone)/Text"));
 
@@ -269,7 +248,7 @@ public class TrenDuoiTests
     {
         GameRun game = AtTrenDuoi();
         game.Server.CreateAccount("player02", Password).Nickname = "Người chơi 2";
-        ServerPeer peer = OtherDevice(game, "player02");
+        ServerPeer peer = game.OtherDevice("player02", Password);
         game.Click("btnChat");
 
         game.Type("ifMsg", "   ");
@@ -277,7 +256,7 @@ public class TrenDuoiTests
 
         game.Type("ifMsg", " Xin chào ");
         Assert.True(game.Shows("tfLayoutListChat/i:0: \"[Người chơi 1]: Xin chào\""));
-        Send(peer, new MSG0_Request { Type = 0, Message = "Chào bạn" });
+        GameRun.Send(peer, new MSG0_Request { Type = 0, Message = "Chào bạn" });
         game.Run(3f);
 
         Assert.True(game.Shows("\"[Người chơi 1]: Xin chào\""));
@@ -290,8 +269,8 @@ public class TrenDuoiTests
         GameRun game = AtTrenDuoi();
         game.Click("btnChat");
         // The password changed elsewhere, so the login after a lost connection fails.
-        Player(game).Password = "changed1";
-        Player(game).Session = string.Empty;
+        game.Player.Password = "changed1";
+        game.Player.Session = string.Empty;
 
         game.Server.Drop();
         game.Run(10f);
@@ -305,7 +284,7 @@ public class TrenDuoiTests
     {
         GameRun game = AtTrenDuoi();
 
-        OtherDevice(game, "player01");
+        game.OtherDevice("player01", Password);
         game.Run(1f);
 
         Assert.Equal("Tài khoản của bạn vừa đăng nhập trên thiết bị khác.", Text("dialog/txtMessage"));
