@@ -29,7 +29,10 @@ namespace BrareVo.CaoThap
         IEnumerator OnResponse_HOL3(string coderun, Dictionary<byte, object> data)
         {
             HOL3_Response response = new HOL3_Response(data);
-            View.OnUpdateView("Response_HOL3", (object)response.Histories);
+            if (response.ErrorCode == 0)
+            {
+                View.OnUpdateView("Response_HOL3", response.Histories);
+            }
             yield return null;
         }
     }

@@ -20,12 +20,7 @@ namespace BrareVo.CaoThap
             textSession.text = "#" + history.GameSession;
             textTime.text = history.CreateTime;
             textBet.text = Utils.formatNumber(history.Blind);
-            string[] cards = new string[history.Cards.Length];
-            for (int i = 0; i < cards.Length; i++)
-            {
-                cards[i] = CaoThapScript.Instance.CardToString(history.Cards[i]);
-            }
-            textCards.text = string.Join(" ", cards);
+            textCards.text = string.Join(" ", System.Array.ConvertAll(history.Cards, card => CaoThapScript.Instance.CardToString(card)));
             textWin.text = Utils.formatNumber(history.WinCash);
         }
     }

@@ -41,7 +41,7 @@ namespace BrareVo.CaoThap
             {
                 Destroy(row.gameObject);
             }
-            foreach (PokerHistory history in (PokerHistory[])param[0])
+            foreach (PokerHistory history in (PokerHistory[])param)
             {
                 CaoThapItemHistoryScript item = Instantiate(itemTemplate, listContent);
                 item.gameObject.SetActive(true);

@@ -52,12 +52,7 @@ namespace BrareVo.Pokemon
                 imgResults[i].sprite = sprResults[history.MainSlots[i / 3][i % 3] - 1];
             }
 
-            string winLines = "";
-            foreach (Slot5WinLine winLine in history.WinLines)
-            {
-                winLines += (winLines.Length > 0 ? "\n" : "") + $"Dòng {winLine.Index}: {Utils.formatNumber(winLine.WinCash)}";
-            }
-            textWinLines.text = winLines;
+            textWinLines.text = string.Join("\n", System.Array.ConvertAll(history.WinLines, winLine => $"Dòng {winLine.Index}: {Utils.formatNumber(winLine.WinCash)}"));
 
             transform.DOScale(Vector3.one, TIME_SHOW_UP).SetEase(Ease.OutBack);
         }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using AppConfig;
 using AssetBundles;
 using Base.Utils;
@@ -339,7 +338,7 @@ namespace BrareVo.Home.View
 
         private void DisplayPopupEVN1(params object[] param)
         {
-            EventViewScript.Instance.ShowPopups(System.Array.ConvertAll(param, popup => (Popup)popup));
+            EventViewScript.Instance.ShowPopups((Popup[])param);
         }
 
         private void OnLoginOnOtherDeviceATH0(params object[] param)
@@ -352,7 +351,7 @@ namespace BrareVo.Home.View
 
         private void OnGetBroadCastMSG2(params object[] param)
         {
-            txtBroadcast.text = string.Join("   ", System.Array.ConvertAll(param, message => (string)message));
+            txtBroadcast.text = string.Join("   ", (string[])param);
         }
 
         #endregion

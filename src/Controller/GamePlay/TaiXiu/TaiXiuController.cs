@@ -22,7 +22,6 @@ namespace Controller.GamePlay.TaiXiu
         public override void StartController()
         {
             base.StartController();
-            RegisterEventHandler(Request_JoinTableBSF0);
             RegisterEventHandler(Request_BettingBSF1);
             RegisterEventHandler(Request_LeaveTableBSF6);
             RegisterEventHandler(Request_ChatBSF9);

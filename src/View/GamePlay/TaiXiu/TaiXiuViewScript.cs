@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using AppConfig;
 using AssetBundles;
 using Co;
@@ -61,7 +60,6 @@ namespace View.GamePlay.TaiXiu
         private byte gameState = STATE_RESULT;
         private long remainTime;
         private long chipValue;
-        private readonly List<PlayerObject> players = new List<PlayerObject>();
         private Coroutine coroutineShake;
 
         #region OVERRIDE_METHOD
@@ -267,31 +265,21 @@ namespace View.GamePlay.TaiXiu
 
         private void ShowPlayers(string[] usernames, long[] cashes, string[] avatars)
         {
-            players.Clear();
             playerManager.ClearAllPlayerInfo();
             int seat = 1;
             for (int i = 0; i < usernames.Length; i++)
             {
-                PlayerObject player = new PlayerObject();
-                player.InitData(usernames[i], cashes[i], avatars[i]);
-                player.POSITION = usernames[i] == ClientConfig.UserInfo.UNAME ? 0 : seat++;
-                players.Add(player);
                 // Players beyond the last seat stay at the table without one.
-                TaiXiuPlayerView view = playerManager.GetPlayerByPos(player.POSITION);
+                TaiXiuPlayerView view = playerManager.GetPlayerByPos(usernames[i] == ClientConfig.UserInfo.UNAME ? 0 : seat++);
                 if (view != null)
                 {
-                    view.FillBasicInfo(player.UNAME, player.MONEY, player.AVATAR);
+                    view.FillBasicInfo(usernames[i], cashes[i], avatars[i]);
                 }
             }
         }
 
         private void UpdatePlayerMoney(string username, long money)
         {
-            PlayerObject player = players.Find(p => p.UNAME == username);
-            if (player != null)
-            {
-                player.MONEY = money;
-            }
             TaiXiuPlayerView view = playerManager.GetPlayerByName(username);
             if (view != null)
             {
@@ -350,15 +338,8 @@ namespace View.GamePlay.TaiXiu
                 ShowDices(response.Dices);
                 return;
             }
-            if (response.GameState == STATE_BETTING)
-            {
-                ShowState(STATE_BETTING);
-            }
-            else
-            {
-                ResetTable();
-                ShowState(STATE_SHAKING);
-            }
+            ResetTable();
+            ShowState(response.GameState);
             for (int i = 0; i < DOOR_COUNT; i++)
             {
                 DoorBettingView door = doorBettingManager.GetDoorBetByPos(i);
