@@ -8,10 +8,6 @@ public static class CoroutineUtil
 {
     public static IEnumerator WaitForRealSeconds(float time)
     {
-        float end = Time.realtimeSinceStartup + time;
-        while (Time.realtimeSinceStartup < end)
-        {
-            yield return null;
-        }
+        yield return new WaitForSecondsRealtime(time);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +9,11 @@ public static class Utils
     public static string formatNumber(long value)
     {
         return value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    public static string formatNumber(float value)
+    {
+        return formatNumber((long)value);
     }
 
     public static long StringToLong(string text)
@@ -43,12 +47,6 @@ public static class Utils
 
     public static void delayTime(MonoBehaviour host, float seconds, Action callback)
     {
-        host.StartCoroutine(Delay(seconds, callback));
-    }
-
-    private static IEnumerator Delay(float seconds, Action callback)
-    {
-        yield return new WaitForSeconds(seconds);
-        callback();
+        Timer.Schedule(host, seconds, callback.Invoke);
     }
 }

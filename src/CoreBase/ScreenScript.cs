@@ -12,8 +12,6 @@ namespace CoreBase
             RegisterUpdateEvent(OpenReconnecting);
             RegisterUpdateEvent(HideReconnecting);
             RegisterUpdateEvent(OpenRetryPopup);
-            RegisterUpdateEvent(OpenLoadingProgress);
-            RegisterUpdateEvent(HideLoadingProgress);
         }
 
         protected virtual void OpenReconnecting(params object[] parameters)

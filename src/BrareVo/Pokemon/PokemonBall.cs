@@ -41,7 +41,7 @@ namespace BrareVo.Pokemon
 
                 DOTween.To(money =>
                 {
-                    text.text = Utils.formatNumber((long)money);
+                    text.text = Utils.formatNumber(money);
                 }, 0, cash, 1);
             }
             IsOpen = true;

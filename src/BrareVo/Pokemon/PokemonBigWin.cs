@@ -31,7 +31,7 @@ namespace BrareVo.Pokemon
             // Counts the text up from 0 to winCash over one second.
             DOTween.To(delegate(float money)
             {
-                textCash.text = Utils.formatNumber((long)money);
+                textCash.text = Utils.formatNumber(money);
             }, 0f, winCash, 1f);
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-// Announcements (inbox). InboxController, which sends ANN0 and ANN1, is not in src.
+// Announcements (inbox).
 namespace GameProtocol.ANN
 {
     // ANN0: inbox categories

@@ -63,15 +63,15 @@ namespace View.DialogEx
 
         public void ShowDialog(string message, Action onOk = null, string titleKey = "popup_tittle_thongbao", string okKey = "popup_ok_dongy", bool closeOnClick = true, depth layer = depth.nomarl, float timeAutoClose = -1f)
         {
-            Open(message, onOk, null, titleKey, okKey, null, timeAutoClose);
+            Open(message, onOk, null, titleKey, okKey, null);
         }
 
         public void ShowFullPopup(string message, Action onOk, Action onCancel = null, string titleKey = "popup_tittle_thongbao", string okKey = "popup_ok_dongy", string cancelKey = "popup_cancel_huy", bool closeOnClick = true, depth layer = depth.nomarl, float timeAutoClose = -1f, Action onClose = null)
         {
-            Open(message, onOk, onCancel ?? onClose ?? (() => { }), titleKey, okKey, cancelKey, timeAutoClose);
+            Open(message, onOk, onCancel ?? (() => { }), titleKey, okKey, cancelKey);
         }
 
-        private void Open(string message, Action onOk, Action onCancel, string titleKey, string okKey, string cancelKey, float timeAutoClose)
+        private void Open(string message, Action onOk, Action onCancel, string titleKey, string okKey, string cancelKey)
         {
             GameObject dialog = new GameObject("dialog");
             dialog.transform.SetParent(transform);
@@ -81,19 +81,6 @@ namespace View.DialogEx
             if (onCancel != null)
             {
                 AddButton(dialog, "btnCancel", Translate(cancelKey), onCancel);
-            }
-            if (timeAutoClose > 0)
-            {
-                StartCoroutine(CloseAfter(dialog, timeAutoClose));
-            }
-        }
-
-        private IEnumerator CloseAfter(GameObject dialog, float seconds)
-        {
-            yield return new WaitForSecondsRealtime(seconds);
-            if (dialog)
-            {
-                Destroy(dialog);
             }
         }
 
