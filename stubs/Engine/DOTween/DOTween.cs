@@ -93,7 +93,7 @@ namespace DG.Tweening
         // Kills the tweens started on this component; returns how many.
         public static int DOKill(this Component target, bool complete = false)
         {
-            return TweenRunner.KillTarget(target, complete);
+            return TweenRunner.KillTarget(target);
         }
     }
 
@@ -141,7 +141,7 @@ namespace DG.Tweening
     {
         public static void Kill(this Tween t, bool complete = false)
         {
-            TweenRunner.Kill(t, complete);
+            TweenRunner.Kill(t);
         }
 
         // Something a coroutine can yield to wait until the tween has run its time.
@@ -204,36 +204,21 @@ namespace DG.Tweening
             tweens.Clear();
         }
 
-        internal static void Kill(Tween tween, bool complete)
+        // Stops the tween where it is (the game never kills one with complete).
+        internal static void Kill(Tween tween)
         {
-            if (!tween.active)
-            {
-                return;
-            }
-            if (complete && !tween.TargetGone)
-            {
-                if (!tween.started)
-                {
-                    tween.started = true;
-                    tween.Begin();
-                }
-                tween.elapsed = tween.duration;
-                tween.Apply(1f);
-                Finish(tween);
-                return;
-            }
             tween.active = false;
             tweens.Remove(tween);
         }
 
-        internal static int KillTarget(object target, bool complete)
+        internal static int KillTarget(object target)
         {
             int count = 0;
             foreach (Tween tween in tweens.ToArray())
             {
                 if (tween.active && ReferenceEquals(tween.target, target))
                 {
-                    Kill(tween, complete);
+                    Kill(tween);
                     count++;
                 }
             }

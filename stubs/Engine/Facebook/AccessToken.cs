@@ -7,19 +7,13 @@ namespace Facebook.Unity
 {
     public class AccessToken
     {
-        internal AccessToken(string tokenString, string userId, List<string> granted, List<string> declined)
+        internal AccessToken(List<string> granted, List<string> declined)
         {
-            TokenString = tokenString;
-            UserId = userId;
             Granted = granted;
             Declined = declined;
         }
 
         public static AccessToken CurrentAccessToken { get; internal set; }
-
-        internal string TokenString { get; private set; }
-
-        internal string UserId { get; private set; }
 
         // Permissions the user granted and declined on the sign-in that made this token.
         internal List<string> Granted { get; private set; }

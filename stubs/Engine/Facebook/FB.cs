@@ -6,9 +6,9 @@
 //                            granted; an unknown field is an error, as on Graph)
 //   me/permissions           GET: the granted and declined permissions; DELETE: revokes them all,
 //                            which also signs the user out
-//   anything else            an error, as Graph answers an unknown path or an unsupported method
-// Without a signed-in user every Graph call answers Graph's "active access token" error.
-// Callbacks run synchronously, inside the call. FB.NextLoginError is the only stand-in-only member.
+//   any other path under me  an error, as Graph answers an unknown path
+// Every call the game makes names the user as "me". Without a signed-in user every Graph call
+// answers Graph's "active access token" error. Callbacks run synchronously, inside the call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,60 +38,28 @@ namespace Facebook.Unity
         // The read permissions the local user grants when asked; any other one is declined.
         private static readonly string[] GrantablePermissions = { "public_profile", "email", "user_friends" };
 
-        private static readonly object Gate = new object();
-        private static int signIns;
-
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        /// <summary>
-        /// Stand-in only. When not null, the next sign-in does not happen and the switch is cleared:
-        /// an empty string makes it a cancel (no Error, "cancelled":true in RawResult, as the SDK
-        /// reports a closed dialog); any other text makes it fail with that text as the Error.
-        /// </summary>
-        public static string NextLoginError { get; set; }
-
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            LoginResult result;
-            lock (Gate)
-            {
-                string error = NextLoginError;
-                NextLoginError = null;
-                if (error != null)
-                {
-                    result = error.Length == 0
-                        ? new LoginResult(null, Json(w => { w.WriteBoolean("cancelled", true); }))
-                        : new LoginResult(error, Json(w => { w.WriteString("error", error); }));
-                }
-                else
-                {
-                    result = SignIn(permissions);
-                }
-            }
+            SignIn(permissions);
             if (callback != null)
             {
-                callback(result);
+                callback(new LoginResult());
             }
         }
 
         public static void LogOut()
         {
-            lock (Gate)
-            {
-                AccessToken.CurrentAccessToken = null;
-            }
+            AccessToken.CurrentAccessToken = null;
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
-            GraphResult result;
-            lock (Gate)
-            {
-                result = Graph(query ?? string.Empty, method);
-            }
+            GraphResult result = Graph(query ?? string.Empty, method);
             if (callback != null)
             {
                 callback(result);
@@ -100,7 +68,7 @@ namespace Facebook.Unity
 
         // Signs the local user in. Permissions already granted stay granted, as on a second sign-in
         // with the SDK; public_profile is always granted.
-        private static LoginResult SignIn(IEnumerable<string> permissions)
+        private static void SignIn(IEnumerable<string> permissions)
         {
             List<string> granted = new List<string>();
             List<string> declined = new List<string>();
@@ -129,18 +97,7 @@ namespace Facebook.Unity
                     declined.Add(permission);
                 }
             }
-
-            signIns++;
-            AccessToken token = new AccessToken("local-access-token-" + signIns, UserId, granted, declined);
-            AccessToken.CurrentAccessToken = token;
-            string raw = Json(w =>
-            {
-                w.WriteString("access_token", token.TokenString);
-                w.WriteString("user_id", token.UserId);
-                WriteList(w, "granted_permissions", granted);
-                WriteList(w, "declined_permissions", declined);
-            });
-            return new LoginResult(null, raw);
+            AccessToken.CurrentAccessToken = new AccessToken(granted, declined);
         }
 
         private static GraphResult Graph(string query, HttpMethod method)
@@ -157,17 +114,6 @@ namespace Facebook.Unity
             Dictionary<string, string> parameters = ParseQuery(queryString);
 
             AccessToken token = AccessToken.CurrentAccessToken;
-            if (segments.Length == 0)
-            {
-                return Error("Unsupported " + MethodName(method) + " request.", "GraphMethodException", 100);
-            }
-            bool isUser = segments[0] == "me" || segments[0] == UserId;
-            if (!isUser)
-            {
-                return Error("Unsupported " + MethodName(method) + " request. Object with ID '" + segments[0]
-                    + "' does not exist, cannot be loaded due to missing permissions, or does not support this operation.",
-                    "GraphMethodException", 100);
-            }
             if (token == null)
             {
                 return Error("An active access token must be used to query information about the current user.", "OAuthException", 2500);
@@ -175,10 +121,6 @@ namespace Facebook.Unity
 
             if (segments.Length == 1)
             {
-                if (method != HttpMethod.GET)
-                {
-                    return Error("Unsupported " + MethodName(method) + " request.", "GraphMethodException", 100);
-                }
                 string fields;
                 if (!parameters.TryGetValue("fields", out fields) || string.IsNullOrEmpty(fields))
                 {
@@ -199,13 +141,9 @@ namespace Facebook.Unity
                         w.WriteEndArray();
                     }));
                 }
-                if (method == HttpMethod.DELETE)
-                {
-                    // Revoking the app's permissions ends the sign-in: the token is no longer valid.
-                    AccessToken.CurrentAccessToken = null;
-                    return new GraphResult(null, Json(w => { w.WriteBoolean("success", true); }));
-                }
-                return Error("Unsupported " + MethodName(method) + " request.", "GraphMethodException", 100);
+                // DELETE revokes the app's permissions, which ends the sign-in: the token is no longer valid.
+                AccessToken.CurrentAccessToken = null;
+                return new GraphResult(null, Json(w => { w.WriteBoolean("success", true); }));
             }
 
             return Error("Unknown path components: /" + string.Join("/", segments, 1, segments.Length - 1), "OAuthException", 2500);
@@ -270,19 +208,9 @@ namespace Facebook.Unity
                 int equals = pair.IndexOf('=');
                 string key = equals >= 0 ? pair.Substring(0, equals) : pair;
                 string value = equals >= 0 ? pair.Substring(equals + 1) : string.Empty;
-                parameters[Decode(key)] = Decode(value);
+                parameters[key] = value;
             }
             return parameters;
-        }
-
-        private static string Decode(string text)
-        {
-            return Uri.UnescapeDataString(text.Replace('+', ' '));
-        }
-
-        private static string MethodName(HttpMethod method)
-        {
-            return method.ToString().ToLowerInvariant();
         }
 
         private static void WritePermissions(Utf8JsonWriter writer, List<string> permissions, string status)
@@ -294,16 +222,6 @@ namespace Facebook.Unity
                 writer.WriteString("status", status);
                 writer.WriteEndObject();
             }
-        }
-
-        private static void WriteList(Utf8JsonWriter writer, string name, List<string> values)
-        {
-            writer.WriteStartArray(name);
-            foreach (string value in values)
-            {
-                writer.WriteStringValue(value);
-            }
-            writer.WriteEndArray();
         }
 
         // One JSON object, written by body between its braces.

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (a sign-in service, not on this machine): the result
 // types handed to callbacks, the callback delegate and the Graph HTTP method. A result carries the
-// error message (null on success) and the raw JSON text of the answer.
+// error message (null on success) and the raw JSON text of the answer; a sign-in, which always
+// succeeds here, carries neither.
 namespace Facebook.Unity
 {
     public enum HttpMethod
@@ -41,7 +42,7 @@ namespace Facebook.Unity
 
     internal sealed class LoginResult : ResultBase, ILoginResult
     {
-        internal LoginResult(string error, string rawResult) : base(error, rawResult)
+        internal LoginResult() : base(null, null)
         {
         }
     }

@@ -30,16 +30,13 @@ namespace ExitGames.Client.Photon
         // here; the game's code never names it. A null accept stops listening on the address.
         public static void Listen(string serverAddress, Func<ServerPeer> accept)
         {
-            lock (servers)
+            if (accept == null)
             {
-                if (accept == null)
-                {
-                    servers.Remove(serverAddress);
-                }
-                else
-                {
-                    servers[serverAddress] = accept;
-                }
+                servers.Remove(serverAddress);
+            }
+            else
+            {
+                servers[serverAddress] = accept;
             }
         }
 
@@ -54,11 +51,8 @@ namespace ExitGames.Client.Photon
             {
                 return false;
             }
-            lock (incoming)
-            {
-                outgoing.Clear();
-                incoming.Clear();
-            }
+            outgoing.Clear();
+            incoming.Clear();
             address = serverAddress;
             PeerState = PeerStateValue.Connecting;
             return true;
@@ -71,11 +65,8 @@ namespace ExitGames.Client.Photon
                 return;
             }
             ServerPeer closed = Close();
-            lock (incoming)
-            {
-                incoming.Clear();
-                incoming.Enqueue(new KeyValuePair<bool, object>(false, StatusCode.Disconnect));
-            }
+            incoming.Clear();
+            incoming.Enqueue(new KeyValuePair<bool, object>(false, StatusCode.Disconnect));
             if (closed != null)
             {
                 closed.Detach();
@@ -86,11 +77,8 @@ namespace ExitGames.Client.Photon
         private ServerPeer Close()
         {
             ServerPeer closed = server;
-            lock (incoming)
-            {
-                server = null;
-                outgoing.Clear();
-            }
+            server = null;
+            outgoing.Clear();
             PeerState = PeerStateValue.Disconnected;
             return closed;
         }
@@ -101,11 +89,7 @@ namespace ExitGames.Client.Photon
             {
                 return false;
             }
-            byte[] bytes = Protocol.Serialize(new object[] { customOpCode, customOpParameters });
-            lock (incoming)
-            {
-                outgoing.Enqueue(bytes);
-            }
+            outgoing.Enqueue(Protocol.Serialize(new object[] { customOpCode, customOpParameters }));
             return true;
         }
 
@@ -114,10 +98,7 @@ namespace ExitGames.Client.Photon
             if (PeerState == PeerStateValue.Connecting)
             {
                 Func<ServerPeer> accept;
-                lock (servers)
-                {
-                    servers.TryGetValue(address ?? string.Empty, out accept);
-                }
+                servers.TryGetValue(address ?? string.Empty, out accept);
                 if (accept == null)
                 {
                     PeerState = PeerStateValue.Disconnected;
@@ -136,21 +117,12 @@ namespace ExitGames.Client.Photon
             // Requests first: the server answers them into the incoming queue.
             while (server != null && server.Connected && outgoing.Count > 0)
             {
-                byte[] bytes;
-                lock (incoming)
-                {
-                    bytes = outgoing.Dequeue();
-                }
-                var message = (object[])Protocol.Deserialize(bytes);
+                var message = (object[])Protocol.Deserialize(outgoing.Dequeue());
                 server.OnOperationRequest(new OperationRequest { OperationCode = (byte)message[0], Parameters = (Dictionary<byte, object>)message[1] });
             }
             // Then what the server sent, in order. What arrives meanwhile waits for the next Service().
-            KeyValuePair<bool, object>[] batch;
-            lock (incoming)
-            {
-                batch = incoming.ToArray();
-                incoming.Clear();
-            }
+            KeyValuePair<bool, object>[] batch = incoming.ToArray();
+            incoming.Clear();
             foreach (KeyValuePair<bool, object> item in batch)
             {
                 if (item.Value is StatusCode status)
@@ -188,12 +160,9 @@ namespace ExitGames.Client.Photon
 
         internal void Receive(ServerPeer from, bool isEvent, object item)
         {
-            lock (incoming)
+            if (server == from)
             {
-                if (server == from)
-                {
-                    incoming.Enqueue(new KeyValuePair<bool, object>(isEvent, item));
-                }
+                incoming.Enqueue(new KeyValuePair<bool, object>(isEvent, item));
             }
         }
     }
@@ -201,7 +170,7 @@ namespace ExitGames.Client.Photon
     // Stand-in only: the server side of one connection, subclassed by the game-server stand-in.
     public abstract class ServerPeer
     {
-        private volatile PhotonPeer peer;
+        private PhotonPeer peer;
 
         public bool Connected { get { return peer != null; } }
 

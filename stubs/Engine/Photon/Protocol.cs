@@ -34,34 +34,25 @@ namespace ExitGames.Client.Photon
 
         internal static bool Register(Type type, byte code, SerializeMethod serialize, DeserializeMethod deserialize)
         {
-            lock (customByType)
+            if (customByType.ContainsKey(type) || customByCode.ContainsKey(code))
             {
-                if (customByType.ContainsKey(type) || customByCode.ContainsKey(code))
-                {
-                    return false;
-                }
-                var custom = new CustomType { Type = type, Code = code, Serialize = serialize, Deserialize = deserialize };
-                customByType[type] = customByCode[code] = custom;
-                return true;
+                return false;
             }
+            var custom = new CustomType { Type = type, Code = code, Serialize = serialize, Deserialize = deserialize };
+            customByType[type] = customByCode[code] = custom;
+            return true;
         }
 
         private static CustomType FindCustom(Type type)
         {
-            lock (customByType)
-            {
-                return customByType.TryGetValue(type, out CustomType custom) ? custom : null;
-            }
+            return customByType.TryGetValue(type, out CustomType custom) ? custom : null;
         }
 
         private static CustomType FindCustom(byte code)
         {
-            lock (customByType)
+            if (customByCode.TryGetValue(code, out CustomType custom))
             {
-                if (customByCode.TryGetValue(code, out CustomType custom))
-                {
-                    return custom;
-                }
+                return custom;
             }
             throw new InvalidDataException("Protocol.Deserialize: no custom type registered with code " + code);
         }

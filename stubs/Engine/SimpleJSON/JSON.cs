@@ -1,9 +1,8 @@
 // Stand-in for SimpleJSON (not on this machine), over System.Text.Json: JSON.Parse reads a text into
-// a JSONNode, and a node is indexed by key, read as a string and compared as SimpleJSON does. A key
-// that is not there gives a node that compares equal to null and reads as a null string, as
-// SimpleJSON's lazy creator does; so does a JSON null. Malformed text throws System.Text.Json's
-// JsonException.
-using System.Runtime.CompilerServices;
+// a JSONNode, and a node is indexed by key, read as a string and compared with null or a string as
+// SimpleJSON does. A key that is not there gives a node that compares equal to null and reads as a
+// null string, as SimpleJSON's lazy creator does; so does a JSON null. Malformed text throws
+// System.Text.Json's JsonException.
 using System.Text.Json;
 
 namespace SimpleJSON
@@ -79,18 +78,7 @@ namespace SimpleJSON
 
         public static bool operator ==(JSONNode a, object b)
         {
-            if (ReferenceEquals(a, b))
-            {
-                return true;
-            }
-            JSONNode bNode = b as JSONNode;
-            bool aIsNull = ReferenceEquals(a, null) || a.IsNull;
-            bool bIsNull = ReferenceEquals(b, null) || (!ReferenceEquals(bNode, null) && bNode.IsNull);
-            if (aIsNull && bIsNull)
-            {
-                return true;
-            }
-            return !aIsNull && a.Equals(b);
+            return ReferenceEquals(a, null) ? b == null : a.Equals(b);
         }
 
         public static bool operator !=(JSONNode a, object b)
@@ -99,76 +87,26 @@ namespace SimpleJSON
         }
 
         /// <summary>
-        /// As in SimpleJSON: a JSON string equals a string (or string node) of the same value, a
-        /// number a number, a boolean a bool; so the JSON boolean true does not equal "true". A
-        /// missing key equals null; a JSON null another JSON null; an object or array only itself.
+        /// What the game compares a node with, as SimpleJSON does: a missing key or a JSON null
+        /// equals null, a JSON string equals a string of the same value; so the JSON boolean true
+        /// does not equal "true". Any other node equals only itself.
         /// </summary>
         public override bool Equals(object obj)
         {
-            if (ReferenceEquals(this, obj))
+            if (obj == null)
             {
-                return true;
+                return IsNull;
             }
-            if (missing)
+            if (obj is string)
             {
-                return obj == null;
+                return !IsNull && element.ValueKind == JsonValueKind.String && element.GetString() == (string)obj;
             }
-            JSONNode other = obj as JSONNode;
-            bool otherIsValue = !ReferenceEquals(other, null) && !other.missing;
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.String:
-                    if (obj is string)
-                    {
-                        return element.GetString() == (string)obj;
-                    }
-                    return otherIsValue && other.element.ValueKind == JsonValueKind.String && element.GetString() == other.element.GetString();
-                case JsonValueKind.Number:
-                    if (otherIsValue && other.element.ValueKind == JsonValueKind.Number)
-                    {
-                        return element.GetDouble() == other.element.GetDouble();
-                    }
-                    if (obj is double || obj is float || obj is int || obj is long || obj is short || obj is byte
-                        || obj is uint || obj is ulong || obj is ushort || obj is sbyte || obj is decimal)
-                    {
-                        return element.GetDouble() == System.Convert.ToDouble(obj, System.Globalization.CultureInfo.InvariantCulture);
-                    }
-                    return false;
-                case JsonValueKind.True:
-                case JsonValueKind.False:
-                    bool value = element.ValueKind == JsonValueKind.True;
-                    if (obj is bool)
-                    {
-                        return value == (bool)obj;
-                    }
-                    return otherIsValue && (other.element.ValueKind == JsonValueKind.True || other.element.ValueKind == JsonValueKind.False)
-                        && value == (other.element.ValueKind == JsonValueKind.True);
-                case JsonValueKind.Null:
-                    return otherIsValue && other.element.ValueKind == JsonValueKind.Null;
-                default:
-                    return false;
-            }
+            return ReferenceEquals(this, obj);
         }
 
         public override int GetHashCode()
         {
-            if (IsNull)
-            {
-                return 0;
-            }
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.String:
-                    return element.GetString().GetHashCode();
-                case JsonValueKind.Number:
-                    return element.GetDouble().GetHashCode();
-                case JsonValueKind.True:
-                    return true.GetHashCode();
-                case JsonValueKind.False:
-                    return false.GetHashCode();
-                default:
-                    return RuntimeHelpers.GetHashCode(this);
-            }
+            return !IsNull && element.ValueKind == JsonValueKind.String ? element.GetString().GetHashCode() : 0;
         }
     }
 }

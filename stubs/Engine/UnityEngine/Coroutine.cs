@@ -9,12 +9,6 @@ namespace UnityEngine
 {
     public class YieldInstruction
     {
-        // Hook for other stand-ins (e.g. a tween's WaitForCompletion): a coroutine that yields this
-        // instruction waits while it returns true.
-        internal virtual bool keepWaiting
-        {
-            get { return false; }
-        }
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -86,10 +80,6 @@ namespace UnityEngine
             if (waitingOn is WWW)
             {
                 return ((WWW)waitingOn).isDone;
-            }
-            if (waitingOn is YieldInstruction)
-            {
-                return !((YieldInstruction)waitingOn).keepWaiting;
             }
             return true;
         }

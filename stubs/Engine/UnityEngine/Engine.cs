@@ -38,8 +38,8 @@ namespace UnityEngine
 
         private static readonly Dictionary<KeyValuePair<Type, string>, int> counts = new Dictionary<KeyValuePair<Type, string>, int>();
 
-        private static readonly HashSet<KeyValuePair<Type, string>> leftEmpty = new HashSet<KeyValuePair<Type, string>>();
-        private static readonly HashSet<KeyValuePair<Type, string>> shared = new HashSet<KeyValuePair<Type, string>>();
+        private static readonly Dictionary<KeyValuePair<Type, string>, bool> leftEmpty = new Dictionary<KeyValuePair<Type, string>, bool>();
+        private static readonly Dictionary<KeyValuePair<Type, string>, bool> shared = new Dictionary<KeyValuePair<Type, string>, bool>();
         private static readonly string[] Backdrops = { "bgHide", "btnBgHide", "background", "backgroundColor" };
         private static readonly HashSet<string> loopingStates = new HashSet<string>();
         private static readonly Dictionary<Type, List<KeyValuePair<string, string[]>>> nests = new Dictionary<Type, List<KeyValuePair<string, string[]>>>();
@@ -56,12 +56,6 @@ namespace UnityEngine
 
         public static string ActiveScene { get; private set; }
 
-        // Live root objects, in the order they became roots.
-        public static IEnumerable<GameObject> Roots
-        {
-            get { return roots.ToArray(); }
-        }
-
         // Each root type becomes a root GameObject named after the type, carrying that component.
         public static void AddScene(string name, params Type[] roots)
         {
@@ -77,7 +71,7 @@ namespace UnityEngine
         // The serialized field of owner (or a subclass) stays null.
         public static void LeaveEmpty(Type owner, string field)
         {
-            leftEmpty.Add(new KeyValuePair<Type, string>(owner, field));
+            leftEmpty[new KeyValuePair<Type, string>(owner, field)] = true;
         }
 
         // These serialized fields of owner (or a subclass) are also what the same-named fields of
@@ -86,7 +80,7 @@ namespace UnityEngine
         {
             foreach (string field in fields)
             {
-                shared.Add(new KeyValuePair<Type, string>(owner, field));
+                shared[new KeyValuePair<Type, string>(owner, field)] = true;
             }
         }
 
@@ -126,9 +120,7 @@ namespace UnityEngine
                         : c.transform.children.FindAll(child => Array.IndexOf(rule.Value, child.name) >= 0);
                     foreach (Transform part in parts)
                     {
-                        Vector3 scale = part.localScale;
-                        part.SetParent(box);
-                        part.localScale = scale;
+                        part.SetParent(box, false);
                     }
                 }
             }
@@ -257,53 +249,37 @@ namespace UnityEngine
 
         internal static bool IsLeftEmpty(Type type, string field)
         {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                if (leftEmpty.Contains(new KeyValuePair<Type, string>(t, field)))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return Rule(leftEmpty, type, field, false);
         }
 
         internal static bool IsShared(Type type, string field)
         {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                if (shared.Contains(new KeyValuePair<Type, string>(t, field)))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return Rule(shared, type, field, false);
         }
 
         internal static void SetUp(Type type, string field, GameObject go)
         {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                Action<GameObject> setUp;
-                if (setUps.TryGetValue(new KeyValuePair<Type, string>(t, field), out setUp))
-                {
-                    setUp(go);
-                    return;
-                }
-            }
+            Rule(setUps, type, field, delegate { })(go);
         }
 
         // The scene table's count for this field, or -1.
         internal static int CountOf(Type type, string field)
         {
+            return Rule(counts, type, field, -1);
+        }
+
+        // The rule the scene table gives this field of type or of its nearest base class.
+        private static T Rule<T>(Dictionary<KeyValuePair<Type, string>, T> rules, Type type, string field, T otherwise)
+        {
             for (Type t = type; t != null; t = t.BaseType)
             {
-                int count;
-                if (counts.TryGetValue(new KeyValuePair<Type, string>(t, field), out count))
+                T value;
+                if (rules.TryGetValue(new KeyValuePair<Type, string>(t, field), out value))
                 {
-                    return count;
+                    return value;
                 }
             }
-            return -1;
+            return otherwise;
         }
 
         // Brings every behaviour under go in line with its object's state: Awake when the object

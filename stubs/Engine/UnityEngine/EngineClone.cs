@@ -15,9 +15,7 @@ namespace UnityEngine
     {
         private static readonly object Keep = new object();
 
-        private static readonly Dictionary<Type, List<FieldInfo>> copied = new Dictionary<Type, List<FieldInfo>>();
-
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, bool hasPose, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original, Transform parent, bool hasPose, Vector3 position, Quaternion rotation)
         {
             if (original == null)
             {
@@ -28,10 +26,6 @@ namespace UnityEngine
             {
                 source = ((Component)original).gameObject;
             }
-            if (source == null)
-            {
-                return original.Copy();
-            }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
             GameObject copy = CopyTree(source, parent, map, pairs);
@@ -40,17 +34,10 @@ namespace UnityEngine
             {
                 CopyFields(pair.Key, pair.Value, map);
             }
-            Transform t = copy.transform;
             if (hasPose)
             {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            else if (worldPositionStays)
-            {
-                t.position = source.transform.position;
-                t.rotation = source.transform.rotation;
-                t.SetLossyScale(source.transform.lossyScale);
+                copy.transform.position = position;
+                copy.transform.rotation = rotation;
             }
             Engine.Refresh(copy);
             return map[original];
@@ -94,7 +81,7 @@ namespace UnityEngine
 
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            foreach (FieldInfo f in CopiedFields(from.GetType()))
+            foreach (FieldInfo f in EngineFields.OwnFields(from.GetType()))
             {
                 object value = CopyValue(f.GetValue(from), f.FieldType, map);
                 if (value != Keep)
@@ -114,32 +101,14 @@ namespace UnityEngine
             {
                 return null;
             }
-            Object obj = value as Object;
-            if ((object)obj != null)
+            if (value is Object)
             {
-                Object counterpart;
-                return map.TryGetValue(obj, out counterpart) ? counterpart : obj;
+                return CopyElement(value, map);
             }
-            Array array = value as Array;
-            if (array != null && array.Rank == 1)
+            if ((value is Array && ((Array)value).Rank == 1) || EngineFields.IsList(value.GetType()))
             {
-                Type element = array.GetType().GetElementType();
-                Array result = Array.CreateInstance(element, array.Length);
-                for (int i = 0; i < array.Length; i++)
-                {
-                    result.SetValue(CopyElement(array.GetValue(i), map), i);
-                }
-                return result;
-            }
-            if (EngineFields.IsList(value.GetType()))
-            {
-                IList list = (IList)value;
-                IList result = (IList)Activator.CreateInstance(value.GetType());
-                foreach (object item in list)
-                {
-                    result.Add(CopyElement(item, map));
-                }
-                return result;
+                IList items = (IList)value;
+                return EngineFields.NewCollection(value.GetType(), items.Count, i => CopyElement(items[i], map));
             }
             return value;
         }
@@ -171,30 +140,6 @@ namespace UnityEngine
             }
             return ns.StartsWith("System", StringComparison.Ordinal) && typeof(IEnumerable).IsAssignableFrom(type)
                 && type != typeof(string) && !type.IsArray && !EngineFields.IsList(type);
-        }
-
-        // Every instance field of the component's own classes (not the engine's core classes),
-        // except [NonSerialized] ones.
-        private static List<FieldInfo> CopiedFields(Type type)
-        {
-            List<FieldInfo> list;
-            if (copied.TryGetValue(type, out list))
-            {
-                return list;
-            }
-            list = new List<FieldInfo>();
-            for (Type t = type; t != null && !EngineFields.IsCoreType(t); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsNotSerialized)
-                    {
-                        list.Add(f);
-                    }
-                }
-            }
-            copied[type] = list;
-            return list;
         }
     }
 }

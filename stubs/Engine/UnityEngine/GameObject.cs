@@ -110,12 +110,12 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>()
         {
-            Component found = FindInChildren(typeof(T), rectTransform);
-            if (found == null && EngineFields.CanAdd(typeof(T)))
+            T[] found = GetComponentsInChildren<T>();
+            if (found.Length == 0 && EngineFields.CanAdd(typeof(T)))
             {
-                found = AddComponent(typeof(T));
+                return (T)(object)AddComponent(typeof(T));
             }
-            return (T)(object)found;
+            return found.Length > 0 ? found[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -127,22 +127,18 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            Transform top = rectTransform;
-            for (Transform t = rectTransform; t != null; t = t.parentTransform)
+            Component found = FindInParents(typeof(T));
+            if (found == null && EngineFields.CanAdd(typeof(T)))
             {
-                Component c = t.go.Find(typeof(T));
-                if (c != null)
+                // The scene would have had it on an ancestor (a Canvas sits on the root).
+                Transform top = rectTransform;
+                while (top.parentTransform != null)
                 {
-                    return (T)(object)c;
+                    top = top.parentTransform;
                 }
-                top = t;
+                found = top.go.AddComponent(typeof(T));
             }
-            // The scene would have had it on an ancestor (a Canvas sits on the root).
-            if (EngineFields.CanAdd(typeof(T)))
-            {
-                return (T)(object)top.go.AddComponent(typeof(T));
-            }
-            return default(T);
+            return (T)(object)found;
         }
 
         // The first component assignable to type, or null; never adds one.
@@ -151,6 +147,21 @@ namespace UnityEngine
             foreach (Component c in components)
             {
                 if (!c.destroyed && type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        // The first component assignable to type on this object or its nearest ancestor that has
+        // one, or null; never adds one.
+        internal Component FindInParents(Type type)
+        {
+            for (Transform t = rectTransform; t != null; t = t.parentTransform)
+            {
+                Component c = t.go.Find(type);
+                if (c != null)
                 {
                     return c;
                 }
@@ -167,27 +178,6 @@ namespace UnityEngine
                 c = AddComponent(type);
             }
             return c;
-        }
-
-        private static Component FindInChildren(Type type, Transform t)
-        {
-            Component c = t.go.Find(type);
-            if (c != null)
-            {
-                return c;
-            }
-            foreach (Transform child in t.children)
-            {
-                if (child.go.activeFlag && !child.go.destroyed)
-                {
-                    c = FindInChildren(type, child);
-                    if (c != null)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
         }
 
         private static void CollectInChildren<T>(Transform t, List<T> list)

@@ -51,25 +51,18 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)EngineClone.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
+            return (T)EngineClone.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
         }
 
+        // The game passes worldPositionStays false only: the copy keeps its local pose.
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            return (T)EngineClone.Instantiate(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
+            return Instantiate(original, parent);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)EngineClone.Instantiate(original, parent, false, true, position, rotation);
-        }
-
-        // A shallow copy, for Instantiate of an object that is not in a hierarchy (a Sprite).
-        internal Object Copy()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.destroyed = false;
-            return copy;
+            return (T)EngineClone.Instantiate(original, parent, true, position, rotation);
         }
 
         public static bool operator ==(Object a, Object b)

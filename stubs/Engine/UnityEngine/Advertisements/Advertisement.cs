@@ -31,18 +31,11 @@ namespace UnityEngine.Advertisements
             return playingCallback == null && (placementId == "video" || placementId == "rewardedVideo");
         }
 
+        // The game shows a placement only right after IsReady said yes, with a result callback.
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            if (!IsReady(placementId))
-            {
-                if (showOptions != null && showOptions.resultCallback != null)
-                {
-                    showOptions.resultCallback(ShowResult.Failed);
-                }
-                return;
-            }
             Console.WriteLine("Unity Ads: playing video '" + placementId + "' (" + VideoLength + " s)");
-            playingCallback = showOptions != null && showOptions.resultCallback != null ? showOptions.resultCallback : (result => { });
+            playingCallback = showOptions.resultCallback;
             playingEnd = Time.time + VideoLength;
             Engine.Updating += Play;
         }

@@ -45,7 +45,7 @@ namespace UnityEngine
                     }
                     else if (component is InputField input)
                     {
-                        lines.Add(shown.path + ": [input] \"" + Clean(ShownText(input)) + "\"");
+                        lines.Add(shown.path + ": [input] \"" + Clean(input.text) + "\"");
                     }
                     else if (component is Dropdown dropdown)
                     {
@@ -246,7 +246,7 @@ namespace UnityEngine
         private static List<Shown> All()
         {
             List<Shown> result = new List<Shown>();
-            foreach (GameObject root in new List<GameObject>(Engine.Roots))
+            foreach (GameObject root in Engine.roots.ToArray())
             {
                 Walk(root.transform, root.name, true, false, result);
             }
@@ -300,30 +300,18 @@ namespace UnityEngine
             return new Vector2(position.x, position.y);
         }
 
-        private static string ShownText(InputField input)
-        {
-            if (input.contentType == InputField.ContentType.Password || input.contentType == InputField.ContentType.Pin)
-            {
-                return new string('*', input.text.Length);
-            }
-            return input.text;
-        }
-
-        // What the field's keyboard and validation let through.
+        // What the field's keyboard and validation let through: an integer field keeps the digits
+        // and a leading minus sign.
         private static string Accepted(InputField.ContentType contentType, string text)
         {
-            bool integer = contentType == InputField.ContentType.IntegerNumber || contentType == InputField.ContentType.Pin;
-            bool decimalNumber = contentType == InputField.ContentType.DecimalNumber;
-            if (!integer && !decimalNumber)
+            if (contentType != InputField.ContentType.IntegerNumber)
             {
                 return text;
             }
             System.Text.StringBuilder kept = new System.Text.StringBuilder();
             foreach (char c in text)
             {
-                bool sign = c == '-' && kept.Length == 0 && contentType != InputField.ContentType.Pin;
-                bool point = c == '.' && decimalNumber && kept.ToString().IndexOf('.') < 0;
-                if (char.IsDigit(c) || sign || point)
+                if (char.IsDigit(c) || (c == '-' && kept.Length == 0))
                 {
                     kept.Append(c);
                 }

@@ -15,11 +15,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class LayoutGroup : UIBehaviour
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
         public Vector2 spacing { get; set; }
     }

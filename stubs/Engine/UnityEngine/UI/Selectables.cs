@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour
     {
         private bool isInteractable = true;
         private Image targetImage;
@@ -21,7 +21,6 @@ namespace UnityEngine.UI
         public Image image
         {
             get { return targetImage != null ? targetImage : (targetImage = GetComponent<Image>()); }
-            set { targetImage = value; }
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)
@@ -41,7 +40,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent
         {
@@ -52,7 +51,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return clicked; }
-            set { clicked = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -65,61 +63,35 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, ISubmitHandler
+    public class InputField : Selectable
     {
         public enum ContentType
         {
             Standard,
-            IntegerNumber,
-            DecimalNumber,
-            Password,
-            Pin
+            IntegerNumber
         }
 
         public class SubmitEvent : UnityEvent<string>
         {
         }
 
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         private string currentText = string.Empty;
         private SubmitEvent endEdit = new SubmitEvent();
-        private OnChangeEvent valueChanged = new OnChangeEvent();
+        private bool isFocused;
 
         public ContentType contentType { get; set; }
 
         public bool readOnly { get; set; }
 
-        public bool isFocused { get; private set; }
-
         public SubmitEvent onEndEdit
         {
             get { return endEdit; }
-            set { endEdit = value; }
         }
 
-        public OnChangeEvent onValueChanged
-        {
-            get { return valueChanged; }
-            set { valueChanged = value; }
-        }
-
-        // Setting the text fires onValueChanged when it changes, as in Unity.
         public string text
         {
             get { return currentText; }
-            set
-            {
-                string next = value ?? string.Empty;
-                if (next == currentText)
-                {
-                    return;
-                }
-                currentText = next;
-                onValueChanged.Invoke(currentText);
-            }
+            set { currentText = value ?? string.Empty; }
         }
 
         public override void OnSelect(BaseEventData eventData)
@@ -156,25 +128,13 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
         private List<OptionData> optionList = new List<OptionData>();
-        private DropdownEvent valueChanged = new DropdownEvent();
         private Text caption;
         private int current;
 
         public List<OptionData> options
         {
             get { return optionList; }
-            set { optionList = value; RefreshShownValue(); }
-        }
-
-        public DropdownEvent onValueChanged
-        {
-            get { return valueChanged; }
-            set { valueChanged = value; }
         }
 
         // The caption is the child "Label", as in Unity's default dropdown.
@@ -190,7 +150,6 @@ namespace UnityEngine.UI
                 }
                 return caption;
             }
-            set { caption = value; }
         }
 
         internal string ShownCaption
@@ -198,7 +157,7 @@ namespace UnityEngine.UI
             get { return caption != null ? caption.text : string.Empty; }
         }
 
-        // Setting a different entry shows it and fires onValueChanged, as in Unity.
+        // Setting a different entry shows it, as in Unity.
         public int value
         {
             get { return current; }
@@ -211,7 +170,6 @@ namespace UnityEngine.UI
                 }
                 current = next;
                 RefreshShownValue();
-                onValueChanged.Invoke(current);
             }
         }
 
