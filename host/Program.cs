@@ -12,8 +12,6 @@ using UnityEngine;
 
 public static class Program
 {
-    public const string SPLASH_SCENE = Scenes.SPLASH_SCENE;
-
     /// <summary>
     /// The scene table and the server, as a build of the game would have them.
     /// </summary>
@@ -39,10 +37,9 @@ public static class Program
             }
         }
         Setup(server);
-        Engine.LoadScene(SPLASH_SCENE);
-        List<string> screen = new List<string>();
+        Engine.LoadScene(Scenes.SPLASH_SCENE);
         Engine.Run(1f);
-        screen = Show(screen, true);
+        List<string> screen = Show(new List<string>(), true);
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {

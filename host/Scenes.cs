@@ -238,7 +238,6 @@ public static class Scenes
         Engine.Nest(typeof(TrenDuoiScript), "inGame/tfLayoutBet", "tfLayoutButtonBet");
         Engine.Nest(typeof(TrenDuoiScript), "inGame/imgWinCashEffect", "textWinCashEffect");
         Hidden(typeof(TrenDuoiScript), "popupChat");
-        Engine.SetUp(typeof(TrenDuoiScript), "imgWinCashEffect", go => { go.AddComponent<Animator>(); go.SetActive(false); });
         Children(typeof(TrenDuoiScript), "tfLayoutButtonBet", "chip");
         // The result row's templates, labelled as their icons read.
         Engine.SetUp(typeof(TrenDuoiScript), "tfLayoutHistories", go =>
@@ -258,7 +257,7 @@ public static class Scenes
         Engine.SetCount(typeof(TrenDuoiPlace), "sprDice3", 6);
         Engine.Nest(typeof(TrenDuoiPlace), "imgNumber", "textNumber");
         Engine.Nest(typeof(TrenDuoiPlace), "imgTextTime", "textTimeLeftNewTurn");
-        Engine.SetUp(typeof(TrenDuoiPlace), "imgAnimate", go => { go.AddComponent<Animator>(); go.SetActive(false); });
+        Hidden(typeof(TrenDuoiPlace), "imgAnimate");
         // The result clip and the win effect play when they are shown; their ends call _AnimEnded.
         Engine.SetDefaultState(typeof(TrenDuoiAnimateListener), "Show");
         // The mini indicator: its countdown sits in the clock icon; the winner icons are labelled.

@@ -35,7 +35,7 @@ public class GameRun
         }
         Console.SetOut(output);
         Program.Setup(Server);
-        Engine.LoadScene(Program.SPLASH_SCENE);
+        Engine.LoadScene(Scenes.SPLASH_SCENE);
         Engine.Run(1f);
     }
 

@@ -26,7 +26,7 @@ public class StartTests
         GameRun game = new GameRun(settings => settings.MinVersion = "1.1.0");
 
         Assert.True(game.Shows("Phiên bản 1.0.0 không còn được hỗ trợ"));
-        Assert.Equal(Program.SPLASH_SCENE, Engine.ActiveScene);
+        Assert.Equal(Scenes.SPLASH_SCENE, Engine.ActiveScene);
     }
 
     [Fact]
@@ -37,7 +37,7 @@ public class StartTests
 
         game.Click("btnOk");
         Assert.Contains("OpenURL: market://details?id=", game.Log);
-        Assert.Equal(Program.SPLASH_SCENE, Engine.ActiveScene);
+        Assert.Equal(Scenes.SPLASH_SCENE, Engine.ActiveScene);
 
         game = new GameRun(settings => settings.LatestVersion = "1.0.1");
         game.Click("btnCancel");
