@@ -8,6 +8,7 @@ using System.Globalization;
 using GameProtocol.ACC;
 using GameProtocol.COU;
 using GameProtocol.PAY;
+using Utilites;
 
 namespace GameServer
 {
@@ -51,23 +52,17 @@ namespace GameServer
             return record;
         }
 
-        private static string FormatKon(long cash)
-        {
-            return cash.ToString("#,0", CultureInfo.InvariantCulture).Replace(',', '.');
-        }
-
         private static string HistoryTime()
         {
             return DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
-        private static void AddHistory<T>(List<T> histories, T history)
+        /// <summary>
+        /// The name other players see: the nickname, or the username while there is none.
+        /// </summary>
+        private static string DisplayName(Account account)
         {
-            histories.Insert(0, history);
-            if (histories.Count > HistoryCount)
-            {
-                histories.RemoveAt(histories.Count - 1);
-            }
+            return string.IsNullOrEmpty(account.Nickname) ? account.Username : account.Nickname;
         }
 
         private static void AddVipPoint(Account account, int points)
@@ -115,9 +110,9 @@ namespace GameServer
         private ACC0_Response ACC0(Connection connection, ACC0_Request request)
         {
             Account account = connection.Account;
-            if (account == null || account.Username != request.Username)
+            if (account.Username != request.Username)
             {
-                return Error<ACC0_Response>("Bạn chưa đăng nhập.");
+                return Error<ACC0_Response>(NotLoggedIn);
             }
             return new ACC0_Response
             {
@@ -139,10 +134,6 @@ namespace GameServer
         private ACC1_Response ACC1(Connection connection, ACC1_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<ACC1_Response>("Bạn chưa đăng nhập.");
-            }
             bool nickname = !string.IsNullOrEmpty(request.Nickname);
             bool password = !string.IsNullOrEmpty(request.Password);
             bool phone = !string.IsNullOrEmpty(request.PhoneNumber);
@@ -196,10 +187,6 @@ namespace GameServer
 
         private ACC2_Response ACC2(Connection connection, ACC2_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<ACC2_Response>("Bạn chưa đăng nhập.");
-            }
             VipDetail[] tiers = new VipDetail[VipMinPoints.Length];
             for (int i = 0; i < tiers.Length; i++)
             {
@@ -214,10 +201,6 @@ namespace GameServer
         private ACC3_Response ACC3(Connection connection, ACC3_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<ACC3_Response>("Bạn chưa đăng nhập.");
-            }
             if (string.IsNullOrEmpty(account.Phone))
             {
                 return new ACC3_Response { ErrorCode = 2, ErrorMsg = "Quý khách cần cập nhật số điện thoại để dùng két sắt. Cập nhật ngay?" };
@@ -234,7 +217,7 @@ namespace GameServer
             account.CashSafe += request.Cash;
             return new ACC3_Response
             {
-                ErrorMsg = "Đã cất " + FormatKon(request.Cash) + " KON vào két.",
+                ErrorMsg = "Đã cất " + MoneyHelper.FormatAbsoluteWithoutUnit(request.Cash) + " KON vào két.",
                 Cash = account.Cash,
                 CashSafe = account.CashSafe
             };
@@ -243,10 +226,6 @@ namespace GameServer
         private ACC4_Response ACC4(Connection connection, ACC4_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<ACC4_Response>("Bạn chưa đăng nhập.");
-            }
             if (request.Cash <= 0)
             {
                 return Error<ACC4_Response>("Số KON phải lớn hơn 0.");
@@ -263,7 +242,7 @@ namespace GameServer
             account.Cash += request.Cash;
             return new ACC4_Response
             {
-                ErrorMsg = "Đã rút " + FormatKon(request.Cash) + " KON khỏi két.",
+                ErrorMsg = "Đã rút " + MoneyHelper.FormatAbsoluteWithoutUnit(request.Cash) + " KON khỏi két.",
                 Cash = account.Cash,
                 CashSafe = account.CashSafe
             };
@@ -275,10 +254,6 @@ namespace GameServer
         private ACC6_Response ACC6(Connection connection, ACC6_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<ACC6_Response>("Bạn chưa đăng nhập.");
-            }
             string phone = account.Phone;
             if (!string.IsNullOrEmpty(request.PhoneNumber))
             {
@@ -324,28 +299,16 @@ namespace GameServer
 
         private ACC50_Response ACC50(Connection connection, ACC50_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<ACC50_Response>("Bạn chưa đăng nhập.");
-            }
             return new ACC50_Response { Histories = RecordOf(connection.Account).Transfers.ToArray() };
         }
 
         private COU2_Response COU2(Connection connection, COU2_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<COU2_Response>("Bạn chưa đăng nhập.");
-            }
             return new COU2_Response { CashoutHistories = RecordOf(connection.Account).Cashouts.ToArray() };
         }
 
         private PAY20_Response PAY20(Connection connection, PAY20_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<PAY20_Response>("Bạn chưa đăng nhập.");
-            }
             return new PAY20_Response { Histories = RecordOf(connection.Account).Chargings.ToArray() };
         }
     }

@@ -40,10 +40,6 @@ namespace GameServer
         private SLT1_Response SLT1(Connection connection, SLT1_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<SLT1_Response>("Bạn chưa đăng nhập.");
-            }
             long blind = request.Blind;
             if (!IsBlindOf(Slot3GameId, blind))
             {
@@ -111,7 +107,7 @@ namespace GameServer
             Record(slot3Histories, account, new Slot3History
             {
                 Session = ++slot3Session,
-                CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                CreateTime = HistoryTime(),
                 Blind = blind,
                 WinCash = totalWin,
                 WinType = winType
@@ -130,13 +126,7 @@ namespace GameServer
 
         private SLT2_Response SLT2(Connection connection, SLT2_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<SLT2_Response>("Bạn chưa đăng nhập.");
-            }
-            List<Slot3History> histories;
-            slot3Histories.TryGetValue(connection.Account, out histories);
-            return new SLT2_Response { Histories = histories == null ? new Slot3History[0] : histories.ToArray() };
+            return new SLT2_Response { Histories = Records(slot3Histories, connection.Account) };
         }
 
         /// <summary>
@@ -168,34 +158,12 @@ namespace GameServer
 
         private byte DrawSlot3Symbol()
         {
-            return (byte)DrawSlot3(Slot3SymbolWeights);
+            return (byte)DrawWeighted(Slot3SymbolWeights);
         }
 
         private byte DrawSlot3Multiplier()
         {
-            return Slot3Multipliers[DrawSlot3(Slot3MultiplierWeights)];
-        }
-
-        /// <summary>
-        /// An index picked with the given weights.
-        /// </summary>
-        private int DrawSlot3(int[] weights)
-        {
-            int total = 0;
-            foreach (int weight in weights)
-            {
-                total += weight;
-            }
-            int pick = Random.Next(total);
-            for (int i = 0; i < weights.Length; i++)
-            {
-                if (pick < weights[i])
-                {
-                    return i;
-                }
-                pick -= weights[i];
-            }
-            return weights.Length - 1;
+            return Slot3Multipliers[DrawWeighted(Slot3MultiplierWeights)];
         }
     }
 }

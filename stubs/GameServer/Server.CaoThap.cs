@@ -2,7 +2,7 @@
 // deck; a right guess raises the prize by the odds of the current card, a wrong one (a card of the
 // same rank too) loses it, "take" pays it out, a third ace won pays the CAO_THAP jackpot on top,
 // and a round left alone past its time is paid out and pushed (HOL5). Wins above the stake go on
-// the honour board; the jackpots and the board are Server.MiniPoker's.
+// the honour board; the jackpots and the board are Server.cs's.
 using System;
 using System.Collections.Generic;
 using GameProtocol.HOL;
@@ -43,10 +43,6 @@ namespace GameServer
         /// </summary>
         private HOL0_Response HOL0(Connection connection, HOL0_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<HOL0_Response>("Bạn chưa đăng nhập.");
-            }
             HiLoRound round;
             if (!hiLoRounds.TryGetValue(connection.Account, out round))
             {
@@ -72,10 +68,6 @@ namespace GameServer
         private HOL1_Response HOL1(Connection connection, HOL1_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<HOL1_Response>("Bạn chưa đăng nhập.");
-            }
             if (hiLoRounds.ContainsKey(account))
             {
                 return Error<HOL1_Response>("Bạn đang có một ván chưa kết thúc.");
@@ -92,13 +84,7 @@ namespace GameServer
             AddToJackpot(HiLoGameId, request.Blind, request.Blind / JackpotShare);
 
             HiLoRound round = new HiLoRound { Session = ++hiLoSession, Blind = request.Blind, Prize = request.Blind };
-            for (int rank = 2; rank <= 14; rank++)
-            {
-                for (int suit = 0; suit < 4; suit++)
-                {
-                    round.Deck.Add((byte)(rank * 10 + suit));
-                }
-            }
+            round.Deck.AddRange(NewDeck());
             if (HiLoDraw(round) / 10 == 14)
             {
                 round.Aces++;
@@ -127,10 +113,6 @@ namespace GameServer
         private HOL2_Response HOL2(Connection connection, HOL2_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<HOL2_Response>("Bạn chưa đăng nhập.");
-            }
             HiLoRound round;
             if (!hiLoRounds.TryGetValue(account, out round))
             {
@@ -199,13 +181,7 @@ namespace GameServer
         /// </summary>
         private HOL3_Response HOL3(Connection connection, HOL3_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<HOL3_Response>("Bạn chưa đăng nhập.");
-            }
-            List<PokerHistory> histories;
-            hiLoHistories.TryGetValue(connection.Account, out histories);
-            return new HOL3_Response { Histories = histories == null ? new PokerHistory[0] : histories.ToArray() };
+            return new HOL3_Response { Histories = Records(hiLoHistories, connection.Account) };
         }
 
         /// <summary>
@@ -278,18 +254,15 @@ namespace GameServer
             {
                 AddTopGame(HiLoGameId, account, round.Blind, win, round.Aces >= 3 ? "Nổ hũ" : "Ăn non");
             }
-            if (!hiLoHistories.ContainsKey(account))
-            {
-                hiLoHistories[account] = new List<PokerHistory>();
-            }
-            hiLoHistories[account].Insert(0, new PokerHistory
+            // The history keeps every round.
+            Record(hiLoHistories, account, new PokerHistory
             {
                 GameSession = round.Session,
-                CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                CreateTime = HistoryTime(),
                 Blind = round.Blind,
                 WinCash = win,
                 Cards = round.Cards.ToArray()
-            });
+            }, int.MaxValue);
             return win;
         }
     }

@@ -40,20 +40,12 @@ namespace GameServer
 
         private void AddChat(List<ChatDetail> chats, string nickname, string message)
         {
-            chats.Insert(0, new ChatDetail { Nickname = nickname, Message = message });
-            if (chats.Count > ChatCount)
-            {
-                chats.RemoveAt(chats.Count - 1);
-            }
+            KeepNewest(chats, new ChatDetail { Nickname = nickname, Message = message }, ChatCount);
         }
 
         private MSG0_Response MSG0(Connection connection, MSG0_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<MSG0_Response>("Bạn chưa đăng nhập.");
-            }
             List<ChatDetail> chats = ChatList(account, request.Type);
             if (chats == null)
             {
@@ -78,10 +70,6 @@ namespace GameServer
 
         private MSG1_Response MSG1(Connection connection, MSG1_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<MSG1_Response>("Bạn chưa đăng nhập.");
-            }
             List<ChatDetail> chats = ChatList(connection.Account, request.Type);
             if (chats == null)
             {

@@ -68,7 +68,7 @@ namespace GameServer
                 {
                     AddNotice(inbox, INBOX_EVENT, popup.Title, popup.Content);
                 }
-                string name = string.IsNullOrEmpty(account.Nickname) ? account.Username : account.Nickname;
+                string name = DisplayName(account);
                 AddNotice(inbox, INBOX_SYSTEM, "Chào mừng " + name,
                     "Chào mừng " + name + " đến với cổng game. Chúc bạn chơi vui và may mắn!");
             }
@@ -77,20 +77,12 @@ namespace GameServer
 
         private ANN0_Response ANN0(Connection connection, ANN0_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<ANN0_Response>("Bạn chưa đăng nhập.");
-            }
             Inbox(connection.Account);
             return new ANN0_Response { Cates = inboxCates };
         }
 
         private ANN1_Response ANN1(Connection connection, ANN1_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<ANN1_Response>("Bạn chưa đăng nhập.");
-            }
             List<Announce> notices;
             if (!Inbox(connection.Account).TryGetValue(request.CateId, out notices))
             {

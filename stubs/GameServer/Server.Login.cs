@@ -19,11 +19,7 @@ namespace GameServer
         /// </summary>
         public void Broadcast(string message)
         {
-            news.Insert(0, message);
-            if (news.Count > 5)
-            {
-                news.RemoveAt(news.Count - 1);
-            }
+            KeepNewest(news, message, 5);
             foreach (Connection connection in connections.ToArray())
             {
                 if (connection.Account != null)
@@ -31,11 +27,6 @@ namespace GameServer
                     connection.Push("MSG2", new MSG2_Push { Messages = news.ToArray() });
                 }
             }
-        }
-
-        private Account FindAccount(Func<Account, bool> match)
-        {
-            return Accounts.Find(account => match(account));
         }
 
         /// <summary>
@@ -62,7 +53,7 @@ namespace GameServer
 
         private ATH0_Response ATH0(Connection connection, ATH0_Request request)
         {
-            Account account = FindAccount(a => a.Username == request.Username);
+            Account account = Accounts.Find(a => a.Username == request.Username);
             bool bySession = account != null && !string.IsNullOrEmpty(request.Session) && request.Session == account.Session;
             if (account == null || (account.Password != request.Password && !bySession))
             {
@@ -98,18 +89,16 @@ namespace GameServer
 
         private ATH1_Response ATH1(Connection connection, ATH1_Request request)
         {
-            string captcha;
-            if (!captchas.TryGetValue(connection, out captcha) || !string.Equals(captcha, request.Captcha, StringComparison.OrdinalIgnoreCase))
+            if (!UseCaptcha(connection, request.Captcha))
             {
                 return Error<ATH1_Response>("Mã xác nhận không đúng.");
             }
-            captchas.Remove(connection);
             if (string.IsNullOrEmpty(request.Username) || request.Username.Length < 6 || request.Username.Length > 15
                 || string.IsNullOrEmpty(request.Password) || request.Password.Length < 6 || request.Password.Length > 15)
             {
                 return Error<ATH1_Response>("Tên đăng nhập và mật khẩu phải dài từ 6 đến 15 ký tự.");
             }
-            if (FindAccount(a => string.Equals(a.Username, request.Username, StringComparison.OrdinalIgnoreCase)) != null)
+            if (Accounts.Find(a => string.Equals(a.Username, request.Username, StringComparison.OrdinalIgnoreCase)) != null)
             {
                 return Error<ATH1_Response>("Tên đăng nhập đã có người sử dụng.");
             }
@@ -129,7 +118,7 @@ namespace GameServer
             {
                 return Error<ATH5_Response>("Đăng nhập Facebook không thành công.");
             }
-            Account account = FindAccount(a => a.FacebookId == request.FacebookID);
+            Account account = Accounts.Find(a => a.FacebookId == request.FacebookID);
             if (account == null)
             {
                 account = CreateAccount("fb" + request.FacebookID, NewPassword());
@@ -152,13 +141,27 @@ namespace GameServer
             return new ATH6_Response { Url = "http://localhost/captcha/" + Guid.NewGuid().ToString("N") + ".png" };
         }
 
+        /// <summary>
+        /// Uses up the captcha the connection was last given if it is this one (in any case).
+        /// </summary>
+        private bool UseCaptcha(Connection connection, string code)
+        {
+            string captcha;
+            if (!captchas.TryGetValue(connection, out captcha) || !string.Equals(captcha, code, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+            captchas.Remove(connection);
+            return true;
+        }
+
         private ATH7_Response ATH7(Connection connection, ATH7_Request request)
         {
             if (string.IsNullOrEmpty(request.DeviceId))
             {
                 return Error<ATH7_Response>("Không nhận ra thiết bị.");
             }
-            Account account = FindAccount(a => a.DeviceId == request.DeviceId);
+            Account account = Accounts.Find(a => a.DeviceId == request.DeviceId);
             if (account == null)
             {
                 account = CreateAccount("guest" + (Accounts.Count + 1), NewPassword());
@@ -174,10 +177,6 @@ namespace GameServer
 
         private EVN1_Response EVN1(Connection connection, EVN1_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<EVN1_Response>("Bạn chưa đăng nhập.");
-            }
             return new EVN1_Response { Popups = Settings.Events.ToArray() };
         }
     }

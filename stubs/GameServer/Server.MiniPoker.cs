@@ -1,10 +1,8 @@
 // Stand-in for the game server: MiniPoker (a hand of five cards from a shuffled deck, ranked and
 // paid by the stake), the player's last hands, the jackpots of the games by game id and stake,
-// and each game's honour board of its biggest wins.
-using System;
+// and each game's honour board of its biggest wins (both kept by Server.cs).
 using System.Collections.Generic;
 using System.Linq;
-using GameProtocol.ATH;
 using GameProtocol.MPK;
 using GameProtocol.SLT;
 
@@ -14,12 +12,7 @@ namespace GameServer
     {
         public const string MiniPokerGameId = "MINI_POKER";
 
-        // A jackpot starts at this many stakes, and each stake adds this part of itself (1/100).
-        private const long JackpotSeedStakes = 5000;
-        private const long JackpotShare = 100;
-
         private const int PokerHistoryLength = 20;
-        private const int TopGameLength = 20;
 
         // Stakes paid back by rank (HIGHT_CARD .. LOW_ROYAL_FLUSH); HIGHT_ROYAL_FLUSH takes the jackpot.
         private static readonly long[] PokerPays = { 0, 1, 3, 5, 10, 15, 25, 100, 500, 1000 };
@@ -32,78 +25,8 @@ namespace GameServer
 
         private const byte RankJackpot = 10;
 
-        private readonly Dictionary<string, long> jackpots = new Dictionary<string, long>();
-        private readonly Dictionary<string, List<TopGame>> topGames = new Dictionary<string, List<TopGame>>();
         private readonly Dictionary<Account, List<PokerHistory>> pokerHistories = new Dictionary<Account, List<PokerHistory>>();
         private long pokerSession;
-
-        /// <summary>
-        /// The jackpot of a game at a stake; it starts at JackpotSeedStakes stakes.
-        /// </summary>
-        public long Jackpot(string gameId, long blind)
-        {
-            string key = gameId + "/" + blind;
-            long jackpot;
-            if (!jackpots.TryGetValue(key, out jackpot))
-            {
-                jackpot = blind * JackpotSeedStakes;
-                jackpots[key] = jackpot;
-            }
-            return jackpot;
-        }
-
-        /// <summary>
-        /// Adds the share of a stake to the jackpot of a game at that blind.
-        /// </summary>
-        public void AddToJackpot(string gameId, long blind, long amount)
-        {
-            jackpots[gameId + "/" + blind] = Jackpot(gameId, blind) + amount;
-        }
-
-        /// <summary>
-        /// Pays out the whole jackpot and starts it again from its seed.
-        /// </summary>
-        public long TakeJackpot(string gameId, long blind)
-        {
-            long jackpot = Jackpot(gameId, blind);
-            jackpots[gameId + "/" + blind] = blind * JackpotSeedStakes;
-            return jackpot;
-        }
-
-        /// <summary>
-        /// Puts a win on the game's honour board, which keeps its biggest TopGameLength wins.
-        /// </summary>
-        public void AddTopGame(string gameId, Account account, long blind, long winCash, string description)
-        {
-            List<TopGame> tops;
-            if (!topGames.TryGetValue(gameId, out tops))
-            {
-                tops = new List<TopGame>();
-                topGames[gameId] = tops;
-            }
-            tops.Add(new TopGame
-            {
-                CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
-                Nickname = string.IsNullOrEmpty(account.Nickname) ? account.Username : account.Nickname,
-                Blind = blind,
-                WinCash = winCash,
-                Description = description
-            });
-            // A stable sort: of equal wins the earlier stays above.
-            List<TopGame> sorted = tops.OrderByDescending(top => top.WinCash).Take(TopGameLength).ToList();
-            tops.Clear();
-            tops.AddRange(sorted);
-            if (winCash >= Settings.BroadcastWin)
-            {
-                Broadcast(string.Format("{0} thắng {1} ở {2}", tops.Find(top => top.WinCash == winCash).Nickname, Utilites.MoneyHelper.FormatAbsoluteWithoutUnit(winCash), gameId));
-            }
-        }
-
-        private bool IsBlindOf(string gameId, long blind)
-        {
-            GameConfig game = Settings.Games.Find(g => g.GameId == gameId);
-            return game != null && Array.IndexOf(game.Blinds, blind) >= 0;
-        }
 
         private SLT0_Response SLT0(Connection connection, SLT0_Request request)
         {
@@ -124,10 +47,6 @@ namespace GameServer
         private MPK2_Response MPK2(Connection connection, MPK2_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<MPK2_Response>("Bạn chưa đăng nhập.");
-            }
             long blind = request.Blind;
             if (!IsBlindOf(MiniPokerGameId, blind))
             {
@@ -152,7 +71,7 @@ namespace GameServer
             Record(pokerHistories, account, new PokerHistory
             {
                 GameSession = ++pokerSession,
-                CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                CreateTime = HistoryTime(),
                 Blind = blind,
                 WinCash = winCash,
                 Cards = cards
@@ -163,30 +82,15 @@ namespace GameServer
 
         private MPK3_Response MPK3(Connection connection, MPK3_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<MPK3_Response>("Bạn chưa đăng nhập.");
-            }
-            List<PokerHistory> histories;
-            pokerHistories.TryGetValue(connection.Account, out histories);
-            return new MPK3_Response { Histories = histories == null ? new PokerHistory[0] : histories.ToArray() };
+            return new MPK3_Response { Histories = Records(pokerHistories, connection.Account) };
         }
 
         /// <summary>
-        /// Five cards off the top of a shuffled deck. A card is its rank (2 .. 14, the ace 14)
-        /// followed by its suit digit (0 hearts, 1 diamonds, 2 clubs, 3 spades), as the client
-        /// maps card codes to its sprites: 142 is the ace of clubs.
+        /// Five cards off the top of a shuffled deck (cards as NewDeck codes them).
         /// </summary>
         private byte[] DealPokerHand()
         {
-            List<byte> deck = new List<byte>();
-            for (int number = 2; number <= 14; number++)
-            {
-                for (int suit = 0; suit < 4; suit++)
-                {
-                    deck.Add((byte)(number * 10 + suit));
-                }
-            }
+            List<byte> deck = NewDeck();
             for (int i = deck.Count - 1; i > 0; i--)
             {
                 int j = Random.Next(i + 1);

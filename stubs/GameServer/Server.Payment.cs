@@ -12,6 +12,7 @@ using System.Text.Json;
 using GameProtocol.ACC;
 using GameProtocol.COU;
 using GameProtocol.PAY;
+using Utilites;
 
 namespace GameServer
 {
@@ -58,6 +59,9 @@ namespace GameServer
         private readonly List<Account> agencies = new List<Account>();
         private long transactions;
 
+        /// <summary>
+        /// A string of count random digits, the first of them not 0.
+        /// </summary>
         private string Digits(int count)
         {
             StringBuilder digits = new StringBuilder();
@@ -120,7 +124,7 @@ namespace GameServer
             Product[] products = new Product[ProductIds.Length];
             for (int i = 0; i < products.Length; i++)
             {
-                products[i] = new Product { PakageId = ProductIds[i], Price = FormatKon(ProductCash[i]) + " KON", Cash = ProductPrices[i] };
+                products[i] = new Product { PakageId = ProductIds[i], Price = MoneyHelper.FormatAbsoluteWithoutUnit(ProductCash[i]) + " KON", Cash = ProductPrices[i] };
             }
             return new PAY1_Response { Products = products };
         }
@@ -128,10 +132,6 @@ namespace GameServer
         private PAY2_Response PAY2(Connection connection, PAY2_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<PAY2_Response>("Bạn chưa đăng nhập.");
-            }
             ScratchCard card = ScratchCards.Find(c => c.Telco == request.Telco && c.Number == request.CardNumber && c.Serial == request.Seri);
             if (card == null)
             {
@@ -145,22 +145,18 @@ namespace GameServer
             long cash = (long)Math.Round(card.Value * RateCharging, 0);
             account.Cash += cash;
             AddVipPoint(account, (int)(card.Value / 1000));
-            AddHistory(RecordOf(account).Chargings, new ChargingHistory { CreateTime = HistoryTime(), Amount = card.Value, Telco = TelcoNames[Array.IndexOf(TelcoIds, card.Telco)], NumberCard = card.Number });
+            KeepNewest(RecordOf(account).Chargings, new ChargingHistory { CreateTime = HistoryTime(), Amount = card.Value, Telco = TelcoNames[Array.IndexOf(TelcoIds, card.Telco)], NumberCard = card.Number }, HistoryCount);
             return new PAY2_Response
             {
                 Cash = account.Cash,
                 VipPoint = account.VipPoint,
                 VipId = account.Vip,
-                Msg = "Nạp thẻ " + FormatKon(card.Value) + " thành công, bạn nhận được " + FormatKon(cash) + " KON."
+                Msg = "Nạp thẻ " + MoneyHelper.FormatAbsoluteWithoutUnit(card.Value) + " thành công, bạn nhận được " + MoneyHelper.FormatAbsoluteWithoutUnit(cash) + " KON."
             };
         }
 
         private PAY3_Response PAY3(Connection connection, PAY3_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<PAY3_Response>("Bạn chưa đăng nhập.");
-            }
             string purchase;
             try
             {
@@ -185,10 +181,6 @@ namespace GameServer
         private PAY4_Response PAY4(Connection connection, PAY4_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<PAY4_Response>("Bạn chưa đăng nhập.");
-            }
             string msg;
             if (request.SignedData == "FREE_COIN" && request.Signature == "FREE_COIN")
             {
@@ -199,7 +191,7 @@ namespace GameServer
                 }
                 record.LastFreeCoin = UnityEngine.Time.time;
                 account.Cash += FreeCoinCash;
-                msg = "Bạn nhận được " + FormatKon(FreeCoinCash) + " KON miễn phí.";
+                msg = "Bạn nhận được " + MoneyHelper.FormatAbsoluteWithoutUnit(FreeCoinCash) + " KON miễn phí.";
             }
             else if (request.Signature != Convert.ToBase64String(Encoding.UTF8.GetBytes(request.SignedData ?? string.Empty)))
             {
@@ -245,8 +237,8 @@ namespace GameServer
             }
             account.Cash += ProductCash[product];
             AddVipPoint(account, (int)(ProductPrices[product] / 1000));
-            AddHistory(RecordOf(account).Chargings, new ChargingHistory { CreateTime = HistoryTime(), Amount = ProductPrices[product], Telco = store, NumberCard = orderId });
-            msg = "Mua gói thành công, bạn nhận được " + FormatKon(ProductCash[product]) + " KON.";
+            KeepNewest(RecordOf(account).Chargings, new ChargingHistory { CreateTime = HistoryTime(), Amount = ProductPrices[product], Telco = store, NumberCard = orderId }, HistoryCount);
+            msg = "Mua gói thành công, bạn nhận được " + MoneyHelper.FormatAbsoluteWithoutUnit(ProductCash[product]) + " KON.";
             return true;
         }
 
@@ -261,7 +253,7 @@ namespace GameServer
                 telcos[i] = new TelcoDetail { TelcoId = TelcoIds[i], TelcoName = TelcoNames[i], Items = Array.ConvertAll(CardValues, value => (int)value) };
                 string telco = TelcoIds[i];
                 ScratchCard card = ScratchCards.Find(c => c.Telco == telco && !c.Used) ?? IssueCard(telco, CardValues[Random.Next(CardValues.Length)]);
-                Console.WriteLine("[server] card shop: " + TelcoNames[i] + " " + FormatKon(card.Value) + " number " + card.Number + " serial " + card.Serial);
+                Console.WriteLine("[server] card shop: " + TelcoNames[i] + " " + MoneyHelper.FormatAbsoluteWithoutUnit(card.Value) + " number " + card.Number + " serial " + card.Serial);
             }
             return new PAY5_Response
             {
@@ -279,7 +271,7 @@ namespace GameServer
             for (int i = 0; i < packages.Length; i++)
             {
                 long price = CardValues[i + 1];
-                packages[i] = new SmsPackage { PakageId = "SMS" + price / 1000, Price = FormatKon(price * 8 / 10) + " KON", Cash = price, Telcos = (string[])TelcoNames.Clone() };
+                packages[i] = new SmsPackage { PakageId = "SMS" + price / 1000, Price = MoneyHelper.FormatAbsoluteWithoutUnit(price * 8 / 10) + " KON", Cash = price, Telcos = (string[])TelcoNames.Clone() };
             }
             SmsDetail[] sms = new SmsDetail[TelcoNames.Length];
             for (int i = 0; i < sms.Length; i++)
@@ -295,10 +287,6 @@ namespace GameServer
         private ACC5_Response ACC5(Connection connection, ACC5_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<ACC5_Response>("Bạn chưa đăng nhập.");
-            }
             Agencies();
             Account receiver = Accounts.Find(a => a.UserId == request.UserId);
             if (receiver == null)
@@ -323,17 +311,16 @@ namespace GameServer
             }
             account.Cash -= request.Cash;
             receiver.Cash += request.Cash;
-            string receiverName = string.IsNullOrEmpty(receiver.Nickname) ? receiver.Username : receiver.Nickname;
-            string senderName = string.IsNullOrEmpty(account.Nickname) ? account.Username : account.Nickname;
-            AddHistory(RecordOf(account).Transfers, new GiveCashHistory { CreateTime = HistoryTime(), Transaction = ++transactions, Amount = request.Cash, CurrentCash = account.Cash, Receiver = receiverName });
+            string receiverName = DisplayName(receiver);
+            KeepNewest(RecordOf(account).Transfers, new GiveCashHistory { CreateTime = HistoryTime(), Transaction = ++transactions, Amount = request.Cash, CurrentCash = account.Cash, Receiver = receiverName }, HistoryCount);
             Push(receiver, "ACC5", new ACC5_Push
             {
                 Cash = receiver.Cash,
                 VipId = receiver.Vip,
                 VipPoint = receiver.VipPoint,
-                Message = "Bạn nhận được " + FormatKon(request.Cash) + " KON từ " + senderName + (string.IsNullOrEmpty(request.Note) ? "." : ": " + request.Note)
+                Message = "Bạn nhận được " + MoneyHelper.FormatAbsoluteWithoutUnit(request.Cash) + " KON từ " + DisplayName(account) + (string.IsNullOrEmpty(request.Note) ? "." : ": " + request.Note)
             });
-            return new ACC5_Response { ErrorMsg = "Đã chuyển " + FormatKon(request.Cash) + " KON cho " + receiverName + ".", Cash = account.Cash };
+            return new ACC5_Response { ErrorMsg = "Đã chuyển " + MoneyHelper.FormatAbsoluteWithoutUnit(request.Cash) + " KON cho " + receiverName + ".", Cash = account.Cash };
         }
 
         private ACC8_Response ACC8(Connection connection, ACC8_Request request)
@@ -364,16 +351,10 @@ namespace GameServer
         private ACC9_Response ACC9(Connection connection, ACC9_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<ACC9_Response>("Bạn chưa đăng nhập.");
-            }
-            string captcha;
-            if (!captchas.TryGetValue(connection, out captcha) || !string.Equals(captcha, request.Captcha, StringComparison.OrdinalIgnoreCase))
+            if (!UseCaptcha(connection, request.Captcha))
             {
                 return Error<ACC9_Response>("Mã xác nhận không đúng.");
             }
-            captchas.Remove(connection);
             int code = Array.FindIndex(GiftCodes, c => string.Equals(c, request.GiftCode, StringComparison.OrdinalIgnoreCase));
             if (code < 0)
             {
@@ -384,7 +365,7 @@ namespace GameServer
                 return Error<ACC9_Response>("Giftcode đã được sử dụng.");
             }
             account.Cash += GiftCodeCash[code];
-            return new ACC9_Response { ErrorMsg = "Nhận giftcode thành công, bạn nhận được " + FormatKon(GiftCodeCash[code]) + " KON.", Cash = account.Cash };
+            return new ACC9_Response { ErrorMsg = "Nhận giftcode thành công, bạn nhận được " + MoneyHelper.FormatAbsoluteWithoutUnit(GiftCodeCash[code]) + " KON.", Cash = account.Cash };
         }
 
         private COU0_Response COU0(Connection connection, COU0_Request request)
@@ -404,10 +385,6 @@ namespace GameServer
         private COU1_Response COU1(Connection connection, COU1_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<COU1_Response>("Bạn chưa đăng nhập.");
-            }
             if (Settings.IsExChange != 1)
             {
                 return Error<COU1_Response>("Chức năng đổi thưởng đang tạm dừng.");
@@ -432,7 +409,7 @@ namespace GameServer
             if (telco >= 0)
             {
                 ScratchCard card = IssueCard(request.Telco, request.Cash);
-                history.ItemId = TelcoNames[telco] + " " + FormatKon(card.Value);
+                history.ItemId = TelcoNames[telco] + " " + MoneyHelper.FormatAbsoluteWithoutUnit(card.Value);
                 history.NumberCard = card.Number;
                 history.Seri = card.Serial;
                 history.Status = "Thành công";
@@ -444,7 +421,7 @@ namespace GameServer
                 history.Seri = string.Empty;
                 history.Status = "Chờ trao thưởng";
             }
-            AddHistory(RecordOf(account).Cashouts, history);
+            KeepNewest(RecordOf(account).Cashouts, history, HistoryCount);
             string msg = telco >= 0
                 ? "Đổi thưởng thành công: thẻ " + history.ItemId + ", mã thẻ " + history.NumberCard + ", seri " + history.Seri + "."
                 : "Đổi thưởng thành công: " + history.ItemId + ". Chúng tôi sẽ liên hệ để trao thưởng.";

@@ -37,10 +37,6 @@ namespace GameServer
         private SLF2_Response SLF2(Connection connection, SLF2_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<SLF2_Response>("Bạn chưa đăng nhập.");
-            }
             if (!IsBlindOf(PokemonGameId, request.Blind))
             {
                 return Error<SLF2_Response>("Mức cược không hợp lệ, vui lòng thử lại.");
@@ -91,20 +87,16 @@ namespace GameServer
                 AddTopGame(PokemonGameId, account, blind, response.WinCash, PokemonWinNames[response.BigType]);
             }
 
-            player.Histories.Insert(0, new Slot5History
+            KeepNewest(player.Histories, new Slot5History
             {
                 GameSession = ++pokemonSession,
-                CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                CreateTime = HistoryTime(),
                 Blind = blind,
                 TotalBet = stake,
                 WinCash = response.WinCash,
                 MainSlots = response.MainSlots,
                 WinLines = response.WinLines
-            });
-            if (player.Histories.Count > PokemonHistorySize)
-            {
-                player.Histories.RemoveAt(PokemonHistorySize);
-            }
+            }, PokemonHistorySize);
             return response;
         }
 
@@ -113,10 +105,6 @@ namespace GameServer
         /// </summary>
         private SLF3_Response SLF3(Connection connection, SLF3_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<SLF3_Response>("Bạn chưa đăng nhập.");
-            }
             PokemonPlayer player;
             pokemonPlayers.TryGetValue(connection.Account, out player);
             return new SLF3_Response { Histories = player == null ? new Slot5History[0] : player.Histories.ToArray() };

@@ -6,6 +6,7 @@
 // last results and each player's own rounds.
 using System;
 using System.Collections.Generic;
+using GameProtocol;
 using GameProtocol.BSF;
 using UnityEngine;
 
@@ -53,7 +54,10 @@ namespace GameServer
         private readonly List<BSFHistory> taiXiuResults = new List<BSFHistory>();
         private readonly Dictionary<Account, List<BSFHistoryByUser>> taiXiuHistories = new Dictionary<Account, List<BSFHistoryByUser>>();
 
-        partial void UpdateBSF()
+        /// <summary>
+        /// Run once a frame by Update: starts, shakes, settles and restarts the rounds on the clock.
+        /// </summary>
+        private void UpdateBSF()
         {
             if (taiXiuStateEnd < 0)
             {
@@ -97,10 +101,7 @@ namespace GameServer
             taiXiuStateEnd = start + TaiXiuBetTime;
             taiXiuBets.Clear();
             Array.Clear(taiXiuDoorTotals, 0, TaiXiuDoors);
-            foreach (Connection connection in taiXiuTable)
-            {
-                connection.Push("BSF3", new BSF3_Push { GameSession = taiXiuSession, RemainTime = TaiXiuRemainTime() });
-            }
+            PushTable("BSF3", new BSF3_Push { GameSession = taiXiuSession, RemainTime = TaiXiuRemainTime() });
         }
 
         /// <summary>
@@ -153,11 +154,7 @@ namespace GameServer
                     winSlots.Add((byte)(door < 6 && odds[door] > 1 ? door + 17 + 6 * odds[door] : door));
                 }
             }
-            taiXiuResults.Insert(0, new BSFHistory { GameSession = taiXiuSession, WinSlots = winSlots.ToArray(), Dices = (byte[])taiXiuDices.Clone() });
-            if (taiXiuResults.Count > TaiXiuResultCount)
-            {
-                taiXiuResults.RemoveAt(taiXiuResults.Count - 1);
-            }
+            KeepNewest(taiXiuResults, new BSFHistory { GameSession = taiXiuSession, WinSlots = winSlots.ToArray(), Dices = (byte[])taiXiuDices.Clone() }, TaiXiuResultCount);
 
             List<PlayerWinLose> players = new List<PlayerWinLose>();
             List<PayCash> pays = new List<PayCash>();
@@ -202,10 +199,7 @@ namespace GameServer
                 Players = players.ToArray(),
                 Pays = pays.ToArray()
             };
-            foreach (Connection connection in taiXiuTable)
-            {
-                connection.Push("BSF4", push);
-            }
+            PushTable("BSF4", push);
             taiXiuState = TaiXiuResult;
             taiXiuStateEnd += TaiXiuResultTime;
         }
@@ -221,11 +215,19 @@ namespace GameServer
                 Cashes = taiXiuTable.ConvertAll(c => c.Account.Cash).ToArray(),
                 Avatars = taiXiuTable.ConvertAll(c => c.Account.Avatar).ToArray()
             };
+            PushTable("BSF5", push, except);
+        }
+
+        /// <summary>
+        /// Sends a push to everyone at the table but the one given.
+        /// </summary>
+        private void PushTable(string coderun, ProtocolObject push, Connection except = null)
+        {
             foreach (Connection connection in taiXiuTable)
             {
                 if (connection != except)
                 {
-                    connection.Push("BSF5", push);
+                    connection.Push(coderun, push);
                 }
             }
         }
@@ -237,10 +239,6 @@ namespace GameServer
         private BSF0_Response BSF0(Connection connection, BSF0_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<BSF0_Response>("Bạn chưa đăng nhập.");
-            }
             if (taiXiuStateEnd < 0)
             {
                 StartTaiXiuRound(Time.time);
@@ -277,10 +275,6 @@ namespace GameServer
         private BSF1_Response BSF1(Connection connection, BSF1_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<BSF1_Response>("Bạn chưa đăng nhập.");
-            }
             if (!taiXiuTable.Contains(connection))
             {
                 return Error<BSF1_Response>("Bạn chưa vào bàn.");
@@ -318,13 +312,7 @@ namespace GameServer
                 DoorTotal = taiXiuDoorTotals[request.Slot],
                 CurrentCash = account.Cash
             };
-            foreach (Connection other in taiXiuTable)
-            {
-                if (other != connection)
-                {
-                    other.Push("BSF2", push);
-                }
-            }
+            PushTable("BSF2", push, connection);
             return new BSF1_Response
             {
                 Slot = request.Slot,
@@ -359,16 +347,7 @@ namespace GameServer
         /// </summary>
         private BSF8_Response BSF8(Connection connection, BSF8_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<BSF8_Response>("Bạn chưa đăng nhập.");
-            }
-            List<BSFHistoryByUser> histories;
-            if (!taiXiuHistories.TryGetValue(connection.Account, out histories))
-            {
-                return new BSF8_Response { Histories = new BSFHistoryByUser[0] };
-            }
-            return new BSF8_Response { Histories = histories.ToArray() };
+            return new BSF8_Response { Histories = Records(taiXiuHistories, connection.Account) };
         }
 
         /// <summary>
@@ -376,10 +355,6 @@ namespace GameServer
         /// </summary>
         private BSF9_Response BSF9(Connection connection, BSF9_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<BSF9_Response>("Bạn chưa đăng nhập.");
-            }
             if (!taiXiuTable.Contains(connection))
             {
                 return Error<BSF9_Response>("Bạn chưa vào bàn.");
@@ -390,10 +365,7 @@ namespace GameServer
                 return Error<BSF9_Response>("Tin nhắn không hợp lệ.");
             }
             BSF9_Push push = new BSF9_Push { Username = connection.Account.Username, Message = message };
-            foreach (Connection other in taiXiuTable)
-            {
-                other.Push("BSF9", push);
-            }
+            PushTable("BSF9", push);
             return new BSF9_Response();
         }
     }

@@ -40,7 +40,10 @@ namespace GameServer
         private readonly List<byte> bigSmallResults = new List<byte>();
         private readonly Dictionary<Account, List<BigSmallHistory>> bigSmallHistories = new Dictionary<Account, List<BigSmallHistory>>();
 
-        partial void UpdateMBS()
+        /// <summary>
+        /// Run once a frame by Update: starts, settles and restarts the rounds on the clock.
+        /// </summary>
+        private void UpdateMBS()
         {
             if (bigSmallStateEnd < 0)
             {
@@ -78,11 +81,7 @@ namespace GameServer
                 sum += bigSmallDices[i];
             }
             byte win = sum >= 11 ? BigSmallUp : BigSmallDown;
-            bigSmallResults.Insert(0, win);
-            if (bigSmallResults.Count > BigSmallResultCount)
-            {
-                bigSmallResults.RemoveAt(bigSmallResults.Count - 1);
-            }
+            KeepNewest(bigSmallResults, win, BigSmallResultCount);
 
             foreach (KeyValuePair<Account, long[]> entry in bigSmallBets)
             {
@@ -93,7 +92,7 @@ namespace GameServer
                 Record(bigSmallHistories, account, new BigSmallHistory
                 {
                     GameSession = bigSmallSession,
-                    CreateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                    CreateTime = HistoryTime(),
                     TotalBigBet = entry.Value[BigSmallUp],
                     TotalSmallBet = entry.Value[BigSmallDown],
                     Dices = (byte[])bigSmallDices.Clone(),
@@ -130,10 +129,6 @@ namespace GameServer
         /// </summary>
         private MBS1_Response MBS1(Connection connection, MBS1_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<MBS1_Response>("Bạn chưa đăng nhập.");
-            }
             long[] bets;
             if (!bigSmallBets.TryGetValue(connection.Account, out bets))
             {
@@ -161,10 +156,6 @@ namespace GameServer
         private MBS2_Response MBS2(Connection connection, MBS2_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<MBS2_Response>("Bạn chưa đăng nhập.");
-            }
             if (bigSmallState != BigSmallBetting || Time.time >= bigSmallStateEnd)
             {
                 return Error<MBS2_Response>("Đã hết thời gian đặt cược, vui lòng chờ phiên sau.");
@@ -197,16 +188,7 @@ namespace GameServer
         /// </summary>
         private MBS3_Response MBS3(Connection connection, MBS3_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<MBS3_Response>("Bạn chưa đăng nhập.");
-            }
-            List<BigSmallHistory> histories;
-            if (!bigSmallHistories.TryGetValue(connection.Account, out histories))
-            {
-                return new MBS3_Response { Histories = new BigSmallHistory[0] };
-            }
-            return new MBS3_Response { Histories = histories.ToArray() };
+            return new MBS3_Response { Histories = Records(bigSmallHistories, connection.Account) };
         }
     }
 }

@@ -2,7 +2,6 @@
 // SPN1 a spin). The spins are the account's TotalSpin; the slot is drawn with the server's own
 // random numbers by its weight; cash is credited, a free spin adds spins, and a card is filed in
 // the inbox with its code.
-using System.Text;
 using GameProtocol.SPN;
 
 namespace GameServer
@@ -39,26 +38,18 @@ namespace GameServer
 
         private SPN0_Response SPN0(Connection connection, SPN0_Request request)
         {
-            if (connection.Account == null)
-            {
-                return Error<SPN0_Response>("Bạn chưa đăng nhập.");
-            }
             return new SPN0_Response { SpinItems = wheelItems, TotalSpin = connection.Account.TotalSpin };
         }
 
         private SPN1_Response SPN1(Connection connection, SPN1_Request request)
         {
             Account account = connection.Account;
-            if (account == null)
-            {
-                return Error<SPN1_Response>("Bạn chưa đăng nhập.");
-            }
             if (account.TotalSpin <= 0)
             {
                 return Error<SPN1_Response>("Bạn đã hết lượt quay.");
             }
             account.TotalSpin--;
-            SpinItem item = DrawWheelSlot();
+            SpinItem item = wheelItems[DrawWeighted(WheelWeights)];
             switch (item.Type)
             {
                 case WHEEL_CASH:
@@ -67,42 +58,13 @@ namespace GameServer
                 case WHEEL_ITEM:
                     FileNotice(account, INBOX_GIFT, string.Format("Thẻ cào {0}K từ Vòng quay may mắn", item.Amount / 1000),
                         string.Format("Chúc mừng bạn đã nhận được thẻ cào mệnh giá {0}K từ Vòng quay may mắn.\nMã thẻ: {1}\nSố seri: {2}",
-                            item.Amount / 1000, RandomDigits(13), RandomDigits(11)));
+                            item.Amount / 1000, Digits(13), Digits(11)));
                     break;
                 case WHEEL_FREE_SPIN:
                     account.TotalSpin += (int)item.Amount;
                     break;
             }
             return new SPN1_Response { SpinItems = item, CurrentCash = account.Cash, TotalSpin = account.TotalSpin };
-        }
-
-        private SpinItem DrawWheelSlot()
-        {
-            int total = 0;
-            foreach (int weight in WheelWeights)
-            {
-                total += weight;
-            }
-            int draw = Random.Next(total);
-            for (int i = 0; i < WheelWeights.Length; i++)
-            {
-                draw -= WheelWeights[i];
-                if (draw < 0)
-                {
-                    return wheelItems[i];
-                }
-            }
-            return wheelItems[wheelItems.Length - 1];
-        }
-
-        private string RandomDigits(int count)
-        {
-            StringBuilder digits = new StringBuilder();
-            for (int i = 0; i < count; i++)
-            {
-                digits.Append(Random.Next(10));
-            }
-            return digits.ToString();
         }
     }
 }
