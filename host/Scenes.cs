@@ -14,6 +14,7 @@ using BrareVo.Home.IAP;
 using BrareVo.Home.Inbox;
 using BrareVo.Home.View;
 using BrareVo.Home.Wheel;
+using BrareVo.Lobby.Policy;
 using BrareVo.Lobby.View;
 using BrareVo.LoginScene.View;
 using BrareVo.MiniPoker;
@@ -76,6 +77,16 @@ public static class Scenes
         });
     }
 
+    /// <summary>
+    /// An icon's picture, as the text it reads.
+    /// </summary>
+    private static void Label(GameObject go, string text)
+    {
+        GameObject label = new GameObject("Text");
+        label.AddComponent<Text>().text = text;
+        label.transform.SetParent(go.transform);
+    }
+
     private static string[] Entries(string field, int count)
     {
         string[] entries = new string[count];
@@ -100,8 +111,11 @@ public static class Scenes
     {
         Hidden(typeof(LoginSceneViewScript), "_loginScript", "_registerScript");
         Engine.Nest(typeof(LoginSceneViewScript), "widgetMainButtons", "btnPlayNow", "btnOpenLogin", "btnOpenRegister", "btnMainLoginFB", "btnMainForgetPass");
-        Engine.Nest(typeof(LoginSceneViewScript), "_loginScript", "btnLoginFB", "btnLoginForgetPass");
-        Engine.Nest(typeof(LoginSceneViewScript), "_registerScript", "btnRegisterFB", "btnRegisterForgetPass");
+        Engine.Nest(typeof(LoginSceneViewScript), "_loginScript", "btnLoginForgetPass");
+        Engine.Nest(typeof(LoginSceneViewScript), "_registerScript", "btnRegisterForgetPass");
+        // The forms' Facebook buttons are their own; the scene's two fields stay unset.
+        Engine.LeaveEmpty(typeof(LoginSceneViewScript), "btnLoginFB");
+        Engine.LeaveEmpty(typeof(LoginSceneViewScript), "btnRegisterFB");
         Hidden(typeof(RacingDogView), "_changeNickname");
         Hidden(typeof(ChangeNickNameScript), "bgHide");
     }
@@ -110,6 +124,16 @@ public static class Scenes
     {
         Engine.Nest(typeof(SettingController), "bgHide", "btnBgHide");
         ClosedPopup(typeof(SettingController));
+        // The on and off icons, labelled as they read.
+        Engine.SetUp(typeof(SettingController), "soundOnObj", go => Label(go, "Âm thanh: bật"));
+        Engine.SetUp(typeof(SettingController), "soundOffObj", go => Label(go, "Âm thanh: tắt"));
+        Engine.SetUp(typeof(SettingController), "musicOnObj", go => Label(go, "Nhạc: bật"));
+        Engine.SetUp(typeof(SettingController), "musicOffObj", go => Label(go, "Nhạc: tắt"));
+        Engine.Nest(typeof(PopupPolicy), "container", "*");
+        ClosedPopup(typeof(WelvaToScript));
+        // The more-games feed that ships with the start.
+        Engine.SetUp(typeof(Moregame), "icon", go => go.transform.parent.GetComponent<Moregame>().ANDROID_URL =
+            new Uri(System.IO.Path.Combine(AppContext.BaseDirectory, "moregames.xml")).AbsoluteUri);
         Engine.LeaveEmpty(typeof(ButtonMiniGameScript), "caoThapScript");
         Engine.LeaveEmpty(typeof(ButtonMiniGameScript), "miniPokerScript");
         Engine.SetCount(typeof(SpinWheel), "lstSlotItems", 12);
@@ -265,13 +289,6 @@ public static class Scenes
         Engine.SetUp(typeof(TrenDuoiInMiniButton), "imgWinUp", go => Label(go, "Tài"));
         Engine.SetUp(typeof(TrenDuoiInMiniButton), "imgWinDown", go => Label(go, "Xỉu"));
         Children(typeof(TrenDuoiChatScript), "tfLayoutListChat", "row");
-
-        void Label(GameObject go, string text)
-        {
-            GameObject label = new GameObject("Text");
-            label.AddComponent<Text>().text = text;
-            label.transform.SetParent(go.transform);
-        }
     }
 
     private static void Pokemon()

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using AppConfig;
 using BrareVo.Home;
 using GameProtocol.ACC;
@@ -44,6 +45,9 @@ public class LobbyTests
         game.Click("btnLogout");
         Assert.False(ClientConfig.UserInfo.IS_LOGGED_IN);
         Assert.False(game.Shows("txtDisplayName"));
+        Dictionary<string, Queue<Listener.DataListener>> waiting = (Dictionary<string, Queue<Listener.DataListener>>)typeof(Network.Network)
+            .GetField("listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Empty(waiting["ATH2"]);
 
         game.Click("btnInbox");
         Assert.True(game.Shows("HomeScript/_loginScript/inputUsername"));
@@ -58,7 +62,43 @@ public class LobbyTests
         game.Run(1f);
         Assert.True(ClientConfig.UserInfo.IS_LOGGED_IN);
         Assert.Equal("newplayer", ClientConfig.UserInfo.UNAME);
-        Assert.False(game.Shows("_registerScript/inputUsername"));
+        Assert.Equal("DOG_RACING_SCENE", Engine.ActiveScene);
+        game.Type("inputNickname", "NguoiMoi1");
+        game.Click("btnSubmit");
+        game.Run(1f);
+        Assert.True(game.Shows("txtDisplayName: \"NguoiMoi1\""));
+    }
+
+    [Fact]
+    public void ALostSessionClearsTheHeader()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+        account.Password = "changed1";
+        account.Session = "another";
+        game.Server.Drop();
+        game.Run(4f);
+        Assert.False(ClientConfig.UserInfo.IS_LOGGED_IN);
+        Assert.False(game.Shows("txtDisplayName"));
+        Assert.False(game.Shows("txtCash"));
+    }
+
+    [Fact]
+    public void TheLobbyShowsTheLostNetworkAndRetriesUntilTheServerIsBack()
+    {
+        Account account;
+        GameRun game = InLobby(out account);
+        ExitGames.Client.Photon.PhotonPeer.Listen(ServerConfig.GAMESERVER_HOST, null);
+        game.Server.Drop();
+        game.Run(0.2f);
+        Assert.True(game.Shows("Đang tải..."));
+        game.Run(10f);
+        Assert.False(game.Shows("Đang tải..."));
+
+        ExitGames.Client.Photon.PhotonPeer.Listen(ServerConfig.GAMESERVER_HOST, game.Server.Accept);
+        game.Run(8f);
+        Assert.True(Network.Network.IsNetworkConnected());
+        Assert.True(game.Shows("txtDisplayName: \"Người chơi 1\""));
     }
 
     [Fact]
@@ -114,10 +154,14 @@ public class LobbyTests
         game.Click("btnMenu");
         game.Click("btnSound");
         Assert.False(ClientConfig.Sound.ENABLE);
+        Assert.True(game.Shows("soundOffObj/Text: \"Âm thanh: tắt\""));
         game.Click("btnMusic");
         Assert.False(ClientConfig.Sound.ENABLE_BGSOUND);
+        Assert.True(game.Shows("musicOffObj/Text: \"Nhạc: tắt\""));
         game.Click("btnPolicy");
         Assert.Contains("UniWebView shows " + game.Server.Settings.PolicyUrl, game.Log);
+        game.Click("popupPolicy(Clone)/container/btnClose");
+        Assert.False(game.Shows("popupPolicy(Clone)/container/btnClose"));
     }
 
     [Fact]
@@ -130,10 +174,12 @@ public class LobbyTests
         Assert.Contains("OpenURL: tel://" + game.Server.Settings.Hotline, game.Log);
         Assert.Contains("OpenURL: " + game.Server.Settings.FanpageUrl, game.Log);
         game.Click("LobbyButtonManager/btnWelvaTo");
-        game.Click("WelvaToPopup/btnWelvaTo");
+        game.Click("WelvaToPopup/container/btnWelvaTo");
         Assert.Contains("window.open('" + game.Server.Settings.WelvaToUrl + "'", game.Log);
+        game.Click("btnDeSau");
+        Assert.False(game.Shows("WelvaToPopup/container/btnWelvaTo"));
         Assert.Null(EngineScreen.Call("Moregame.onlcick"));
-        Assert.Contains("OpenURL: https://play.google.com/store/apps/developer", game.Log);
+        Assert.Matches("OpenURL: market://details\\?id=com\\.game\\.(dominoes|fishing)", game.Log);
     }
 
     [Fact]

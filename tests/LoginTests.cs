@@ -117,7 +117,8 @@ public class LoginTests
     {
         GameRun game = AtLogin();
 
-        game.Click("btnMainLoginFB");
+        game.Click("btnOpenLogin");
+        game.Click("btnLoginFB");
         game.Run(2f);
 
         Assert.Equal("HOME_SCENE", Engine.ActiveScene);

@@ -106,10 +106,10 @@ namespace GameServer
             return new ATH1_Response { ErrorMsg = "Đăng ký thành công." };
         }
 
-        private BaseResponse ATH2(Connection connection, ATH2_Request request)
+        private ATH2_Response ATH2(Connection connection, ATH2_Request request)
         {
             connection.Account = null;
-            return null;
+            return new ATH2_Response();
         }
 
         private ATH5_Response ATH5(Connection connection, ATH5_Request request)

@@ -57,6 +57,10 @@ namespace GameProtocol.ATH
     {
     }
 
+    public class ATH2_Response : BaseResponse
+    {
+    }
+
     // ATH5: Facebook login or registration
     public class ATH5_Request : BaseRequest
     {

@@ -1,6 +1,6 @@
 // Stand-in for SimpleJSON (not on this machine), over System.Text.Json: JSON.Parse reads a text into
-// a JSONNode, and a node is indexed by key, read as a string and compared with null or a string as
-// SimpleJSON does. A key that is not there gives a node that compares equal to null and reads as a
+// a JSONNode, and a node is indexed by key or array index, counted, read as a string and compared
+// with null or a string as SimpleJSON does. A key that is not there gives a node that compares equal to null and reads as a
 // null string, as SimpleJSON's lazy creator does; so does a JSON null. Malformed text throws
 // System.Text.Json's JsonException.
 using System.Text.Json;
@@ -51,6 +51,30 @@ namespace SimpleJSON
                 }
                 return Missing;
             }
+        }
+
+        /// <summary>
+        /// The entry at aIndex of a JSON array. An index out of range, or a node that is not an
+        /// array, gives a node equal to null.
+        /// </summary>
+        public JSONNode this[int aIndex]
+        {
+            get
+            {
+                if (aIndex >= 0 && aIndex < Count)
+                {
+                    return new JSONNode(element[aIndex]);
+                }
+                return Missing;
+            }
+        }
+
+        /// <summary>
+        /// The number of entries of a JSON array; 0 for any other node.
+        /// </summary>
+        public int Count
+        {
+            get { return !missing && element.ValueKind == JsonValueKind.Array ? element.GetArrayLength() : 0; }
         }
 
         // A missing key or a JSON null: what SimpleJSON's == treats as null.

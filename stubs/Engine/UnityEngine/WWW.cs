@@ -1,5 +1,9 @@
 // Stand-in for UnityEngine (the Unity engine is not on this machine): WWW. There is no network: a
-// request is done one frame after it is made, with no error, an empty text and a blank texture.
+// request is done one frame after it is made, with no error and a blank texture; its text is the
+// file's for a file:// address, as Unity reads those, and empty for any other.
+using System;
+using System.IO;
+
 namespace UnityEngine
 {
     public sealed class WWW
@@ -28,7 +32,7 @@ namespace UnityEngine
 
         public string text
         {
-            get { return ""; }
+            get { return url.StartsWith("file://", StringComparison.Ordinal) ? File.ReadAllText(new Uri(url).LocalPath) : ""; }
         }
 
         public Texture2D texture

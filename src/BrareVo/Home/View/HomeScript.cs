@@ -235,8 +235,17 @@ namespace BrareVo.Home.View
             ReModifyHeaderLayout();
         }
 
+        /// <summary>
+        /// A player without a nickname picks one in the dog-racing scene first, as after the login
+        /// scene.
+        /// </summary>
         private void OnLoginSuccess(params object[] param)
         {
+            if (string.IsNullOrEmpty(ClientConfig.UserInfo.DISPLAY_NAME))
+            {
+                LoadAssetBundle.LoadScene(TagAssetBundle.Tag_Scene.TAG_SCENE_DUACHO, TagAssetBundle.SceneName.DOG_RACING_SCENE, null, 0.2f);
+                return;
+            }
             DialogExViewScript.Instance.ShowLoading(false);
             HideForms();
             ReModifyHeaderLayout();
@@ -276,11 +285,11 @@ namespace BrareVo.Home.View
         {
             DialogExViewScript.Instance.ShowLoading(false);
             RequestGetSceneData();
-            ReModifyHeaderLayout();
         }
 
         private void RequestGetSceneData(params object[] param)
         {
+            ReModifyHeaderLayout();
             Controller.OnHandleUIEvent("Request_GetListGameATH8");
             if (ClientConfig.UserInfo.IS_LOGGED_IN)
             {
@@ -352,6 +361,30 @@ namespace BrareVo.Home.View
         private void OnGetBroadCastMSG2(params object[] param)
         {
             txtBroadcast.text = string.Join("   ", (string[])param);
+        }
+
+        #endregion
+
+        #region OVERRIDE_CORE_BASE
+
+        protected override void OpenReconnecting(params object[] parameters)
+        {
+            base.OpenReconnecting(parameters);
+            DialogExViewScript.Instance.ShowLoading(true);
+        }
+
+        protected override void HideReconnecting(params object[] parameters)
+        {
+            base.HideReconnecting(parameters);
+            DialogExViewScript.Instance.ShowLoading(false);
+        }
+
+        protected override void OpenRetryPopup(params object[] parameters)
+        {
+            base.OpenRetryPopup(parameters);
+            DialogExViewScript.Instance.ShowLoading(false);
+            // The retry starts the network again at once.
+            Network.Network.StartNetwork();
         }
 
         #endregion

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 using Facebook.Unity;
+using SimpleJSON;
 
 namespace BrareVo.Utilities.Facebook
 {
@@ -63,9 +63,10 @@ namespace BrareVo.Utilities.Facebook
                 bool granted = false;
                 if (string.IsNullOrEmpty(result.Error))
                 {
-                    foreach (JsonElement item in ReadData(result.RawResult))
+                    JSONNode data = JSON.Parse(result.RawResult)["data"];
+                    for (int i = 0; i < data.Count; i++)
                     {
-                        if (ReadString(item, "permission") == "user_friends" && ReadString(item, "status") == "granted")
+                        if (data[i]["permission"] == "user_friends" && data[i]["status"] == "granted")
                         {
                             granted = true;
                         }
@@ -95,9 +96,10 @@ namespace BrareVo.Utilities.Facebook
                 bool isSuccess = string.IsNullOrEmpty(result.Error);
                 if (isSuccess)
                 {
-                    foreach (JsonElement item in ReadData(result.RawResult))
+                    JSONNode data = JSON.Parse(result.RawResult)["data"];
+                    for (int i = 0; i < data.Count; i++)
                     {
-                        friends.Add(new FacebookInvitableFriend { FacebookName = ReadString(item, "name") });
+                        friends.Add(new FacebookInvitableFriend { FacebookName = data[i]["name"] });
                     }
                 }
                 if (callback != null)
@@ -105,49 +107,6 @@ namespace BrareVo.Utilities.Facebook
                     callback(isSuccess, friends);
                 }
             });
-        }
-
-        /// <summary>
-        /// The entries of the "data" array of a Graph answer; none if the answer has no such array.
-        /// </summary>
-        private static List<JsonElement> ReadData(string rawResult)
-        {
-            List<JsonElement> items = new List<JsonElement>();
-            if (string.IsNullOrEmpty(rawResult))
-            {
-                return items;
-            }
-            try
-            {
-                using (JsonDocument document = JsonDocument.Parse(rawResult))
-                {
-                    JsonElement data;
-                    if (document.RootElement.ValueKind == JsonValueKind.Object
-                        && document.RootElement.TryGetProperty("data", out data)
-                        && data.ValueKind == JsonValueKind.Array)
-                    {
-                        foreach (JsonElement item in data.EnumerateArray())
-                        {
-                            items.Add(item.Clone());
-                        }
-                    }
-                }
-            }
-            catch (JsonException)
-            {
-                // An answer that is not JSON holds no entries.
-            }
-            return items;
-        }
-
-        private static string ReadString(JsonElement item, string key)
-        {
-            JsonElement value;
-            if (item.ValueKind == JsonValueKind.Object && item.TryGetProperty(key, out value) && value.ValueKind == JsonValueKind.String)
-            {
-                return value.GetString();
-            }
-            return null;
         }
 
         /// <summary>
