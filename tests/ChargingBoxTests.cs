@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using AppConfig;
 using GameProtocol.ACC;
 using GameServer;
@@ -138,7 +137,7 @@ public class ChargingBoxTests
         foreach (string[] attempt in tries)
         {
             game.Type("inputGiftcode", attempt[0]);
-            game.Type("inputCaptcha", attempt[1] ?? Regex.Matches(game.Log, @"\[server\] captcha: (\d+)").Last().Groups[1].Value);
+            game.Type("inputCaptcha", attempt[1] ?? game.Captcha);
             game.Click("btnSubmitGiftcode");
             Assert.True(game.Shows(attempt[2]), attempt[2]);
             game.Click("btnOk");

@@ -52,6 +52,14 @@ public class GameRun
         get { return System.Text.RegularExpressions.Regex.Matches(Log, @"\[server\] OTP sent to \d+: (\d+)").Last().Groups[1].Value; }
     }
 
+    /// <summary>
+    /// The last captcha the server stand-in wrote out.
+    /// </summary>
+    public string Captcha
+    {
+        get { return System.Text.RegularExpressions.Regex.Matches(Log, @"\[server\] captcha: (\d+)").Last().Groups[1].Value; }
+    }
+
     public List<string> Screen
     {
         get { return EngineScreen.Lines(); }

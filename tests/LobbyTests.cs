@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using AppConfig;
 using BrareVo.Home;
 using GameProtocol.ACC;
@@ -49,11 +48,10 @@ public class LobbyTests
         Assert.True(game.Shows("HomeScript/_loginScript/inputUsername"));
 
         game.Click("btnRegister");
-        string captcha = System.Text.RegularExpressions.Regex.Matches(game.Log, @"\[server\] captcha: (\d+)").Last().Groups[1].Value;
         game.Type("_registerScript/inputUsername", "newplayer");
         game.Type("_registerScript/inputPassword", "secret2");
         game.Type("_registerScript/inputConfirmPassword", "secret2");
-        game.Type("_registerScript/inputCaptcha", captcha);
+        game.Type("_registerScript/inputCaptcha", game.Captcha);
         game.Click("_registerScript/btnSignUp");
         game.Run(1f);
         Assert.True(ClientConfig.UserInfo.IS_LOGGED_IN);

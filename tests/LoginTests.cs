@@ -15,11 +15,6 @@ public class LoginTests
         return game;
     }
 
-    private static string LastCaptcha(GameRun game)
-    {
-        return Regex.Matches(game.Log, @"\[server\] captcha: (\d+)").Last().Groups[1].Value;
-    }
-
     [Fact]
     public void PlayNowLogsInByDeviceAndAsksANewPlayerForANickname()
     {
@@ -72,7 +67,7 @@ public class LoginTests
     {
         GameRun game = AtLogin();
         game.Click("btnOpenRegister");
-        string first = LastCaptcha(game);
+        string first = game.Captcha;
 
         game.Type("_registerScript/inputUsername", "newplayer");
         game.Type("_registerScript/inputPassword", "secret1");
@@ -86,10 +81,10 @@ public class LoginTests
         game.Click("_registerScript/btnSignUp");
         Assert.True(game.Shows("Mã xác nhận không đúng."));
         game.Click("btnOk");
-        Assert.NotEqual(first, LastCaptcha(game) + "x");
+        Assert.NotEqual(first, game.Captcha + "x");
         Assert.Equal(2, Regex.Matches(game.Log, @"\[server\] captcha").Count);
 
-        game.Type("_registerScript/inputCaptcha", LastCaptcha(game));
+        game.Type("_registerScript/inputCaptcha", game.Captcha);
         game.Click("_registerScript/btnSignUp");
         game.Run(1f);
         Assert.Equal("DOG_RACING_SCENE", Engine.ActiveScene);
@@ -105,7 +100,7 @@ public class LoginTests
         game.Type("_registerScript/inputUsername", "player01");
         game.Type("_registerScript/inputPassword", "secret1");
         game.Type("_registerScript/inputConfirmPassword", "secret1");
-        game.Type("_registerScript/inputCaptcha", LastCaptcha(game));
+        game.Type("_registerScript/inputCaptcha", game.Captcha);
         game.Click("_registerScript/btnSignUp");
 
         Assert.True(game.Shows("Tên đăng nhập đã có người sử dụng."));
