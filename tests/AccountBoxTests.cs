@@ -122,6 +122,9 @@ public class AccountBoxTests
         game.Click("_secure/btnSubmit");
         Assert.True(game.Shows("Mã xác thực không đúng hoặc đã hết hạn."));
         Assert.Equal(string.Empty, game.Player.Phone);
+        game.Click("btnOk");
+        game.Click("BtnTabSafebox");
+        Assert.True(game.Shows("_safebox/txtUsername: \"NguoiChoi1\""));
     }
 
     [Fact]

@@ -281,9 +281,11 @@ namespace BrareVo.Home.AccountBox
             ACC1_Response response = new ACC1_Response(data);
             if (response.ErrorCode != 0)
             {
-                // This also runs when the request carried no nickname, so any failed change blanks
-                // DISPLAY_NAME.
-                AppConfig.ClientConfig.UserInfo.DISPLAY_NAME = string.Empty;
+                // Only a refused nickname blanks DISPLAY_NAME; other failed changes keep the name.
+                if (is_update_nickname_first_time)
+                {
+                    AppConfig.ClientConfig.UserInfo.DISPLAY_NAME = string.Empty;
+                }
                 View.OnUpdateView("ShowErrorDialog", new object[] { response.ErrorMsg });
                 yield break;
             }
