@@ -392,7 +392,8 @@ public class PokemonTests
         Assert.True(game.Shows("Số dư không đủ, vui lòng nạp thêm."));
         game.Click("btnOk");
         game.Click("BtnIAPGoogle");
-        Assert.True(game.Shows("iapGoogleHolder/startupPools[3].prefab(Clone)/btnCharging: [button]"));
+        game.Click("iapGoogleHolder/startupPools[3].prefab(Clone)/btnCharging#1");
+        Assert.True(game.Shows("Giao dịch chưa được thanh toán."));
         Assert.Equal(1500, account.Cash);
         Assert.True(game.Shows("btnSpin: [button]"));
     }
