@@ -396,6 +396,13 @@ public class PokemonTests
         Assert.True(game.Shows("Giao dịch chưa được thanh toán."));
         Assert.Equal(1500, account.Cash);
         Assert.True(game.Shows("btnSpin: [button]"));
+
+        game.Click("btnOk");
+        game.Click("BtnGiftCode");
+        game.Type("inputGiftcode", "TANTHU");
+        game.Type("inputCaptcha", game.Captcha);
+        game.Click("btnSubmitGiftcode");
+        Assert.True(game.Shows("textSoDu: \"11,500\""));
     }
 
     [Fact]

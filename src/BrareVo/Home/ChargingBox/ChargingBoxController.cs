@@ -444,6 +444,7 @@ namespace BrareVo.Home.ChargingBox
             // The balance is replaced by the server's value; the client never adds the gift amount
             // itself.
             ClientConfig.UserInfo.CASH = response.Cash;
+            BroadcastReceiver.Instance.BroadcastMessage(MessageCode.APP, MessageType.CashChanged);
 
             this.View.OnUpdateView("Payment_UpdateCashAfterCharging", response.Cash, response.ErrorMsg);
             yield return null;
