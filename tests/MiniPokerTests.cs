@@ -3,6 +3,7 @@ using System.Linq;
 using AppConfig;
 using GameServer;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 public class MiniPokerTests
@@ -94,11 +95,19 @@ public class MiniPokerTests
     {
         GameRun game = AtMiniPoker(50);
 
-        game.Click(Game + "btnSpin");
+        game.Click(Game + "btnAutoSpin");
         Assert.True(game.Shows("Số dư không đủ, vui lòng nạp thêm."));
         game.Click("btnOk");
         Assert.True(game.Shows("ChargingBoxPopup/container/BtnClose"));
         Assert.Equal(50, game.Server.Accounts.Single().Cash);
+
+        Store.PayNextPurchase();
+        game.Click("iapGoogleHolder/startupPools[3].prefab(Clone)/btnCharging#1");
+        game.Click("btnOk");
+        game.Click("ChargingBoxPopup/container/BtnClose");
+        game.Click(Game + "btnSpin");
+        game.Run(8f);
+        Assert.Equal(1, HistoryRows(game));
     }
 
     [Fact]

@@ -332,14 +332,13 @@ namespace BrareVo.MiniPoker
 
         private void BtnAutoSpinClicked()
         {
-            // Turning auto-spin on while idle starts a spin at once. Turning it off spins no
-            // more, so a refused spin that stops auto-spin does not spin again.
-            if (!isAutoSpin && !isSpinning)
+            // Turning auto-spin on while idle starts a spin at once, so a refused spin turns it
+            // off again. Turning it off spins no more.
+            isAutoSpin = !isAutoSpin;
+            if (isAutoSpin && !isSpinning)
             {
                 BtnSpinClicked();
             }
-
-            isAutoSpin = !isAutoSpin;
 
             btnAutoSpin.transform.Find("Image").gameObject.SetActive(isAutoSpin);
         }
