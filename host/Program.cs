@@ -35,6 +35,10 @@ public static class Program
             {
                 server.Settings.MinVersion = args[i + 1];
             }
+            else if (args[i] == "--jackpot-event")
+            {
+                server.Settings.JackpotEvent = args[i + 1];
+            }
         }
         Setup(server);
         Engine.LoadScene(Scenes.SPLASH_SCENE);

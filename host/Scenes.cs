@@ -76,6 +76,14 @@ public static class Scenes
         });
     }
 
+    // An icon labelled as it reads.
+    private static void Label(GameObject go, string text)
+    {
+        GameObject label = new GameObject("Text");
+        label.AddComponent<Text>().text = text;
+        label.transform.SetParent(go.transform);
+    }
+
     private static string[] Entries(string field, int count)
     {
         string[] entries = new string[count];
@@ -203,6 +211,8 @@ public static class Scenes
         Engine.Nest(typeof(MiniPokerScript), "inGame/columns", Entries("columns", 5));
         Children(typeof(MiniPokerScript), "btnPays", "btnPay");
         Children(typeof(MiniPokerScript), "btnAutoSpin", "Image");
+        // The jackpot event image of MiniPoker and the slots reads "x4".
+        Engine.SetUp(typeof(MiniPokerScript), "imgEventX4", go => Label(go, "x4"));
         Children(typeof(MiniPokerItemHistoryScript), "tfCards", "card0", "card1", "card2", "card3", "card4");
         Engine.SetLooping("Idle", "AminColumnSpin");
         Engine.SetDefaultState(typeof(MiniPokerWinEffect), "Show");
@@ -265,13 +275,6 @@ public static class Scenes
         Engine.SetUp(typeof(TrenDuoiInMiniButton), "imgWinUp", go => Label(go, "Tài"));
         Engine.SetUp(typeof(TrenDuoiInMiniButton), "imgWinDown", go => Label(go, "Xỉu"));
         Children(typeof(TrenDuoiChatScript), "tfLayoutListChat", "row");
-
-        void Label(GameObject go, string text)
-        {
-            GameObject label = new GameObject("Text");
-            label.AddComponent<Text>().text = text;
-            label.transform.SetParent(go.transform);
-        }
     }
 
     private static void Pokemon()
@@ -286,6 +289,7 @@ public static class Scenes
         Engine.SetDefaultState(typeof(PokemonFreeSpin), "Show");
         Hidden(typeof(PokemonScript), "freeSpinEffect", "bigWinEffect", "megaWinEffect", "jackpotEffect", "tfFreeSpin");
         Engine.Nest(typeof(PokemonScript), "tfFreeSpin", "textFreeSpin");
+        Engine.SetUp(typeof(PokemonScript), "imgEventX4", go => Label(go, "x4"));
         Engine.Nest(typeof(PokemonScript), "tfImageWinCash", "textWinCash");
         Hidden(typeof(PokemonBonusScript), "backgroundColor", "container", "imgEffect");
         Engine.Nest(typeof(PokemonBonusScript), "container", "btnBack", "btnBalls", "textTimeLeft", "textBallNumberLeft", "textTotalCash");
@@ -310,6 +314,7 @@ public static class Scenes
         Engine.SetCount(typeof(AtlasSlotAngryBird), "sprItems", 6);
         Engine.SetCount(typeof(AtlasSlotAngryBird), "sprItems2x3", 4);
         Engine.SetCount(typeof(HighLightResultView), "lines", 27);
+        Engine.SetUp(typeof(SlotAngryBirdViewScript), "txtJackpot", go => Label(go.transform.parent.Find("bgContentGamePlay/x4Jackpot").gameObject, "x4"));
         Engine.Nest(typeof(HelpSlotAngryBirdView), "container", "*");
         Engine.Nest(typeof(HistorySlotAngrybirdView), "container", "*");
         Engine.Nest(typeof(RichestManViewScript), "container", "*");

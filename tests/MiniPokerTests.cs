@@ -63,10 +63,13 @@ public class MiniPokerTests
         Assert.True(game.Shows(Game + "btnPays/btnPay(Clone)/Text: \"2K\""));
         Assert.True(game.Shows(Game + "btnPays/btnPay(Clone)/Text: \"50K\""));
         Assert.True(game.Shows(Game + "textJackpot: \"250,000,000\""));
+        Assert.False(game.Shows(Game + "imgEventX4"));
 
         game.Server.AddToJackpot("MINI_POKER", 50000, 1234);
+        game.Server.Settings.JackpotEvent = "x4";
         game.Run(3f);
         Assert.True(game.Shows(Game + "textJackpot: \"250,001,234\""));
+        Assert.True(game.Shows(Game + "imgEventX4/Text: \"x4\""));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ namespace GameServer
             {
                 return Error<SLT0_Response>("Mức cược không hợp lệ, vui lòng thử lại.");
             }
-            return new SLT0_Response { Jackpot = Jackpot(request.GameId, request.Blind), IconEvent = string.Empty };
+            return new SLT0_Response { Jackpot = Jackpot(request.GameId, request.Blind), IconEvent = Settings.JackpotEvent };
         }
 
         private SLT4_Response SLT4(Connection connection, SLT4_Request request)

@@ -1,5 +1,6 @@
 // Stand-in for the game server: what its operators set (handshake flags and links, versions,
-// the games and their blinds, the event popups, the cash a new account starts with).
+// the games and their blinds, the event popups, the jackpot event of the slots and MiniPoker,
+// the cash a new account starts with).
 using System.Collections.Generic;
 using GameProtocol.ATH;
 using GameProtocol.EVN;
@@ -21,6 +22,7 @@ namespace GameServer
         public long StartCash = 50000;
         public int StartSpin = 3;
         public long BroadcastWin = 100000;
+        public string JackpotEvent = string.Empty;
 
         public List<GameConfig> Games = new List<GameConfig>
         {
