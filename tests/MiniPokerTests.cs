@@ -3,6 +3,7 @@ using System.Linq;
 using AppConfig;
 using GameServer;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 public class MiniPokerTests
@@ -62,10 +63,13 @@ public class MiniPokerTests
         Assert.True(game.Shows(Game + "btnPays/btnPay(Clone)/Text: \"2K\""));
         Assert.True(game.Shows(Game + "btnPays/btnPay(Clone)/Text: \"50K\""));
         Assert.True(game.Shows(Game + "textJackpot: \"250,000,000\""));
+        Assert.False(game.Shows(Game + "imgEventX4"));
 
         game.Server.AddToJackpot("MINI_POKER", 50000, 1234);
+        game.Server.Settings.JackpotEvent = "x4";
         game.Run(3f);
         Assert.True(game.Shows(Game + "textJackpot: \"250,001,234\""));
+        Assert.True(game.Shows(Game + "imgEventX4/Text: \"x4\""));
     }
 
     [Fact]
@@ -94,11 +98,19 @@ public class MiniPokerTests
     {
         GameRun game = AtMiniPoker(50);
 
-        game.Click(Game + "btnSpin");
+        game.Click(Game + "btnAutoSpin");
         Assert.True(game.Shows("Số dư không đủ, vui lòng nạp thêm."));
         game.Click("btnOk");
         Assert.True(game.Shows("ChargingBoxPopup/container/BtnClose"));
         Assert.Equal(50, game.Server.Accounts.Single().Cash);
+
+        Store.PayNextPurchase();
+        game.Click("iapGoogleHolder/startupPools[3].prefab(Clone)/btnCharging#1");
+        game.Click("btnOk");
+        game.Click("ChargingBoxPopup/container/BtnClose");
+        game.Click(Game + "btnSpin");
+        game.Run(8f);
+        Assert.Equal(1, HistoryRows(game));
     }
 
     [Fact]
