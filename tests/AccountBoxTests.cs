@@ -43,6 +43,24 @@ public class AccountBoxTests
 
         Assert.True(game.Shows("Cập nhật thông tin thành công."));
         Assert.Equal("newpass1", game.Player.Password);
+        game.Click("btnOk");
+
+        // With a bound phone the change needs the OTP sent to it.
+        game.Player.Phone = "0912345667";
+        game.Type("inputOldPassword", "newpass1");
+        game.Type("inputNewPassword", "newpass2");
+        game.Type("inputConfirmPassword", "newpass2");
+        game.Type("_changePassword/container/inputOTP", "123456");
+        game.Click("_changePassword/container/btnSubmit");
+        Assert.True(game.Shows("Mã xác thực không đúng hoặc đã hết hạn."));
+        game.Click("btnOk");
+        game.Click("_changePassword/container/btnGetOTP");
+        game.Click("btnOk");
+        Assert.True(game.Shows("Mã OTP đã được gửi tới số 09******67."));
+        game.Click("btnOk");
+        game.Type("_changePassword/container/inputOTP", game.Otp);
+        game.Click("_changePassword/container/btnSubmit");
+        Assert.Equal("newpass2", game.Player.Password);
     }
 
     [Fact]

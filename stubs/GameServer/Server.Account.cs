@@ -158,6 +158,10 @@ namespace GameServer
             {
                 return Error<ACC1_Response>("Mật khẩu mới phải dài từ 6 đến 15 ký tự.");
             }
+            if (password && !string.IsNullOrEmpty(account.Phone) && !UseOtp(account, request.Otp, account.Phone))
+            {
+                return Error<ACC1_Response>("Mã xác thực không đúng hoặc đã hết hạn.");
+            }
             if (phone && !string.IsNullOrEmpty(account.Phone))
             {
                 return Error<ACC1_Response>("Tài khoản đã có số điện thoại.");

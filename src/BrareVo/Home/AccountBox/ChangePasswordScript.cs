@@ -36,6 +36,10 @@ namespace BrareVo.Home.AccountBox
             {
                 btnSubmit.onClick.AddListener(BtnSubmitClicked);
             }
+            if (btnGetOTP)
+            {
+                btnGetOTP.onClick.AddListener(BtnGetOTPClicked);
+            }
         }
 
         private void BtnCloseClicked()
@@ -83,9 +87,11 @@ namespace BrareVo.Home.AccountBox
             }
             else
             {
-                // The old and new passwords go in the second and third slots. The other slots are
-                // empty and the code slot is 0.
-                if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestChangeInfor(string.Empty, oldPass, newPass, string.Empty, string.Empty, 0);
+                // The old and new passwords go in the second and third slots and the typed OTP in
+                // the code slot (0 when it is empty or not a number). The other slots are empty.
+                int code;
+                int.TryParse(otp, out code);
+                if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestChangeInfor(string.Empty, oldPass, newPass, string.Empty, string.Empty, code);
             }
             
             if (!string.IsNullOrEmpty(s)) DialogExViewScript.Instance.ShowDialog(s, null, "popup_tittle_thongbao");
