@@ -42,8 +42,8 @@ public static class Scenes
             typeof(SettingController), typeof(EventViewScript), typeof(AccountBoxInitializer), typeof(ChargingBoxInitializer),
             typeof(ChatInitializer), typeof(InboxInitializer), typeof(SpinWheelInitializer), typeof(WelvaToInitializer),
             typeof(IAPManager), typeof(Msg0PushScript), typeof(Moregame));
-        Engine.AddScene("POKEMON_SCENE", typeof(ObjectPool), typeof(PokemonScript), typeof(ChargingBoxInitializer));
-        Engine.AddScene("ANGRYBIRD_SCENE", typeof(ObjectPool), typeof(SlotAngryBirdViewScript), typeof(ChargingBoxInitializer));
+        Engine.AddScene("POKEMON_SCENE", typeof(ObjectPool), typeof(PokemonScript), typeof(AccountBoxInitializer), typeof(ChargingBoxInitializer));
+        Engine.AddScene("ANGRYBIRD_SCENE", typeof(ObjectPool), typeof(SlotAngryBirdViewScript), typeof(AccountBoxInitializer), typeof(ChargingBoxInitializer));
         Engine.AddScene("TAIXIU_SCENE", typeof(ObjectPool), typeof(TaiXiuViewScript));
         Engine.SetCount(typeof(ObjectPool), "startupPools", 12);
         Login();

@@ -403,6 +403,24 @@ public class PokemonTests
         game.Type("inputCaptcha", game.Captcha);
         game.Click("btnSubmitGiftcode");
         Assert.True(game.Shows("textSoDu: \"11,500\""));
+
+        // With no phone for an OTP, agreeing to bind one opens the account box's secure tab.
+        game.Click("btnOk");
+        game.Click("BtnTabTransfer");
+        game.Click("btnGetOTP");
+        game.Click("btnOk");
+        Assert.True(game.Shows("Quý khách chưa cập nhật số điện thoại để nhận OTP. Cập nhật ngay?"));
+        game.Click("btnOk");
+        Assert.True(game.Shows("AccountBoxInitializer/AccountBoxPopup/container/goTabSecure/_secure/inputPhoneNumber"));
+        game.Type("_secure/inputPhoneNumber", "0912345667");
+        game.Click("_secure/btnGetOTP");
+        game.Click("btnOk");
+        game.Click("btnOk");
+        game.Type("_secure/goOTP/inputOTP", game.Otp);
+        game.Click("_secure/btnSubmit");
+        Assert.True(game.Shows("Cập nhật thông tin thành công."));
+        Assert.Equal("0912345667", account.Phone);
+        Assert.DoesNotContain("Exception", game.Log);
     }
 
     [Fact]

@@ -400,18 +400,18 @@ namespace BrareVo.Home.AccountBox
         void Home_UpdateUserInfor(object[] param)
         {
             ShowLoading(false);
-            HomeScript.Instance.UpdateHeaderUserInfor();
+            if (HomeScript.Instance) HomeScript.Instance.UpdateHeaderUserInfor();
         }
         //// CAP NHAT HOME VIEW KHI LAY DUOC THONG TIN VIP
         void Home_UpdateVipInforBottom(object[] param)
         {
             ShowLoading(false);
-            HomeScript.Instance.UpdateVipLevel();
+            if (HomeScript.Instance) HomeScript.Instance.UpdateVipLevel();
         }
 
         void Home_UpdateUserMoney(object[] param)
         {
-            HomeScript.Instance.UpdateUserMoney(-1);
+            if (HomeScript.Instance) HomeScript.Instance.UpdateUserMoney(-1);
         }
 
         void OnUpdateNicknameSuccess(object[] param)

@@ -119,7 +119,7 @@ namespace BrareVo.Home.AccountBox
 
         public void LoadInfor()
         {
-            imgAvatar.sprite = BrareVo.Home.View.HomeScript.Instance.SPRITE_USER_AVATAR;
+            if (BrareVo.Home.View.HomeScript.Instance) imgAvatar.sprite = BrareVo.Home.View.HomeScript.Instance.SPRITE_USER_AVATAR;
             txtUsername.text = AppConfig.ClientConfig.UserInfo.DISPLAY_NAME;
             txtUserId.text = string.Format("ID: {0}", AppConfig.ClientConfig.UserInfo.USER_ID);
             inputCash.text = global::Utilites.MoneyHelper.FormatAbsoluteWithoutUnit(AppConfig.ClientConfig.UserInfo.CASH);

@@ -462,7 +462,7 @@ namespace BrareVo.Home.ChargingBox
                 errorMessage,
                 () =>
                 {
-                    Home.View.HomeScript.Instance.ShowAccountBoxAndOpenSecureTab();
+                    AccountBox.AccountBoxInitializer.Instance.ShowPopupAndOpenSecureTab();
                 },
                 null,
                 "popup_tittle_thongbao",
