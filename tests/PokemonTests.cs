@@ -420,6 +420,11 @@ public class PokemonTests
         game.Click("_secure/btnSubmit");
         Assert.True(game.Shows("Cập nhật thông tin thành công."));
         Assert.Equal("0912345667", account.Phone);
+
+        // The VIP tab's exchange opens the scene's own charging box on its exchange tab.
+        game.Click("BtnTabVIP");
+        game.Click("_vip/btnExchange");
+        Assert.True(game.Shows("ChargingBoxInitializer/ChargingBoxPopup/container/goTabExchange/BtnExchangeTelcom"));
         Assert.DoesNotContain("Exception", game.Log);
     }
 

@@ -32,7 +32,7 @@ namespace BrareVo.Home.AccountBox
 
         private void BtnExchangeClicked()
         {
-            BrareVo.Home.View.HomeScript.Instance.ShowChargingBoxAndOpenExchangeTab();
+            BrareVo.Home.ChargingBox.ChargingBoxInitializer.Instance.ShowPopupAndOpenExchange();
         }
 
         public void UpdateVipInfor(byte vip_level, int vip_point)
