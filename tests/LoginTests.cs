@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using AppConfig;
 using Facebook.Unity;
@@ -119,6 +121,23 @@ public class LoginTests
         Assert.Equal("HOME_SCENE", Engine.ActiveScene);
         Assert.Equal(ClientConfig.UserInfo.LoginType.FACEBOOK, ClientConfig.UserInfo.LOGIN_TYPE);
         Assert.Equal("Người chơi Facebook", ClientConfig.UserInfo.DISPLAY_NAME);
+    }
+
+    [Fact]
+    public void AFacebookSignInWithoutTheFriendsPermissionSignsOutAndFreesTheScreen()
+    {
+        GameRun game = AtLogin();
+        // A sign-in that declined user_friends, as the SDK keeps it between runs.
+        object token = typeof(AccessToken).GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance)[0]
+            .Invoke(new object[] { new List<string> { "public_profile" }, new List<string> { "user_friends" } });
+        typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, token);
+
+        game.Click("btnOpenLogin");
+        game.Click("btnLoginFB");
+
+        Assert.Null(AccessToken.CurrentAccessToken);
+        Assert.Equal("LOGIN_SCENE", Engine.ActiveScene);
+        Assert.False(game.Shows("Đang tải..."));
     }
 
     [Fact]

@@ -42,5 +42,11 @@ public class StartTests
         game = new GameRun(settings => settings.LatestVersion = "1.0.1");
         game.Click("btnCancel");
         Assert.Equal("LOGIN_SCENE", Engine.ActiveScene);
+
+        // Versions are compared part by part: 1.0.10 is newer than 1.0.9.
+        ClientConfig.SoftWare.VERSION = "1.0.9";
+        game = new GameRun(settings => settings.LatestVersion = "1.0.10");
+        ClientConfig.SoftWare.VERSION = "1.0.0";
+        Assert.True(game.Shows("Bạn có muốn tải bản cập nhật mới nhất 1.0.10?"));
     }
 }

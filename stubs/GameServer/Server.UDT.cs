@@ -7,7 +7,7 @@ namespace GameServer
     {
         private UDT0_Response UDT0(Connection connection, UDT0_Request request)
         {
-            if (string.IsNullOrEmpty(request.Version) || request.Version.CompareTo(Settings.MinVersion) < 0)
+            if (string.IsNullOrEmpty(request.Version) || new System.Version(request.Version).CompareTo(new System.Version(Settings.MinVersion)) < 0)
             {
                 return Error<UDT0_Response>(string.Format("Phiên bản {0} không còn được hỗ trợ, vui lòng cập nhật bản {1}.", request.Version, Settings.MinVersion));
             }

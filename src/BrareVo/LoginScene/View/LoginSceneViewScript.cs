@@ -23,7 +23,8 @@ namespace BrareVo.LoginScene.View
     public class LoginSceneViewScript : CoreBase.ScreenScript
     {
         /// <summary>
-        /// Set in Awake only if no instance exists yet, and cleared in DestroyGameScript.
+        /// Set in Awake only if no instance exists yet, and cleared in the DestroyGameScript of that
+        /// instance.
         /// </summary>
         public static LoginSceneViewScript Instance;
 
@@ -138,7 +139,10 @@ namespace BrareVo.LoginScene.View
         protected override void DestroyGameScript()
         {
             base.DestroyGameScript();
-            Instance = null;
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
 
         /// <summary>
@@ -415,8 +419,8 @@ namespace BrareVo.LoginScene.View
         }
 
         /// <summary>
-        /// If the check fails, the granted permissions are deleted and the user is logged out. Only
-        /// a passing check goes on to fetch the profile.
+        /// If the check fails, the granted permissions are deleted, the user is logged out and the
+        /// loading overlay is hidden. Only a passing check goes on to fetch the profile.
         /// </summary>
         void HandleCheckPermissionListener(bool passAble)
         {
@@ -431,6 +435,7 @@ namespace BrareVo.LoginScene.View
                 // Xoá quyền đã cho
                 FB.API("me/permissions", HttpMethod.DELETE, RemovePermissionCallback);
                 FB.LogoutFB();
+                DialogExViewScript.Instance.ShowLoading(false);
             }
         }
 
@@ -455,6 +460,11 @@ namespace BrareVo.LoginScene.View
         void GetFBDataCallback(IGraphResult result)
         {
             DialogExViewScript.Instance.ShowLoading(false);
+            if (!String.IsNullOrEmpty(result.Error))
+            {
+                Debug.Log("Error Response:\n" + result.Error);
+                return;
+            }
             Debug.Log("LOGIN FB SUCCESS");
             JSONNode parsedResult = JSON.Parse(result.RawResult);
 
@@ -481,11 +491,11 @@ namespace BrareVo.LoginScene.View
                 profile.Email = string.Empty;
             }
 
-            if (parsedResult["verified"].Equals("true"))
+            if ((string)parsedResult["verified"] == "true")
             {
                 profile.Verified = true;
             }
-            else if (parsedResult["verified"].Equals("false"))
+            else if ((string)parsedResult["verified"] == "false")
             {
                 profile.Verified = false;
             }

@@ -41,8 +41,11 @@ namespace BravaTia.Splash.View
         protected override void DestroyGameScript()
         {
             base.DestroyGameScript();
-            // Cleared on destroy so the next splash screen can register itself.
-            Instance = null;
+            // Cleared only by the kept instance, so the next splash screen can register itself.
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
 
         public void ShowLoading(bool isShow)
@@ -72,9 +75,9 @@ namespace BravaTia.Splash.View
             string currentVersionBundleUrl = (string)param[1];
             Debug.LogError("latestVersion: " + latestVersion);
             Debug.LogError("currentVersionBundleUrl: " + currentVersionBundleUrl);
-            // This is a textual String.CompareTo, not a numeric one, e.g. "1.2.0" against "1.1.9"
-            // is greater. An empty latestVersion skips the prompt.
-            if (!string.IsNullOrEmpty(latestVersion) && latestVersion.CompareTo(AppConfig.ClientConfig.SoftWare.VERSION) > 0)
+            // The versions are compared part by part as numbers, e.g. "1.10" against "1.9" is
+            // greater. An empty latestVersion skips the prompt.
+            if (!string.IsNullOrEmpty(latestVersion) && new Version(latestVersion).CompareTo(new Version(AppConfig.ClientConfig.SoftWare.VERSION)) > 0)
             {
                 // Accepting only opens the store. Cancelling goes on to load the current bundle.
                 DialogExViewScript.Instance.ShowFullPopup(string.Format("Bạn có muốn tải bản cập nhật mới nhất {0}?", latestVersion), () =>
