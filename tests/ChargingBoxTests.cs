@@ -231,6 +231,7 @@ public class ChargingBoxTests
             new[] { "goTabTransfer/inputReceiver", friend.UserId.ToString(), "Số tiền không được bỏ trống" },
             new[] { "goTabTransfer/inputMoney", "0", "Mã xác thực không được bỏ trống" },
             new[] { "goTabTransfer/inputOTP", "123456", "Số tiền phải lớn hơn 0." },
+            new[] { "goTabTransfer/inputMoney", "5k", "ID người nhận, số tiền hoặc mã xác thực không hợp lệ" },
         };
         foreach (string[] step in steps)
         {

@@ -73,14 +73,16 @@ namespace BrareVo.Home.ChargingBox
             {
                 info = "Mã xác thực không được bỏ trống";
             }
+            // Text that is not a number or is out of range (long for receiver and amount, int for
+            // the OTP) is refused with a dialog.
+            else if (!long.TryParse(receiverId, out long intReceiverId) || !long.TryParse(money, out long moneyNumber)
+                || !int.TryParse(otp, out int inputNumber))
+            {
+                info = "ID người nhận, số tiền hoặc mã xác thực không hợp lệ";
+            }
             else
             {
-                // Parse throws on text that is not a number or is out of range: long for receiver
-                // and amount, int for the OTP. Leading zeros are lost, so an OTP of "0123" is sent
-                // as 123.
-                long intReceiverId = long.Parse(receiverId);
-                long moneyNumber = long.Parse(money);
-                int inputNumber = int.Parse(otp);
+                // Leading zeros are lost, so an OTP of "0123" is sent as 123.
 
                 // A zero or negative amount is refused with a dialog, and all fields are kept.
                 if (moneyNumber > 0)
