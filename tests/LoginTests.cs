@@ -69,9 +69,13 @@ public class LoginTests
         game.Click("btnOpenRegister");
         string first = game.Captcha;
 
-        game.Type("_registerScript/inputUsername", "newplayer");
+        game.Type("_registerScript/inputUsername", "newplayer!");
         game.Type("_registerScript/inputPassword", "secret1");
         game.Type("_registerScript/inputConfirmPassword", "secret2");
+        game.Click("_registerScript/btnSignUp");
+        Assert.True(game.Shows("Username must be between 6 and 15 characters long!"));
+        game.Click("btnOk");
+        game.Type("_registerScript/inputUsername", "newplayer");
         game.Click("_registerScript/btnSignUp");
         Assert.True(game.Shows("Password does not match the confirm password!"));
         game.Click("btnOk");

@@ -26,10 +26,9 @@ namespace BrareVo.Home.Register
 		[SerializeField] UIButton btnLoginFB;
 
 		/// <summary>
-		/// Matches only when the username begins with 6 to 15 digits, ASCII letters, underscores or
-		/// dots.
+		/// Matches only a username of 6 to 15 digits, ASCII letters, underscores or dots.
 		/// </summary>
-		Regex reg_username = new Regex("^[0-9a-zA-Z_.]{6,15}");
+		Regex reg_username = new Regex("^[0-9a-zA-Z_.]{6,15}$");
 		Regex reg_password = new Regex("^[0-9a-zA-Z]{6,15}");
 		Regex reg_email = new Regex("^[0-9a-zA-Z]{6,30}");
 
