@@ -154,9 +154,13 @@ namespace BrareVo.Home.AccountBox
                 return;
             }
             
-            // After the dots are removed only digits are expected. Other text makes Int64.Parse
-            // throw.
-            var val = Int64.Parse(codeKon);
+            // After the dots are removed only digits are expected. Other text is refused with a
+            // dialog.
+            if (!long.TryParse(codeKon, out long val))
+            {
+                DialogExViewScript.Instance.ShowDialog("Số KON không hợp lệ", null, "popup_tittle_thongbao");
+                return;
+            }
 
             if (val > 0)
             {
@@ -196,8 +200,8 @@ namespace BrareVo.Home.AccountBox
         {
             var codeKon = inputWithdrawCash.text.Replace(".", string.Empty).Trim();
             var codeOTP = inputWithdrawOTP.text.Trim();
-            // Missing-field messages are collected in s and shown once at the end. A non-positive
-            // amount shows its own dialog directly.
+            // Missing-field and invalid-number messages are collected in s and shown once at the
+            // end. A non-positive amount shows its own dialog directly.
             string s = string.Empty;
             if (string.IsNullOrEmpty(codeKon))
             {
@@ -207,11 +211,12 @@ namespace BrareVo.Home.AccountBox
             {
                 s = "Quý khách chưa nhập Mã xác thực";
             }
+            else if (!long.TryParse(codeKon, out long val) || !int.TryParse(codeOTP, out int otp))
+            {
+                s = "Số KON hoặc Mã xác thực không hợp lệ";
+            }
             else
             {
-                var val = Int64.Parse(codeKon);
-                var otp = Int32.Parse(codeOTP);
-
                 if (val > 0)
                 {
         			if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestSubmitWithdraw(val, otp);

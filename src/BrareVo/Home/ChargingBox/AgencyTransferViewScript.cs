@@ -98,17 +98,21 @@ namespace BrareVo.Home.ChargingBox
 			{
 				text5 = "Mã xác thực không được bỏ trống";
 			}
+			// Text that is not a number, or is out of range, is refused with a dialog.
+			else if (!long.TryParse(text2, out long num) || !int.TryParse(text4, out int otp))
+			{
+				text5 = "Số tiền hoặc mã xác thực không hợp lệ";
+			}
 			else
 			{
-				// The request sends this cached id, never the receiver text typed in the field.
+				// The request sends this cached id, never the receiver text typed in the field, so
+				// a receiver typed without picking an agency is refused.
 				if (cacheTransferAgencyId < 0)
 				{
 					Debug.LogError("Unknow receiver id.");
+					DialogExViewScript.Instance.ShowDialog("Vui lòng chọn đại lý trong danh sách");
 					return;
 				}
-				// Text that is not a number, or is out of range, makes these parses throw.
-				long num = long.Parse(text2);
-				int otp = int.Parse(text4);
 				// Amounts of zero or less are rejected before anything is sent.
 				if (num <= 0)
 				{
