@@ -21,8 +21,8 @@ namespace BrareVo.Home.AccountBox
     public class AccountBoxViewScript : PopupScript
     {
         /// <summary>
-        /// Set only when empty in Awake and cleared on destroy, so a second copy created while one
-        /// is alive never replaces it.
+        /// Set only when empty in Awake and cleared when that popup is destroyed, so a second copy
+        /// created while one is alive never replaces or clears it.
         /// </summary>
         public static AccountBoxViewScript Instance;
 
@@ -77,7 +77,10 @@ namespace BrareVo.Home.AccountBox
         protected override void DestroyGameScript()
         {
             base.DestroyGameScript();
-            AccountBoxViewScript.Instance = null;
+            if (AccountBoxViewScript.Instance == this)
+            {
+                AccountBoxViewScript.Instance = null;
+            }
             // Mirrors the subscription made in Awake, so the close event no longer reaches this
             // destroyed popup.
             EventManager.Instance.UnSubscribeTopic(EventManager.CLOSE_FEATURE_POPUP, BtnCloseClicked);

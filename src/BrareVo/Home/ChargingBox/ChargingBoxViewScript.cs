@@ -39,8 +39,8 @@ namespace BrareVo.Home.ChargingBox
         public enum PayMethods : byte { PAYMENT = PayDefine.TELCO, SMS = PayDefine.SMS, IAP_GOOGLE = PayDefine.GOOGLE, IAP_APPLE = PayDefine.APPLE, GIFTCODE = PayDefine.GIFT_CODE }
 
         /// <summary>
-        /// Set only by the first popup to wake and cleared on destroy. Other scripts null-check it
-        /// before forwarding requests.
+        /// Set only by the first popup to wake and cleared when that popup is destroyed. Other
+        /// scripts null-check it before forwarding requests.
         /// </summary>
         public static ChargingBoxViewScript Instance;
 
@@ -101,7 +101,10 @@ namespace BrareVo.Home.ChargingBox
         {
             base.DestroyGameScript();
 
-            Instance = null;
+            if (Instance == this)
+            {
+                Instance = null;
+            }
 
             // Without this, the close topic would still call BtnCloseClicked on a destroyed popup.
             EventManager.Instance.UnSubscribeTopic(EventManager.CLOSE_FEATURE_POPUP, BtnCloseClicked);
