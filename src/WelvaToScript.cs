@@ -77,6 +77,7 @@ public class WelvaToScript : MonoBehaviour
                 // On failure only the error text is shown and the sprite is left unchanged.
                 View.DialogEx.DialogExViewScript.Instance.ShowNotification(www.error);
             }
+            www.Dispose();
         }
         yield return null;
     }

@@ -103,10 +103,7 @@ public class LobbyPopupTests
         Assert.InRange(angle, (4 + 1) * 30 - 13, (4 + 1) * 30 + 10);
         game.Click("btnOk");
 
-        game.Click("btnSpin");
-        Assert.True(game.Shows("txtMessage: \"Bạn đã hết lượt quay.\""));
-        Assert.Equal(55000, account.Cash);
-        game.Click("btnOk");
+        Assert.False(game.Shows("btnSpin"));
 
         game.Click("btnCloseWheel");
         Assert.False(game.Shows("PanelWheel"));

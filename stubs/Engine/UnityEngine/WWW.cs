@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         private readonly int startFrame;
 
@@ -45,6 +45,11 @@ namespace UnityEngine
                 }
                 return blank;
             }
+        }
+
+        // Nothing to release: there is no download behind a request here.
+        public void Dispose()
+        {
         }
     }
 }

@@ -92,6 +92,7 @@ namespace BrareVo.Home.Register
 				{
 					DialogExViewScript.Instance.ShowNotification(www.error);
 				}
+				www.Dispose();
 			}
 			yield return null;
 		}

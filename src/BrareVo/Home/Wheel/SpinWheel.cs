@@ -153,9 +153,11 @@ namespace BrareVo.Home.Wheel
 
             yield return new WaitForFixedUpdate();
 
-            // The buttons are re-enabled before the result dialog opens.
+            // The buttons are re-enabled before the result dialog opens; spin only while spins
+            // remain.
             isSpin = false;
             EnableButon();
+            btnSpin.interactable = totalSpin > 0;
             CalculateResult(spinItem);
             yield return null;
         }
