@@ -164,6 +164,20 @@ public class MiniPokerTests
     }
 
     [Fact]
+    public void AutoSpinStoppedBetweenTwoSpinsSpinsNoMore()
+    {
+        GameRun game = AtMiniPoker(50000, new[] { 31, 42, 63, 80, 131 });
+
+        game.Click(Game + "btnAutoSpin");
+        game.Run(1.6f);
+        game.Click(Game + "btnAutoSpin");
+        game.Run(5f);
+
+        Assert.Equal(49900, game.Server.Accounts.Single().Cash);
+        Assert.True(game.Shows(Game + "btnSpin: [button]"));
+    }
+
+    [Fact]
     public void TheJackpotHandPaysTheJackpotAndEndsAutoSpin()
     {
         GameRun game = AtMiniPoker(50000, new[] { 100, 110, 120, 130, 140 });

@@ -585,8 +585,19 @@ namespace BrareVo.MiniPoker
                     Broadcast.BroadcastReceiver.Instance.BroadcastMessage(Broadcast.MessageCode.APP, Broadcast.MessageType.CashChanged, null);
                     if (isAutoSpin)
                     {
-                        // Auto-spin keeps the buttons locked and spins again after 1.5 s.
-                        Utils.delayTime(this, 1.5f, BtnSpinClicked);
+                        // Auto-spin keeps the buttons locked and spins again after 1.5 s, unless
+                        // it is turned off meanwhile: then the buttons are unlocked instead.
+                        Utils.delayTime(this, 1.5f, () =>
+                        {
+                            if (isAutoSpin)
+                            {
+                                BtnSpinClicked();
+                            }
+                            else
+                            {
+                                InteractableAllButtonBets(true);
+                            }
+                        });
                     }
                     else
                     {
