@@ -134,6 +134,10 @@ namespace BrareVo.Pokemon
             {
                 Utils.delayTime(this, 1.5f, () =>
                 {
+                    // A round already closed by back during the effect shows no balls.
+                    if (this.cbFinished == null)
+                        return;
+
                     container.gameObject.SetActive(true);
 
                     coroutineCountDown = StartCoroutine(CountDown(20));

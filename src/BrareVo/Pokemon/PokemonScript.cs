@@ -468,6 +468,11 @@ namespace BrareVo.Pokemon
                 return;
             }
 
+            // A reply that comes after the 15 s timeout has unlocked the buttons locks them again,
+            // so no other spin starts over its reels.
+            isSpinning = true;
+            AllButtonInteractable(false);
+
             // A free spin is used up when the server answers, not on click. While any free spins
             // remain, no stake is deducted.
             if (freeSpinCount > 0)
