@@ -125,6 +125,7 @@ public class AngryBirdTests
         GameRun game = AtSlot(out account);
         ScriptedRandom random = ScriptedRandom.On(game);
         game.Click("BtnTrialPlay");
+        Assert.Equal("sprStopTrial", Slot("Header/BtnTrialPlay").GetComponent<Image>().sprite.name);
         game.Click("BtnRoll");
         game.Run(8f);
         Assert.True(game.Shows("txtMoneyWin: \""));
@@ -132,6 +133,7 @@ public class AngryBirdTests
         Assert.True(game.Shows("txtMoneyPlayer: \"50.000\""));
         Assert.Equal(50000, account.Cash);
         game.Click("BtnTrialPlay");
+        Assert.Equal("sprTrialPlay", Slot("Header/BtnTrialPlay").GetComponent<Image>().sprite.name);
 
         game.Click("BtnAutoRotate");
         Assert.False(game.Shows("BtnRoll: [button]"));

@@ -257,11 +257,11 @@ namespace View.GamePlay.Slot {
             StopAnimItemWin();
             if (SlotData.state_game == SlotData.STATE_GAME.NORMAL) {
                 SlotData.state_game = SlotData.STATE_GAME.TRIAL;
-                btnTrial.GetComponent<Image>().sprite = _atlasSlotAngryBird.sprTrialPlay;
+                btnTrial.GetComponent<Image>().sprite = _atlasSlotAngryBird.sprStopTrial;
             }
             else {
                 SlotData.state_game = SlotData.STATE_GAME.NORMAL;
-                btnTrial.GetComponent<Image>().sprite = _atlasSlotAngryBird.sprStopTrial;
+                btnTrial.GetComponent<Image>().sprite = _atlasSlotAngryBird.sprTrialPlay;
             }
         }
 
