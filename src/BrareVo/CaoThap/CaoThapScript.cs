@@ -645,9 +645,9 @@ namespace BrareVo.CaoThap
 
             if (CardToPos(curHOL1Response.CurrentCard) < 0)
             {
-                btnPlay.gameObject.SetActive(true);
-                // No valid card in the reply: no spin, the Play button comes back, and only the
-                // history and aces are refreshed.
+                ResetGame();
+                // No valid card in the reply: no spin, the board returns to idle with Play, the
+                // stakes and close usable, and only the history and aces are refreshed.
                 UpdateHistory(curHOL1Response.CardHistories);
                 UpdateCardAces(curHOL1Response.JackpotCards);
             } else {
@@ -789,6 +789,7 @@ namespace BrareVo.CaoThap
             {
                 this.tfButtonPayBets.GetChild(i).GetComponent<Button>().interactable = true;
             }
+            btnClose.interactable = true;
 
             btnAnNon.interactable = false;
             btnHight.interactable = false;

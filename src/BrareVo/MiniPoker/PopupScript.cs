@@ -54,6 +54,9 @@ namespace BrareVo.MiniPoker
         {
             if (show)
             {
+                // A close still running is stopped, so its completion does not hide the reopened
+                // popup.
+                container.DOKill();
                 background.gameObject.SetActive(true);
                 container.gameObject.SetActive(true);
 

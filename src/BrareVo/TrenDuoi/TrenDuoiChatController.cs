@@ -71,6 +71,13 @@ namespace BrareVo.TrenDuoi
         {
             GameProtocol.MSG.MSG0_Response response = new GameProtocol.MSG.MSG0_Response(data);
 
+            // A refused message shows the server's message, as a failed list does.
+            if (response.ErrorCode != 0)
+            {
+                View.OnUpdateView("ShowErrorDialog", response.ErrorMsg);
+                yield break;
+            }
+
             View.OnUpdateView("Response_MSG0");
             yield return null;
         }

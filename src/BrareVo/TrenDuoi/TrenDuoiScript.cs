@@ -430,11 +430,12 @@ namespace BrareVo.TrenDuoi
             {
                 // If a side was already chosen, its highlight and the chip panel come back. Empty
                 // texts are reset to "0" because BtnBetClicked and BtnAgreeClicked parse these
-                // texts as numbers.
+                // texts as numbers. The sides stay locked, as Agree is, while a bet waits for its
+                // reply, so the reply is shown on the side it was placed on.
                 if (bettingButton >= 0)
                 {
-                    btnBetUp.interactable = true;
-                    btnBetDown.interactable = true;
+                    btnBetUp.interactable = btnAgree.interactable;
+                    btnBetDown.interactable = btnAgree.interactable;
                     btnBetUp.transform.Find("Light").gameObject.SetActive(bettingButton == 0);
                     btnBetDown.transform.Find("Light").gameObject.SetActive(bettingButton == 1);
                     if (textUserCoinUp.text == string.Empty)
@@ -842,8 +843,13 @@ namespace BrareVo.TrenDuoi
                 _newCash = _newCash / 1000;
                 _unit = "K";
             }
-            // The tween starts from whatever number the text currently shows.
+            // The tween starts from whatever number the text currently shows, in the new value's
+            // unit: a plain number that turns to thousands is divided by 1000 first.
             long startValue = Utils.StringToLong(text.text);
+            if (_unit == "K" && !text.text.Contains("K"))
+            {
+                startValue = startValue / 1000;
+            }
             Tweener tweener = DOTween.To(() => startValue, x => startValue = x, _newCash, duration).OnUpdate(delegate ()
             {
                 text.text = string.Format("{0}{1}", Utils.formatNumber(startValue), _unit);

@@ -111,6 +111,8 @@ namespace View.GamePlay.TaiXiu
                 int count = listChipInDoor.Count;
                 for (int i = 0; i < count; i++)
                 {
+                    if (listChipInDoor[i] == null)
+                        continue;
                     string name = listChipInDoor[i].OWNER;
                     Transform t = TaiXiuViewScript.Instance.GetPlayer(name);
                     if (t == null)

@@ -26,7 +26,7 @@ namespace View.GamePlay.TaiXiu
         public TaiXiuPlayerView GetPlayerByName(string username)
         {
             var query = from p in Players
-                        where p.USERNAME != null && p.USERNAME.Equals(username)
+                        where p != null && p.USERNAME != null && p.USERNAME.Equals(username)
                         select p;
 
             return query.FirstOrDefault();
