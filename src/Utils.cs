@@ -16,10 +16,13 @@ public static class Utils
         return formatNumber((long)value);
     }
 
+    /// <summary>
+    /// The number a text shows, without its separators and a trailing K: "1,234K" gives 1234.
+    /// </summary>
     public static long StringToLong(string text)
     {
         long value;
-        return long.TryParse(text.Replace(".", string.Empty).Replace(",", string.Empty).Trim(), out value) ? value : 0;
+        return long.TryParse(text.Replace(".", string.Empty).Replace(",", string.Empty).Replace("K", string.Empty).Trim(), out value) ? value : 0;
     }
 
     /// <summary>

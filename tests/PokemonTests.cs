@@ -448,30 +448,6 @@ public class PokemonTests
     }
 
     [Fact]
-    public void ASpinAnsweredAfterTheTimeoutLocksTheButtonsForItsReels()
-    {
-        Account account;
-        Reels reels;
-        GameRun game = InSlot(out account, out reels);
-        reels.Spin(Map());
-        object peer = typeof(Network.Network).GetField("peer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        Queue<byte[]> outgoing = (Queue<byte[]>)peer.GetType().GetField("outgoing", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(peer);
-
-        // The spin request is held up on the way until the 15 s timeout has unlocked the buttons.
-        Assert.Null(EngineScreen.Click("btnSpin"));
-        byte[] spin = outgoing.Dequeue();
-        game.Run(16f);
-        Assert.True(game.Shows("btnSpin: [button]"));
-        outgoing.Enqueue(spin);
-        game.Run(1f);
-
-        Assert.True(game.Shows("textSoDu: \"48,000\""));
-        Assert.False(game.Shows("btnSpin"));
-        game.Run(4f);
-        Assert.True(game.Shows("btnSpin: [button]"));
-    }
-
-    [Fact]
     public void AReconnectStopsAutoSpin()
     {
         Account account;

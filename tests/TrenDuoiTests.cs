@@ -120,6 +120,21 @@ public class TrenDuoiTests
     }
 
     [Fact]
+    public void ABetOnAnOwnBetShownInThousandsAddsToIt()
+    {
+        GameRun game = AtTrenDuoi(2000000);
+
+        game.Click("btnBetUp");
+        game.Click("chip(Clone)#8");
+        game.Click("btnAgree");
+        Assert.Equal("1,000K", Text("textUserCoinBetedUp"));
+        game.Click("chip(Clone)#3");
+        game.Click("btnAgree");
+        Assert.Equal("1,001K", Text("textUserCoinBetedUp"));
+        Assert.Equal("1,001K", Text("textTotalCoinUp"));
+    }
+
+    [Fact]
     public void AgreeAsksForASideThenAnAmountThenEnoughCash()
     {
         GameRun game = AtTrenDuoi(1000);

@@ -513,6 +513,9 @@ namespace BrareVo.Pokemon
         {
             StopTimeOut();
             curResponseSpin = (SLF2_Response)param[0];
+            // As for a paid spin, a reply after the timeout locks the buttons again.
+            isSpinning = true;
+            AllButtonInteractable(false);
 
             if (freeSpinCount > 0)
             {

@@ -844,11 +844,16 @@ namespace BrareVo.TrenDuoi
                 _unit = "K";
             }
             // The tween starts from whatever number the text currently shows, in the new value's
-            // unit: a plain number that turns to thousands is divided by 1000 first.
+            // unit: a plain number that turns to thousands is divided by 1000 first, and thousands
+            // that turn plain are multiplied by 1000.
             long startValue = Utils.StringToLong(text.text);
             if (_unit == "K" && !text.text.Contains("K"))
             {
                 startValue = startValue / 1000;
+            }
+            else if (_unit == string.Empty && text.text.Contains("K"))
+            {
+                startValue = startValue * 1000;
             }
             Tweener tweener = DOTween.To(() => startValue, x => startValue = x, _newCash, duration).OnUpdate(delegate ()
             {

@@ -160,7 +160,9 @@ namespace BrareVo.Home.Inbox
             if (isShow)
             {
                 // Opens at 1.5x scale and fully transparent, then shrinks to normal size and fades
-                // in over 0.2 s. Categories are requested only after the animation completes.
+                // in over 0.2 s. Categories are requested only after the animation completes. A
+                // close still running is stopped, so its completion does not destroy the popup.
+                container.transform.DOKill();
                 container.transform.localScale = new Vector3(1.5f, 1.5f, 0);
                 container.GetComponent<CanvasGroup>().alpha = 0;
 
