@@ -74,7 +74,8 @@ namespace BrareVo.Home.ChargingBox
                 info = "Mã xác thực không được bỏ trống";
             }
             // Text that is not a number or is out of range (long for receiver and amount, int for
-            // the OTP) is refused with a dialog.
+            // the OTP) is refused with a dialog. Leading zeros are lost, so an OTP of "0123" is
+            // sent as 123.
             else if (!long.TryParse(receiverId, out long intReceiverId) || !long.TryParse(money, out long moneyNumber)
                 || !int.TryParse(otp, out int inputNumber))
             {
@@ -82,8 +83,6 @@ namespace BrareVo.Home.ChargingBox
             }
             else
             {
-                // Leading zeros are lost, so an OTP of "0123" is sent as 123.
-
                 // A zero or negative amount is refused with a dialog, and all fields are kept.
                 if (moneyNumber > 0)
                 {
