@@ -49,10 +49,10 @@ public class ButtonMiniGameDragHandler : MonoBehaviour, IBeginDragHandler, IDrag
 
     public void OnDrag(PointerEventData eventData)
     {
-        Vector2 vector = eventData.position / this.scaleFactor;
-        vector.x -= this.posBeginDrag.x;
-        vector.y -= this.posBeginDrag.y;
-        this.rt.anchoredPosition = vector;
+        Vector2 position = eventData.position / this.scaleFactor;
+        position.x -= this.posBeginDrag.x;
+        position.y -= this.posBeginDrag.y;
+        this.rt.anchoredPosition = position;
         // Any move past 10 units on either axis from the drag start counts as a drag. The flag
         // then stays true until the next pointer down.
         if (!this.isDraged && (Mathf.Abs(this.oldPosition.x - this.rt.anchoredPosition.x) > 10f || Mathf.Abs(this.oldPosition.y - this.rt.anchoredPosition.y) > 10f))
@@ -64,30 +64,30 @@ public class ButtonMiniGameDragHandler : MonoBehaviour, IBeginDragHandler, IDrag
     public void OnEndDrag(PointerEventData eventData)
     {
         Vector2 anchoredPosition = this.rt.anchoredPosition;
-        bool flag = false;
+        bool outOfBounds = false;
         // Bounds assume anchoredPosition is measured from the parent's centre. Example: parent
         // width 1000, button 100, margin 20 limits x to -430..430.
-        if (anchoredPosition.x < 0f - this.rtSpaceParent.sizeDelta.x / 2f + this.rt.sizeDelta.x / 2f + this.margin)
+        if (anchoredPosition.x < -this.rtSpaceParent.sizeDelta.x / 2f + this.rt.sizeDelta.x / 2f + this.margin)
         {
-            anchoredPosition.x = 0f - this.rtSpaceParent.sizeDelta.x / 2f + this.rt.sizeDelta.x / 2f + this.margin;
-            flag = true;
+            anchoredPosition.x = -this.rtSpaceParent.sizeDelta.x / 2f + this.rt.sizeDelta.x / 2f + this.margin;
+            outOfBounds = true;
         }
         else if (anchoredPosition.x > this.rtSpaceParent.sizeDelta.x / 2f - this.rt.sizeDelta.x / 2f - this.margin)
         {
             anchoredPosition.x = this.rtSpaceParent.sizeDelta.x / 2f - this.rt.sizeDelta.x / 2f - this.margin;
-            flag = true;
+            outOfBounds = true;
         }
-        if (anchoredPosition.y < 0f - this.rtSpaceParent.sizeDelta.y / 2f + this.rt.sizeDelta.y / 2f + this.margin)
+        if (anchoredPosition.y < -this.rtSpaceParent.sizeDelta.y / 2f + this.rt.sizeDelta.y / 2f + this.margin)
         {
-            anchoredPosition.y = 0f - this.rtSpaceParent.sizeDelta.y / 2f + this.rt.sizeDelta.y / 2f + this.margin;
-            flag = true;
+            anchoredPosition.y = -this.rtSpaceParent.sizeDelta.y / 2f + this.rt.sizeDelta.y / 2f + this.margin;
+            outOfBounds = true;
         }
         else if (anchoredPosition.y > this.rtSpaceParent.sizeDelta.y / 2f - this.rt.sizeDelta.y / 2f - this.margin)
         {
             anchoredPosition.y = this.rtSpaceParent.sizeDelta.y / 2f - this.rt.sizeDelta.y / 2f - this.margin;
-            flag = true;
+            outOfBounds = true;
         }
-        if (flag)
+        if (outOfBounds)
         {
             // Stops any earlier slide so two coroutines never move the button at once.
             if (this.coroutine != null)
@@ -110,7 +110,6 @@ public class ButtonMiniGameDragHandler : MonoBehaviour, IBeginDragHandler, IDrag
             this.rt.anchoredPosition = Vector2.Lerp(startPos, pos, currentTime / duration);
             yield return null;
         }
-        yield break;
     }
 
     public void OnPointerDown(PointerEventData eventData)
