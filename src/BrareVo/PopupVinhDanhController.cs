@@ -38,8 +38,8 @@ namespace BrareVo
             {
                 GameId = gameId,
             };
-            DataListener Listener = new DataListener(OnResponse_ListSLT4);
-            Network.Network.SendOperation(request, Listener);
+            DataListener listener = new DataListener(OnResponse_ListSLT4);
+            Network.Network.SendOperation(request, listener);
         }
         /// <summary>
         /// Turns the raw response data into an SLT4 response before passing it on.
