@@ -4,17 +4,14 @@ using System.Collections;
 
 public class Timer
 {
-    static MonoBehaviour behaviour;
-
     public delegate void Task();
 
     /// <summary>
     /// Runs task once after delay seconds of scaled time. If the behaviour is destroyed or its
     /// GameObject is deactivated first, the task never runs.
     /// </summary>
-    public static void Schedule(MonoBehaviour _behaviour, float delay, Task task)
+    public static void Schedule(MonoBehaviour behaviour, float delay, Task task)
     {
-        behaviour = _behaviour;
         behaviour.StartCoroutine(DoTask(task, delay));
     }
 
