@@ -88,10 +88,10 @@ public class Moregame : MonoBehaviour {
 
     IEnumerator createIcon(string linkicon)
     {
-        WWW textSprite = new WWW(linkicon);
-        yield return textSprite;
-        if (textSprite.texture != null)
-            icon.GetComponent<Image>().sprite = Sprite.Create(textSprite.texture, new Rect(0.0f,0.0f, textSprite.texture.width, textSprite.texture.height), new Vector2(0,0));
+        WWW www = new WWW(linkicon);
+        yield return www;
+        if (www.texture != null)
+            icon.GetComponent<Image>().sprite = Sprite.Create(www.texture, new Rect(0.0f,0.0f, www.texture.width, www.texture.height), new Vector2(0,0));
     }
     public void onlcick()
     {
