@@ -35,11 +35,11 @@ namespace BrareVo.Home.ChargingBox
 		private void Start()
 		{
 			// Buttons and text fields are optional on the prefab; missing ones are skipped.
-			if ((bool)btnFanpage)
+			if (btnFanpage)
 			{
 				btnFanpage.onClick.AddListener(BtnFanpageClicked);
 			}
-			if ((bool)btnTransfer)
+			if (btnTransfer)
 			{
 				btnTransfer.onClick.AddListener(BtnTransferClicked);
 			}
@@ -50,19 +50,19 @@ namespace BrareVo.Home.ChargingBox
 			cacheId = id;
 			fanpageUrl = fanpage;
 			cacheLevel = level;
-			if ((bool)txtSTT)
+			if (txtSTT)
 			{
 				txtSTT.text = index.ToString();
 			}
-			if ((bool)txtName)
+			if (txtName)
 			{
 				txtName.text = name;
 			}
-			if ((bool)txtPhone)
+			if (txtPhone)
 			{
 				txtPhone.text = phone;
 			}
-			if ((bool)txtAddress)
+			if (txtAddress)
 			{
 				txtAddress.text = address;
 			}

@@ -47,23 +47,23 @@ namespace BrareVo.Home.ChargingBox
 
 		private void Start()
 		{
-			if ((bool)btnGetOTP)
+			if (btnGetOTP)
 			{
 				btnGetOTP.onClick.AddListener(BtnGetOTPClicked);
 			}
-			if ((bool)btnSubmit)
+			if (btnSubmit)
 			{
 				btnSubmit.onClick.AddListener(BtnSubmitClicked);
 			}
-			if ((bool)btnCancel)
+			if (btnCancel)
 			{
 				btnCancel.onClick.AddListener(BtnCancelClicked);
 			}
-			if ((bool)btnSuggestAgency)
+			if (btnSuggestAgency)
 			{
 				btnSuggestAgency.onClick.AddListener(BtnSuggestAgencyClicked);
 			}
-			if ((bool)btnNotice)
+			if (btnNotice)
 			{
 				btnNotice.onClick.AddListener(BtnNoticeClicked);
 			}
@@ -71,7 +71,7 @@ namespace BrareVo.Home.ChargingBox
 
 		private void BtnGetOTPClicked()
 		{
-			if ((bool)ChargingBoxViewScript.Instance)
+			if (ChargingBoxViewScript.Instance)
 			{
 				ChargingBoxViewScript.Instance.RequestGetOtpClicked();
 			}
@@ -120,7 +120,7 @@ namespace BrareVo.Home.ChargingBox
 				}
 				else
 				{
-					if ((bool)ChargingBoxViewScript.Instance)
+					if (ChargingBoxViewScript.Instance)
 					{
 						ChargingBoxViewScript.Instance.RequestGiveCash(cacheTransferAgencyId, num, text3, otp);
 					}
@@ -139,7 +139,7 @@ namespace BrareVo.Home.ChargingBox
 
 		private void BtnCancelClicked()
 		{
-			if ((bool)ChargingBoxViewScript.Instance)
+			if (ChargingBoxViewScript.Instance)
 			{
 				ChargingBoxViewScript.Instance.BtnCloseClicked();
 			}
