@@ -79,29 +79,29 @@ namespace BrareVo.Home.ChargingBox
 
 		private void BtnSubmitClicked()
 		{
-			string text = inputReceiver.text.Trim();
-			string text2 = inputMoney.text.Trim();
-			string text3 = inputNote.text.Trim();
-			string text4 = inputOTP.text.Trim();
-			string text5 = string.Empty;
+			string receiver = inputReceiver.text.Trim();
+			string money = inputMoney.text.Trim();
+			string note = inputNote.text.Trim();
+			string otpText = inputOTP.text.Trim();
+			string message = string.Empty;
 			// Only the first empty field is reported, checked as receiver, amount, then code. The
 			// note may be empty.
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(receiver))
 			{
-				text5 = "ID người nhận không được bỏ trống";
+				message = "ID người nhận không được bỏ trống";
 			}
-			else if (string.IsNullOrEmpty(text2))
+			else if (string.IsNullOrEmpty(money))
 			{
-				text5 = "Số tiền không được bỏ trống";
+				message = "Số tiền không được bỏ trống";
 			}
-			else if (string.IsNullOrEmpty(text4))
+			else if (string.IsNullOrEmpty(otpText))
 			{
-				text5 = "Mã xác thực không được bỏ trống";
+				message = "Mã xác thực không được bỏ trống";
 			}
 			// Text that is not a number, or is out of range, is refused with a dialog.
-			else if (!long.TryParse(text2, out long num) || !int.TryParse(text4, out int otp))
+			else if (!long.TryParse(money, out long amount) || !int.TryParse(otpText, out int otp))
 			{
-				text5 = "Số tiền hoặc mã xác thực không hợp lệ";
+				message = "Số tiền hoặc mã xác thực không hợp lệ";
 			}
 			else
 			{
@@ -114,7 +114,7 @@ namespace BrareVo.Home.ChargingBox
 					return;
 				}
 				// Amounts of zero or less are rejected before anything is sent.
-				if (num <= 0)
+				if (amount <= 0)
 				{
 					DialogExViewScript.Instance.ShowDialog("Số tiền phải lớn hơn 0.");
 				}
@@ -122,7 +122,7 @@ namespace BrareVo.Home.ChargingBox
 				{
 					if (ChargingBoxViewScript.Instance)
 					{
-						ChargingBoxViewScript.Instance.RequestGiveCash(cacheTransferAgencyId, num, text3, otp);
+						ChargingBoxViewScript.Instance.RequestGiveCash(cacheTransferAgencyId, amount, note, otp);
 					}
 					// The receiver stays filled so the same agency can be paid again. Amount, note
 					// and code are always cleared.
@@ -131,9 +131,9 @@ namespace BrareVo.Home.ChargingBox
 					inputOTP.text = string.Empty;
 				}
 			}
-			if (!string.IsNullOrEmpty(text5))
+			if (!string.IsNullOrEmpty(message))
 			{
-				DialogExViewScript.Instance.ShowDialog(text5);
+				DialogExViewScript.Instance.ShowDialog(message);
 			}
 		}
 
