@@ -194,13 +194,13 @@ namespace BrareVo.Home.ChargingBox
 			{
 				Distributor distributor = distributors[i];
 				// Rows come from pool entry 6; the plain agency list uses entry 7.
-				GameObject gameObject = ObjectPool.Spawn(ObjectPool.instance.startupPools[6].prefab, holder, Vector3.zero, Quaternion.identity);
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
-				AgencyItemScript component = gameObject.GetComponent<AgencyItemScript>();
+				GameObject row = ObjectPool.Spawn(ObjectPool.instance.startupPools[6].prefab, holder, Vector3.zero, Quaternion.identity);
+				row.transform.localScale = Vector3.one;
+				row.transform.localPosition = Vector3.zero;
+				AgencyItemScript agencyItem = row.GetComponent<AgencyItemScript>();
 				// Numbering shown to the player starts at 1.
-				component.UpdateInfor(i + 1, distributor.Id, distributor.Name, distributor.PhoneNumber, distributor.Address, distributor.FbUrl, distributor.Level);
-				component.ItemClickHandler = (id, level) => OnSuggestAgencyItemClicked(id, level, distributor.Name);
+				agencyItem.UpdateInfor(i + 1, distributor.Id, distributor.Name, distributor.PhoneNumber, distributor.Address, distributor.FbUrl, distributor.Level);
+				agencyItem.ItemClickHandler = (id, level) => OnSuggestAgencyItemClicked(id, level, distributor.Name);
 			}
 		}
 	}

@@ -25,11 +25,11 @@ namespace BrareVo.Home.ChargingBox
 			{
 				Distributor distributor = distributors[i];
 				// Rows come from pool entry 7, not the transfer list's entry 6.
-				GameObject gameObject = ObjectPool.Spawn(ObjectPool.instance.startupPools[7].prefab, holder, Vector3.zero, Quaternion.identity);
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
-				AgencyItemScript component = gameObject.GetComponent<AgencyItemScript>();
-				component.UpdateInfor(i + 1, distributor.Id, distributor.Name, distributor.PhoneNumber, distributor.Address, distributor.FbUrl, distributor.Level);
+				GameObject row = ObjectPool.Spawn(ObjectPool.instance.startupPools[7].prefab, holder, Vector3.zero, Quaternion.identity);
+				row.transform.localScale = Vector3.one;
+				row.transform.localPosition = Vector3.zero;
+				AgencyItemScript agencyItem = row.GetComponent<AgencyItemScript>();
+				agencyItem.UpdateInfor(i + 1, distributor.Id, distributor.Name, distributor.PhoneNumber, distributor.Address, distributor.FbUrl, distributor.Level);
 			}
 		}
 	}
