@@ -496,11 +496,11 @@ namespace BrareVo.Home.ChargingBox
         private void Payment_ShowListTelcom(params object[] param)
         {
             TelcoDetail[] listTelcom = (TelcoDetail[])param[0];
-            long[] kindOfCashout = (long[])param[1];
+            long[] kindOfCharging = (long[])param[1];
             // param[2] must be a boxed float. A boxed double would throw on this unboxing cast.
             float rate = (float)param[2];
 
-            _payment.ShowListTelcom(listTelcom, kindOfCashout, rate);
+            _payment.ShowListTelcom(listTelcom, kindOfCharging, rate);
             
         }
 
@@ -554,11 +554,11 @@ namespace BrareVo.Home.ChargingBox
 
         private void Sms_ShowListPackages(params object[] param)
         {
-            SmsPackage[] smsSms = (SmsPackage[])param[0];
+            SmsPackage[] smsPackages = (SmsPackage[])param[0];
             // Both arrays come from the same update and are passed on together.
-            SmsDetail[] smsCkc = (SmsDetail[])param[1];
+            SmsDetail[] smsDetails = (SmsDetail[])param[1];
 
-            _payment.ShowListSmsPackage(smsSms, smsCkc);
+            _payment.ShowListSmsPackage(smsPackages, smsDetails);
         }
         #endregion
 
