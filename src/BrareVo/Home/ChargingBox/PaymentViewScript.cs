@@ -195,15 +195,15 @@ namespace BrareVo.Home.ChargingBox
             {
                 if (DicMappingCateId.ContainsKey(cates[i]))
                 {
-                    UIButton uIButton = DicMappingCateId[cates[i]];
-                    uIButton.gameObject.SetActive(true);
-                    uIButton.transform.SetAsLastSibling();
+                    UIButton tabButton = DicMappingCateId[cates[i]];
+                    tabButton.gameObject.SetActive(true);
+                    tabButton.transform.SetAsLastSibling();
                     // Only the first entry is opened, and only if its id is known. An unknown
                     // first id leaves no tab selected. Gift code has no list to request, so its
                     // case only selects the tab.
                     if (i == 0)
                     {
-                        this.OnCategoryClicked(uIButton);
+                        this.OnCategoryClicked(tabButton);
                         switch (cates[i])
                         {
                             case (byte)(ChargingBoxViewScript.PayMethods.PAYMENT):

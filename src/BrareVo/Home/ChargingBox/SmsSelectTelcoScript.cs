@@ -48,18 +48,18 @@ namespace BrareVo.Home.ChargingBox
             }
         }
 
-        public void SetData(GameProtocol.PAY.SmsPackage smsPackages, GameProtocol.PAY.SmsDetail[] smsDetail)
+        public void SetData(GameProtocol.PAY.SmsPackage smsPackage, GameProtocol.PAY.SmsDetail[] smsDetail)
         {
-            cacheSmsPackage = smsPackages;
+            cacheSmsPackage = smsPackage;
             cacheSmsDetail = smsDetail;
 
             // Only as many telcos as there are buttons are shown, and the remaining buttons are
             // hidden. Button i stands for Telcos[i], so selectedIndex indexes Telcos.
             for (int i = 0; i < listTelco.Length; i++)
             {
-                if (i < smsPackages.Telcos.Count())
+                if (i < smsPackage.Telcos.Count())
                 {
-                    listTelco[i].transform.Find("Name").GetComponent<Text>().text = smsPackages.Telcos[i];
+                    listTelco[i].transform.Find("Name").GetComponent<Text>().text = smsPackage.Telcos[i];
                     listTelco[i].gameObject.SetActive(true);
                 }
                 else
