@@ -76,8 +76,8 @@ namespace BrareVo.Home.ChargingBox
             // Text that is not a number or is out of range (long for receiver and amount, int for
             // the OTP) is refused with a dialog. Leading zeros are lost, so an OTP of "0123" is
             // sent as 123.
-            else if (!long.TryParse(receiverId, out long intReceiverId) || !long.TryParse(money, out long moneyNumber)
-                || !int.TryParse(otp, out int inputNumber))
+            else if (!long.TryParse(receiverId, out long receiverNumber) || !long.TryParse(money, out long moneyNumber)
+                || !int.TryParse(otp, out int otpNumber))
             {
                 info = "ID người nhận, số tiền hoặc mã xác thực không hợp lệ";
             }
@@ -88,7 +88,7 @@ namespace BrareVo.Home.ChargingBox
                 {
                     if (ChargingBoxViewScript.Instance)
                     {
-                        ChargingBoxViewScript.Instance.RequestGiveCash(intReceiverId, moneyNumber, note, inputNumber);
+                        ChargingBoxViewScript.Instance.RequestGiveCash(receiverNumber, moneyNumber, note, otpNumber);
                     }
                     // The receiver field stays filled after a send. Amount, note and OTP are
                     // cleared.
