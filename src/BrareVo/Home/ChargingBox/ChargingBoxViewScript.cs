@@ -583,7 +583,7 @@ namespace BrareVo.Home.ChargingBox
         private void Exchange_ShowListExchangeItems(params object[] param)
         {
             GameProtocol.COU.ItemCashout[] items = (GameProtocol.COU.ItemCashout[])param[0];
-            goTabExchange.GetComponent<ExchangeViewScript>().ShowListExchangeIems(items);
+            goTabExchange.GetComponent<ExchangeViewScript>().ShowListExchangeItems(items);
         }
 
         private void Agency_ShowListAgency(params object[] param)

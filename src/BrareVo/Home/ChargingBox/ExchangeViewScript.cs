@@ -214,7 +214,7 @@ namespace BrareVo.Home.ChargingBox
             }
         }
 
-        public void ShowListExchangeIems(ItemCashout[] listExchangeItem)
+        public void ShowListExchangeItems(ItemCashout[] listExchangeItem)
         {
             if (exchangeItemHolder.childCount > 0)
             {
