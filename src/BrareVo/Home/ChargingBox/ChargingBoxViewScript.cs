@@ -230,8 +230,8 @@ namespace BrareVo.Home.ChargingBox
 
         public void BtnTabPaymentClicked()
         {
-            // The default category list holds only 2, which is PayDefine.GOOGLE.
-            byte[] defaultCates = new byte[] { 2 };
+            // The default category list holds only PayDefine.GOOGLE.
+            byte[] defaultCates = new byte[] { (byte)PayDefine.GOOGLE };
             _payment.ShowActiveCates(defaultCates);
         }
 
