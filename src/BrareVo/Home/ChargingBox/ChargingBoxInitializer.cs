@@ -18,7 +18,7 @@ namespace BrareVo.Home.ChargingBox
         public static ChargingBoxInitializer Instance;
 
         /// <summary>
-        /// The _view script
+        /// The view script
         /// </summary>
         private ChargingBoxViewScript view;
         #endregion
