@@ -47,23 +47,23 @@ namespace BrareVo.Home.ChargingBox
 
 		private void Start()
 		{
-			if ((bool)btnGetOTP)
+			if (btnGetOTP)
 			{
 				btnGetOTP.onClick.AddListener(BtnGetOTPClicked);
 			}
-			if ((bool)btnSubmit)
+			if (btnSubmit)
 			{
 				btnSubmit.onClick.AddListener(BtnSubmitClicked);
 			}
-			if ((bool)btnCancel)
+			if (btnCancel)
 			{
 				btnCancel.onClick.AddListener(BtnCancelClicked);
 			}
-			if ((bool)btnSuggestAgency)
+			if (btnSuggestAgency)
 			{
 				btnSuggestAgency.onClick.AddListener(BtnSuggestAgencyClicked);
 			}
-			if ((bool)btnNotice)
+			if (btnNotice)
 			{
 				btnNotice.onClick.AddListener(BtnNoticeClicked);
 			}
@@ -71,7 +71,7 @@ namespace BrareVo.Home.ChargingBox
 
 		private void BtnGetOTPClicked()
 		{
-			if ((bool)ChargingBoxViewScript.Instance)
+			if (ChargingBoxViewScript.Instance)
 			{
 				ChargingBoxViewScript.Instance.RequestGetOtpClicked();
 			}
@@ -79,29 +79,29 @@ namespace BrareVo.Home.ChargingBox
 
 		private void BtnSubmitClicked()
 		{
-			string text = inputReceiver.text.Trim();
-			string text2 = inputMoney.text.Trim();
-			string text3 = inputNote.text.Trim();
-			string text4 = inputOTP.text.Trim();
-			string text5 = string.Empty;
+			string receiver = inputReceiver.text.Trim();
+			string money = inputMoney.text.Trim();
+			string note = inputNote.text.Trim();
+			string otpText = inputOTP.text.Trim();
+			string message = string.Empty;
 			// Only the first empty field is reported, checked as receiver, amount, then code. The
 			// note may be empty.
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(receiver))
 			{
-				text5 = "ID người nhận không được bỏ trống";
+				message = "ID người nhận không được bỏ trống";
 			}
-			else if (string.IsNullOrEmpty(text2))
+			else if (string.IsNullOrEmpty(money))
 			{
-				text5 = "Số tiền không được bỏ trống";
+				message = "Số tiền không được bỏ trống";
 			}
-			else if (string.IsNullOrEmpty(text4))
+			else if (string.IsNullOrEmpty(otpText))
 			{
-				text5 = "Mã xác thực không được bỏ trống";
+				message = "Mã xác thực không được bỏ trống";
 			}
 			// Text that is not a number, or is out of range, is refused with a dialog.
-			else if (!long.TryParse(text2, out long num) || !int.TryParse(text4, out int otp))
+			else if (!long.TryParse(money, out long amount) || !int.TryParse(otpText, out int otp))
 			{
-				text5 = "Số tiền hoặc mã xác thực không hợp lệ";
+				message = "Số tiền hoặc mã xác thực không hợp lệ";
 			}
 			else
 			{
@@ -114,15 +114,15 @@ namespace BrareVo.Home.ChargingBox
 					return;
 				}
 				// Amounts of zero or less are rejected before anything is sent.
-				if (num <= 0)
+				if (amount <= 0)
 				{
 					DialogExViewScript.Instance.ShowDialog("Số tiền phải lớn hơn 0.");
 				}
 				else
 				{
-					if ((bool)ChargingBoxViewScript.Instance)
+					if (ChargingBoxViewScript.Instance)
 					{
-						ChargingBoxViewScript.Instance.RequestGiveCash(cacheTransferAgencyId, num, text3, otp);
+						ChargingBoxViewScript.Instance.RequestGiveCash(cacheTransferAgencyId, amount, note, otp);
 					}
 					// The receiver stays filled so the same agency can be paid again. Amount, note
 					// and code are always cleared.
@@ -131,15 +131,15 @@ namespace BrareVo.Home.ChargingBox
 					inputOTP.text = string.Empty;
 				}
 			}
-			if (!string.IsNullOrEmpty(text5))
+			if (!string.IsNullOrEmpty(message))
 			{
-				DialogExViewScript.Instance.ShowDialog(text5);
+				DialogExViewScript.Instance.ShowDialog(message);
 			}
 		}
 
 		private void BtnCancelClicked()
 		{
-			if ((bool)ChargingBoxViewScript.Instance)
+			if (ChargingBoxViewScript.Instance)
 			{
 				ChargingBoxViewScript.Instance.BtnCloseClicked();
 			}
@@ -194,13 +194,13 @@ namespace BrareVo.Home.ChargingBox
 			{
 				Distributor distributor = distributors[i];
 				// Rows come from pool entry 6; the plain agency list uses entry 7.
-				GameObject gameObject = ObjectPool.Spawn(ObjectPool.instance.startupPools[6].prefab, holder, Vector3.zero, Quaternion.identity);
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
-				AgencyItemScript component = gameObject.GetComponent<AgencyItemScript>();
+				GameObject row = ObjectPool.Spawn(ObjectPool.instance.startupPools[6].prefab, holder, Vector3.zero, Quaternion.identity);
+				row.transform.localScale = Vector3.one;
+				row.transform.localPosition = Vector3.zero;
+				AgencyItemScript agencyItem = row.GetComponent<AgencyItemScript>();
 				// Numbering shown to the player starts at 1.
-				component.UpdateInfor(i + 1, distributor.Id, distributor.Name, distributor.PhoneNumber, distributor.Address, distributor.FbUrl, distributor.Level);
-				component.ItemClickHandler = (id, level) => OnSuggestAgencyItemClicked(id, level, distributor.Name);
+				agencyItem.UpdateInfor(i + 1, distributor.Id, distributor.Name, distributor.PhoneNumber, distributor.Address, distributor.FbUrl, distributor.Level);
+				agencyItem.ItemClickHandler = (id, level) => OnSuggestAgencyItemClicked(id, level, distributor.Name);
 			}
 		}
 	}
