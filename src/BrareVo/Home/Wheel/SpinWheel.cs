@@ -35,7 +35,7 @@ namespace BrareVo.Home.Wheel
         /// The balance returned by the last spin. It is written to the user info only when the
         /// result is CASH.
         /// </summary>
-        private long cashReponse = 0;
+        private long cashResponse = 0;
         private int totalSpin = 0;
         public enum EType
         {
@@ -113,37 +113,37 @@ namespace BrareVo.Home.Wheel
             // The wheel turns clockwise at 1000°/s for just under timeStop seconds. The loop stops
             // before it would overrun timeStop.
             float speed = 1000f;
-            float tempTimeStop = timeStop;
-            while (tempTimeStop - Time.deltaTime > 0)
+            float timeLeft = timeStop;
+            while (timeLeft - Time.deltaTime > 0)
             {
-                tempTimeStop -= Time.deltaTime;
+                timeLeft -= Time.deltaTime;
                 wheel.Rotate(0, 0, -speed * Time.deltaTime);
                 yield return new WaitForFixedUpdate();
             }
 
             // Each slot spans 30°, so there are 12 slots. Index 2 gives 3·30 - 360 = -270, then
-            // -990 after the extra two turns. intrigue lies in [-13, 10]° and varies where the
+            // -990 after the extra two turns. offset lies in [-13, 10]° and varies where the
             // wheel stops within the slot.
             float target = spinItem.Index;
             float target_angle = (target + 1) * 30 - 360f;
-            float intrigue = (-5f) + Random.Range(-8f, 15f);
+            float offset = -5f + Random.Range(-8f, 15f);
             target_angle -= 720f;
 
             // eulerAngles.z starts between 0 and 360 and moves down toward the negative target.
             // The loop ends once the angle is within 1° of it.
             float current_angle = wheel.eulerAngles.z;
-            while (Mathf.Abs(current_angle) + 1f < Mathf.Abs(target_angle + intrigue))
+            while (Mathf.Abs(current_angle) + 1f < Mathf.Abs(target_angle + offset))
             {
                 // Speed eases toward the smaller of 500 and the angle still to cover, so the wheel
                 // slows as it nears the target.
                 speed = Mathf.MoveTowards(
                     speed,
-                    Mathf.Min(500f, Mathf.Abs(current_angle - intrigue - target_angle)),
+                    Mathf.Min(500f, Mathf.Abs(current_angle - offset - target_angle)),
                     Time.deltaTime * 2 * (Mathf.Abs(speed) + 0.5f)
                     );
                 current_angle = Mathf.MoveTowards(
                     current_angle,
-                    target_angle + intrigue,
+                    target_angle + offset,
                     speed * Time.deltaTime
                     );
                 wheel.transform.eulerAngles = Vector3.forward * current_angle;
@@ -156,7 +156,7 @@ namespace BrareVo.Home.Wheel
             // The buttons are re-enabled before the result dialog opens; spin only while spins
             // remain.
             isSpin = false;
-            EnableButon();
+            EnableButton();
             btnSpin.interactable = totalSpin > 0;
             CalculateResult(spinItem);
             yield return null;
@@ -170,7 +170,7 @@ namespace BrareVo.Home.Wheel
                 case (int)EType.CASH:
                     {
                         // The balance is replaced with the server's value, not added to.
-                        AppConfig.ClientConfig.UserInfo.CASH = this.cashReponse;
+                        AppConfig.ClientConfig.UserInfo.CASH = this.cashResponse;
                         if (BrareVo.Home.View.HomeScript.Instance)
                         {
                             HomeScript.Instance.UpdateUserMoney(-1);
@@ -195,7 +195,7 @@ namespace BrareVo.Home.Wheel
             }
         }
 
-        void EnableButon()
+        void EnableButton()
         {
             btnSpin.interactable = true;
             btnCloseWheel.interactable = true;
@@ -340,7 +340,7 @@ namespace BrareVo.Home.Wheel
         {
             // Leaves the spinning state so the player can retry or close the wheel.
             isSpin = false;
-            EnableButon();
+            EnableButton();
         }
 
         private void OnSpin(params object[] param)
@@ -349,7 +349,7 @@ namespace BrareVo.Home.Wheel
             {
                 SpinItem spinItem = (SpinItem)param[0];
                 // Unboxing needs the exact boxed type: a long for cash and an int for spins.
-                this.cashReponse = (long)param[1];
+                this.cashResponse = (long)param[1];
                 this.totalSpin = (int)param[2];
                 spinCountTxt.text = totalSpin.ToString();
 
