@@ -217,7 +217,7 @@ namespace BrareVo.Home.Wheel
                 container.transform.localScale = new Vector3(1.5f, 1.5f, 0f);
                 container.GetComponent<CanvasGroup>().alpha = 0f;
                 container.GetComponent<CanvasGroup>().DOFade(1f, TIME_SHOW_UP);
-                container.transform.DOScale(Vector3.one, 0.2f).OnComplete(() =>
+                container.transform.DOScale(Vector3.one, TIME_SHOW_UP).OnComplete(() =>
                 {
                     bgHide.gameObject.SetActive(true);
                     // Wheel data is requested only after the opening animation ends.
@@ -227,7 +227,7 @@ namespace BrareVo.Home.Wheel
             else
             {
                 container.GetComponent<CanvasGroup>().DOFade(0f, TIME_SHOW_UP);
-                container.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.2f).OnComplete(() =>
+                container.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), TIME_SHOW_UP).OnComplete(() =>
                 {
                     container.transform.localScale = Vector3.zero;
                     bgHide.gameObject.SetActive(false);
