@@ -119,9 +119,9 @@ namespace BrareVo.Home.Inbox
             }
         }
 
-        private void DestroyChildInObject(GameObject headerTabParent)
+        private void DestroyChildInObject(GameObject parent)
         {
-            foreach (Transform t in headerTabParent.transform)
+            foreach (Transform t in parent.transform)
             {
                 UnityEngine.Object.Destroy(t.gameObject);
             }
@@ -200,15 +200,15 @@ namespace BrareVo.Home.Inbox
         /// </summary>
         private void OnInboxTabClick(byte cateId, Button button)
         {
-            foreach (Button buttonGO in buttonDic.Keys)
+            foreach (Button tab in buttonDic.Keys)
             {
-                if (buttonGO == button)
+                if (tab == button)
                 {
-                    buttonGO.GetComponent<Image>().sprite = sprTabActive;
+                    tab.GetComponent<Image>().sprite = sprTabActive;
                 }
                 else
                 {
-                    buttonGO.GetComponent<Image>().sprite = sprTabInactive;
+                    tab.GetComponent<Image>().sprite = sprTabInactive;
                 }
             }
             pnlLeftContentParent.GetComponent<RectTransform>().localPosition = Vector3.zero;
@@ -216,10 +216,10 @@ namespace BrareVo.Home.Inbox
             ShowLoading(true);
             Controller.OnHandleUIEvent("Request_ANN1", cateId);
         }
-        private void OnInboxTitleClick(int annouceID, GameObject go)
+        private void OnInboxTitleClick(int announceId, GameObject go)
         {
-            // annouceID must be in cacheAnnounce, which holds only the current category's titles.
-            pnlRightContent.GetComponentInChildren<Text>().text = cacheAnnounce[annouceID].Content;
+            // announceId must be in cacheAnnounce, which holds only the current category's titles.
+            pnlRightContent.GetComponentInChildren<Text>().text = cacheAnnounce[announceId].Content;
             // The previous row becomes transparent and the selected row gets a 70% black
             // highlight.
             prevInboxGO.GetComponent<Image>().color = new Color(0,0,0,0);
