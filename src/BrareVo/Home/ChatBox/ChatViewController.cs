@@ -37,13 +37,13 @@ namespace BrareVo.Home.ChatBox
             // param[0] must be a boxed byte, because a boxed int fails the unboxing cast with
             // InvalidCastException. param[1] is the message text.
             byte type = (byte)param[0];
-            string text = (string)param[1];
+            string message = (string)param[1];
 
             Listener.DataListener dataListener = new Listener.DataListener(OnResponse_MSG0);
             MSG0_Request request = new MSG0_Request
             {
                 Type = type,
-                Message = text,
+                Message = message,
             };
             Network.Network.SendOperation(request, dataListener);
         }
