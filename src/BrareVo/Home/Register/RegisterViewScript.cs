@@ -66,14 +66,14 @@ namespace BrareVo.Home.Register
 
 		public void ShowCaptchaImage(string url)
 		{
-			StartCoroutine(LoadCapcha(url));
+			StartCoroutine(LoadCaptcha(url));
 		}
 
 		/// <summary>
 		/// An empty or null url sends no request and leaves the current captcha sprite in place. A
 		/// load error shows the error text as a notification.
 		/// </summary>
-		IEnumerator LoadCapcha(string url)
+		IEnumerator LoadCaptcha(string url)
 		{
 			if (!string.IsNullOrEmpty(url))
 			{
