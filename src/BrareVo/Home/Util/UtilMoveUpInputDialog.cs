@@ -50,18 +50,18 @@ namespace BrareVo.Home.Util
                         // A temporary child of container.parent turns that local offset into a
                         // world-space y. It is read before Destroy, which only takes effect at the
                         // end of the frame.
-                        GameObject debugInstance = new GameObject("DEBUG" + i);
-                        debugInstance.transform.parent = container.parent;
-                        debugInstance.transform.localScale = Vector3.zero;
-                        debugInstance.transform.localPosition = new Vector3(0, delta, 0);
+                        GameObject marker = new GameObject("DEBUG" + i);
+                        marker.transform.parent = container.parent;
+                        marker.transform.localScale = Vector3.zero;
+                        marker.transform.localPosition = new Vector3(0, delta, 0);
 
-                        float targetPos = debugInstance.transform.position.y;
+                        float targetPos = marker.transform.position.y;
 
                         // Slides the container so the selected input lands on the target y while
                         // keeping its offset within the container.
                         container.transform.DOMoveY(targetPos - (input.transform.position.y - container.transform.position.y),  0.3f);
 
-                        Destroy(debugInstance);
+                        Destroy(marker);
                         break;
                     }
                 }
