@@ -52,7 +52,6 @@ namespace BrareVo.Home.Controller
                         break;
                     }
             }
-            yield break;
         }
 
         IEnumerator OnPush_GetMessageMSG0(Dictionary<byte, object> data)
