@@ -84,11 +84,11 @@ namespace BrareVo.Home.AccountBox
             DataListener _listenerInfo = new DataListener(OnResponse_GetUserInforACC0);
 
             // Create action and send
-            ACC0_Request _backageData = new ACC0_Request()
+            ACC0_Request _request = new ACC0_Request()
             {
                 Username = AppConfig.ClientConfig.UserInfo.UNAME
             };
-            Network.Network.SendOperation(_backageData, _listenerInfo);
+            Network.Network.SendOperation(_request, _listenerInfo);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace BrareVo.Home.AccountBox
             {
                 AppConfig.ClientConfig.UserInfo.DISPLAY_NAME = _nickname;
             }
-            ACC1_Request _backageData = new ACC1_Request()
+            ACC1_Request _request = new ACC1_Request()
             {
                 Nickname = _nickname,
                 OldPassword = _oldPassword,
@@ -126,7 +126,7 @@ namespace BrareVo.Home.AccountBox
                 Avatar = _avatar,
                 Otp = _otp
             };
-            Network.Network.SendOperation(_backageData, _listenerChangeInfor);
+            Network.Network.SendOperation(_request, _listenerChangeInfor);
         }
 
         private void Request_GetListVipACC2(object[] param)
@@ -135,8 +135,8 @@ namespace BrareVo.Home.AccountBox
             DataListener _listenerListVip = new DataListener(OnResponse_GetListVipACC2);
 
             // Create action and send
-            ACC2_Request _backageData = new ACC2_Request();
-            Network.Network.SendOperation(_backageData, _listenerListVip);
+            ACC2_Request _request = new ACC2_Request();
+            Network.Network.SendOperation(_request, _listenerListVip);
         }
 
         /// <summary>
@@ -145,14 +145,14 @@ namespace BrareVo.Home.AccountBox
         private void Request_SubmitDepositACC3(object[] param)
         {
             // Init listener
-            DataListener _listenerListVip = new DataListener(OnResponse_SubmitDepositACC3);
+            DataListener _listenerDeposit = new DataListener(OnResponse_SubmitDepositACC3);
 
             // Create action and send
-            ACC3_Request _backageData = new ACC3_Request()
+            ACC3_Request _request = new ACC3_Request()
             {
                 Cash = (long)param[0]
             };
-            Network.Network.SendOperation(_backageData, _listenerListVip);
+            Network.Network.SendOperation(_request, _listenerDeposit);
         }
 
         /// <summary>
@@ -161,15 +161,15 @@ namespace BrareVo.Home.AccountBox
         private void Request_SubmitWithdrawACC4(object[] param)
         {
             // Init listener
-            DataListener _listenerListVip = new DataListener(OnResponse_SubmitWithdrawACC4);
+            DataListener _listenerWithdraw = new DataListener(OnResponse_SubmitWithdrawACC4);
 
             // Create action and send
-            ACC4_Request _backageData = new ACC4_Request()
+            ACC4_Request _request = new ACC4_Request()
             {
                 Cash = (long)param[0],
                 OTP = (int)param[1]
             };
-            Network.Network.SendOperation(_backageData, _listenerListVip);
+            Network.Network.SendOperation(_request, _listenerWithdraw);
         }
 
         private void Request_GetOtpACC6(object[] param)
@@ -178,11 +178,11 @@ namespace BrareVo.Home.AccountBox
             DataListener _listenerOtp = new DataListener(OnResponse_GetOtpACC6);
 
             // Create action and send
-            ACC6_Request _backageData = new ACC6_Request()
+            ACC6_Request _request = new ACC6_Request()
             {
                 PhoneNumber = (string)param[0]
             };
-            Network.Network.SendOperation(_backageData, _listenerOtp);
+            Network.Network.SendOperation(_request, _listenerOtp);
         }
 
         private void Request_GetExchageHistoryCOU2(object[] param)
@@ -199,8 +199,8 @@ namespace BrareVo.Home.AccountBox
                 DataListener _listenerHistory = new DataListener(OnResponse_GetExchageHistoryCOU2);
 
                 // Create action and send
-                COU2_Request _backageData = new COU2_Request();
-                Network.Network.SendOperation(_backageData, _listenerHistory);
+                COU2_Request _request = new COU2_Request();
+                Network.Network.SendOperation(_request, _listenerHistory);
             }
         }
 
@@ -216,8 +216,8 @@ namespace BrareVo.Home.AccountBox
                 DataListener _listenerHistory = new DataListener(OnResponse_GetTransferHistoryACC50);
 
                 // Create action and send
-                ACC50_Request _backageData = new ACC50_Request();
-                Network.Network.SendOperation(_backageData, _listenerHistory);
+                ACC50_Request _request = new ACC50_Request();
+                Network.Network.SendOperation(_request, _listenerHistory);
             }
         }
 
@@ -233,8 +233,8 @@ namespace BrareVo.Home.AccountBox
                 DataListener _listenerHistory = new DataListener(OnResponse_GetChargingHistoryPAY20);
 
                 // Create action and send
-                PAY20_Request _backageData = new PAY20_Request();
-                Network.Network.SendOperation(_backageData, _listenerHistory);
+                PAY20_Request _request = new PAY20_Request();
+                Network.Network.SendOperation(_request, _listenerHistory);
             }
         }
 
