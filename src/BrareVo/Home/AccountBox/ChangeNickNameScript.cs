@@ -71,7 +71,6 @@ namespace BrareVo.Home.AccountBox
         {
             var nickname = inputNickname.text.Trim();
             
-            string s = string.Empty;
             if (string.IsNullOrEmpty(nickname))
             {
 			    DialogExViewScript.Instance.ShowDialog("Nickname cannot be empty!", null, "popup_tittle_thongbao");

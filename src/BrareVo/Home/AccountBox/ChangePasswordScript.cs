@@ -62,28 +62,28 @@ namespace BrareVo.Home.AccountBox
             var confirmPass = inputConfirmPassword.text.Trim();
             var otp = inputOTP.text.Trim();
 
-            string s = string.Empty;
+            string error = string.Empty;
             // Checks run in order and only the first failure is shown: empty fields, then new
             // password length, then the match with the confirmation.
             if (string.IsNullOrEmpty(oldPass))
             {
-				s = "Old password cannot be empty!";
+				error = "Old password cannot be empty!";
             }
             else if (string.IsNullOrEmpty(newPass))
             {
-				s = "New password cannot be empty!";
+				error = "New password cannot be empty!";
             }
             else if (string.IsNullOrEmpty(confirmPass))
             {
-				s = "Confirm new password cannot be empty!";
+				error = "Confirm new password cannot be empty!";
             }
             else if (newPass.Length < 6 || newPass.Length > 15)
             {
-				s = "New password must be between 6 and 15 characters long!";
+				error = "New password must be between 6 and 15 characters long!";
             }
             else if (newPass != confirmPass)
             {
-				s = "New password does not match the confirm password!";
+				error = "New password does not match the confirm password!";
             }
             else
             {
@@ -94,7 +94,7 @@ namespace BrareVo.Home.AccountBox
                 if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestChangeInfor(string.Empty, oldPass, newPass, string.Empty, string.Empty, code);
             }
             
-            if (!string.IsNullOrEmpty(s)) DialogExViewScript.Instance.ShowDialog(s, null, "popup_tittle_thongbao");
+            if (!string.IsNullOrEmpty(error)) DialogExViewScript.Instance.ShowDialog(error, null, "popup_tittle_thongbao");
         }
         
         public void ShowPopup(bool isShow)

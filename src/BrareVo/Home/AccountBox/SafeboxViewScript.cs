@@ -200,20 +200,20 @@ namespace BrareVo.Home.AccountBox
         {
             var codeKon = inputWithdrawCash.text.Replace(".", string.Empty).Trim();
             var codeOTP = inputWithdrawOTP.text.Trim();
-            // Missing-field and invalid-number messages are collected in s and shown once at the
+            // Missing-field and invalid-number messages are collected in error and shown once at the
             // end. A non-positive amount shows its own dialog directly.
-            string s = string.Empty;
+            string error = string.Empty;
             if (string.IsNullOrEmpty(codeKon))
             {
-                s = "Quý khách chưa nhập KON";
+                error = "Quý khách chưa nhập KON";
             }
             else if (string.IsNullOrEmpty(codeOTP))
             {
-                s = "Quý khách chưa nhập Mã xác thực";
+                error = "Quý khách chưa nhập Mã xác thực";
             }
             else if (!long.TryParse(codeKon, out long val) || !int.TryParse(codeOTP, out int otp))
             {
-                s = "Số KON hoặc Mã xác thực không hợp lệ";
+                error = "Số KON hoặc Mã xác thực không hợp lệ";
             }
             else
             {
@@ -228,7 +228,7 @@ namespace BrareVo.Home.AccountBox
         			DialogExViewScript.Instance.ShowDialog("Số KON phải lớn hơn 0.", null, "popup_tittle_thongbao");
             }
             
-    		if (!string.IsNullOrEmpty(s)) DialogExViewScript.Instance.ShowDialog(s, null, "popup_tittle_thongbao");
+    		if (!string.IsNullOrEmpty(error)) DialogExViewScript.Instance.ShowDialog(error, null, "popup_tittle_thongbao");
         }
 
         /// <summary>

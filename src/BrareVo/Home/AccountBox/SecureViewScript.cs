@@ -60,10 +60,10 @@ namespace BrareVo.Home.AccountBox
         {
             var code = inputPhoneNumber.text.Trim();
 
-            string s = string.Empty;
+            string error = string.Empty;
             if (string.IsNullOrEmpty(code))
             {
-                s = "Quý khách chưa nhập Số điện thoại";
+                error = "Quý khách chưa nhập Số điện thoại";
             }
             else
             {
@@ -74,8 +74,8 @@ namespace BrareVo.Home.AccountBox
                     });
             }
             
-            if (!string.IsNullOrEmpty(s))
-    			DialogExViewScript.Instance.ShowDialog(s, null, "popup_tittle_thongbao");
+            if (!string.IsNullOrEmpty(error))
+    			DialogExViewScript.Instance.ShowDialog(error, null, "popup_tittle_thongbao");
         }
 
         private void BtnSubmitClicked()
@@ -83,14 +83,14 @@ namespace BrareVo.Home.AccountBox
             var code = inputPhoneNumber.text.Trim();
             var otp = inputOTP.text.Trim();
 
-            string s = string.Empty;
+            string error = string.Empty;
             if (string.IsNullOrEmpty(code))
             {
-				s = "Quý khách chưa nhập Số điện thoại";
+				error = "Quý khách chưa nhập Số điện thoại";
             }
             else if (string.IsNullOrEmpty(otp))
             {
-				s = "Quý khách chưa nhập Mã xác thực";
+				error = "Quý khách chưa nhập Mã xác thực";
             }
             else
             {
@@ -102,8 +102,8 @@ namespace BrareVo.Home.AccountBox
                 inputOTP.text = string.Empty;
             }
             
-            if (!string.IsNullOrEmpty(s))
-    			DialogExViewScript.Instance.ShowDialog(s, null, "popup_tittle_thongbao");
+            if (!string.IsNullOrEmpty(error))
+    			DialogExViewScript.Instance.ShowDialog(error, null, "popup_tittle_thongbao");
         }
     }
 }
