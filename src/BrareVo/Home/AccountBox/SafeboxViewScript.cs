@@ -68,7 +68,7 @@ namespace BrareVo.Home.AccountBox
             
             if (btnWithdrawAll)
             {
-                btnWithdrawAll.onClick.AddListener(BtnWithdrawAllCliked);
+                btnWithdrawAll.onClick.AddListener(BtnWithdrawAllClicked);
             }
             
             if (btnWithdrawGetOTP)
@@ -131,9 +131,9 @@ namespace BrareVo.Home.AccountBox
             {
                 // Dots are stripped as digit-group separators before parsing, e.g. "1.500.000"
                 // becomes 1500000.
-                var codeKon = inputWithdrawCash.text.Replace(".", string.Empty).Trim();
+                var cashText = inputWithdrawCash.text.Replace(".", string.Empty).Trim();
                 long currentCash;
-                if (long.TryParse(codeKon, out currentCash) && currentCash > AppConfig.ClientConfig.UserInfo.CASH_SAFE)
+                if (long.TryParse(cashText, out currentCash) && currentCash > AppConfig.ClientConfig.UserInfo.CASH_SAFE)
                 {
                     inputWithdrawCash.text = global::Utilites.MoneyHelper.FormatAbsoluteWithoutUnit(AppConfig.ClientConfig.UserInfo.CASH_SAFE);
                 }
@@ -147,8 +147,8 @@ namespace BrareVo.Home.AccountBox
         
         private void BtnDepositSubmitClicked()
         {
-            var codeKon = inputDepositCash.text.Replace(".", string.Empty).Trim();
-            if (string.IsNullOrEmpty(codeKon))
+            var cashText = inputDepositCash.text.Replace(".", string.Empty).Trim();
+            if (string.IsNullOrEmpty(cashText))
             {
                 DialogExViewScript.Instance.ShowDialog("Quý khách chưa nhập KON", null, "popup_tittle_thongbao");
                 return;
@@ -156,15 +156,15 @@ namespace BrareVo.Home.AccountBox
             
             // After the dots are removed only digits are expected. Other text is refused with a
             // dialog.
-            if (!long.TryParse(codeKon, out long val))
+            if (!long.TryParse(cashText, out long cash))
             {
                 DialogExViewScript.Instance.ShowDialog("Số KON không hợp lệ", null, "popup_tittle_thongbao");
                 return;
             }
 
-            if (val > 0)
+            if (cash > 0)
             {
-    			if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestSubmitDeposit(val);
+    			if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestSubmitDeposit(cash);
                 // The field is cleared right after the request is sent, without waiting for any
                 // reply.
                 inputDepositCash.text = string.Empty;
@@ -181,7 +181,7 @@ namespace BrareVo.Home.AccountBox
             if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.BtnCloseClicked();
         }
         
-        private void BtnWithdrawAllCliked()
+        private void BtnWithdrawAllClicked()
         {
             inputWithdrawCash.text = global::Utilites.MoneyHelper.FormatAbsoluteWithoutUnit(AppConfig.ClientConfig.UserInfo.CASH_SAFE);
         }
@@ -198,28 +198,28 @@ namespace BrareVo.Home.AccountBox
         
         private void BtnWithdrawSubmitClicked()
         {
-            var codeKon = inputWithdrawCash.text.Replace(".", string.Empty).Trim();
-            var codeOTP = inputWithdrawOTP.text.Trim();
+            var cashText = inputWithdrawCash.text.Replace(".", string.Empty).Trim();
+            var otpText = inputWithdrawOTP.text.Trim();
             // Missing-field and invalid-number messages are collected in error and shown once at the
             // end. A non-positive amount shows its own dialog directly.
             string error = string.Empty;
-            if (string.IsNullOrEmpty(codeKon))
+            if (string.IsNullOrEmpty(cashText))
             {
                 error = "Quý khách chưa nhập KON";
             }
-            else if (string.IsNullOrEmpty(codeOTP))
+            else if (string.IsNullOrEmpty(otpText))
             {
                 error = "Quý khách chưa nhập Mã xác thực";
             }
-            else if (!long.TryParse(codeKon, out long val) || !int.TryParse(codeOTP, out int otp))
+            else if (!long.TryParse(cashText, out long cash) || !int.TryParse(otpText, out int otp))
             {
                 error = "Số KON hoặc Mã xác thực không hợp lệ";
             }
             else
             {
-                if (val > 0)
+                if (cash > 0)
                 {
-        			if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestSubmitWithdraw(val, otp);
+        			if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestSubmitWithdraw(cash, otp);
                     // Only the code is cleared after sending. The amount stays so it can be resent
                     // with a new code.
                     inputWithdrawOTP.text = string.Empty;
