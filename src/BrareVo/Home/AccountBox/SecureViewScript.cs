@@ -58,10 +58,10 @@ namespace BrareVo.Home.AccountBox
 
         private void BtnGetOTPClicked()
         {
-            var code = inputPhoneNumber.text.Trim();
+            var phone = inputPhoneNumber.text.Trim();
 
             string error = string.Empty;
-            if (string.IsNullOrEmpty(code))
+            if (string.IsNullOrEmpty(phone))
             {
                 error = "Quý khách chưa nhập Số điện thoại";
             }
@@ -70,7 +70,7 @@ namespace BrareVo.Home.AccountBox
         		// The typed number is captured here and sent only if the fee prompt is confirmed.
         		DialogExViewScript.Instance.ShowFullPopup("Bạn có muốn lấy OTP? Phí dịch vụ 500 Kon/ lần.", delegate
                     {
-                        if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestGetOTP(code);
+                        if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestGetOTP(phone);
                     });
             }
             
@@ -80,11 +80,11 @@ namespace BrareVo.Home.AccountBox
 
         private void BtnSubmitClicked()
         {
-            var code = inputPhoneNumber.text.Trim();
+            var phone = inputPhoneNumber.text.Trim();
             var otp = inputOTP.text.Trim();
 
             string error = string.Empty;
-            if (string.IsNullOrEmpty(code))
+            if (string.IsNullOrEmpty(phone))
             {
 				error = "Quý khách chưa nhập Số điện thoại";
             }
@@ -94,10 +94,10 @@ namespace BrareVo.Home.AccountBox
             }
             else
             {
-                var val = int.Parse(otp);
+                var otpCode = int.Parse(otp);
                 // Only the phone slot and the code are filled. The nickname, password and avatar
                 // slots are left empty.
-                if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestChangeInfor(string.Empty, string.Empty, string.Empty, code, string.Empty, val);
+                if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestChangeInfor(string.Empty, string.Empty, string.Empty, phone, string.Empty, otpCode);
                 inputPhoneNumber.text = string.Empty;
                 inputOTP.text = string.Empty;
             }
