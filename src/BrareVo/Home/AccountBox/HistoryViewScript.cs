@@ -122,12 +122,12 @@ namespace BrareVo.Home.AccountBox
                     GameProtocol.COU.CashoutHistory history = histories[i];
                     // The pool index picks the row prefab, so the pool list order must keep this
                     // entry at index 2.
-                    GameObject sprefab = ObjectPool.Spawn(ObjectPool.instance.startupPools[2].prefab, holderExchanger, Vector3.zero, Quaternion.identity);
-                    sprefab.transform.localScale = Vector3.one;
-                    sprefab.transform.localPosition = Vector3.zero;
-                    HistoryItemScript itemPrefab = sprefab.GetComponent<HistoryItemScript>();
+                    GameObject row = ObjectPool.Spawn(ObjectPool.instance.startupPools[2].prefab, holderExchanger, Vector3.zero, Quaternion.identity);
+                    row.transform.localScale = Vector3.one;
+                    row.transform.localPosition = Vector3.zero;
+                    HistoryItemScript item = row.GetComponent<HistoryItemScript>();
                     // i + 1 gives row numbers starting at 1.
-                    itemPrefab.UpdateExchangeInfor(i + 1, history.ItemId, history.NumberCard, history.Seri, history.TimeCashout, history.Price, history.Status);
+                    item.UpdateExchangeInfor(i + 1, history.ItemId, history.NumberCard, history.Seri, history.TimeCashout, history.Price, history.Status);
                 }
             }
             else
@@ -155,11 +155,11 @@ namespace BrareVo.Home.AccountBox
                     GameProtocol.ACC.GiveCashHistory history = histories[i];
 
                     // Relies on startupPools keeping this row prefab at index 11.
-                    GameObject sprefab = ObjectPool.Spawn(ObjectPool.instance.startupPools[11].prefab, holderTransfer, Vector3.zero, Quaternion.identity);
-                    sprefab.transform.localScale = Vector3.one;
-                    sprefab.transform.localPosition = Vector3.zero;
-                    HistoryItemScript itemPrefab = sprefab.GetComponent<HistoryItemScript>();
-                    itemPrefab.UpdateTransferInfor(history.CreateTime, history.Transaction, history.Amount, history.CurrentCash, history.Receiver);
+                    GameObject row = ObjectPool.Spawn(ObjectPool.instance.startupPools[11].prefab, holderTransfer, Vector3.zero, Quaternion.identity);
+                    row.transform.localScale = Vector3.one;
+                    row.transform.localPosition = Vector3.zero;
+                    HistoryItemScript item = row.GetComponent<HistoryItemScript>();
+                    item.UpdateTransferInfor(history.CreateTime, history.Transaction, history.Amount, history.CurrentCash, history.Receiver);
                 }
             }
             else
@@ -185,11 +185,11 @@ namespace BrareVo.Home.AccountBox
                     GameProtocol.PAY.ChargingHistory history = histories[i];
 
                     // Relies on startupPools keeping this row prefab at index 10.
-                    GameObject sprefab = ObjectPool.Spawn(ObjectPool.instance.startupPools[10].prefab, holderCharging, Vector3.zero, Quaternion.identity);
-                    sprefab.transform.localScale = Vector3.one;
-                    sprefab.transform.localPosition = Vector3.zero;
-                    HistoryItemScript itemPrefab = sprefab.GetComponent<HistoryItemScript>();
-                    itemPrefab.UpdateChargingInfor(i + 1, history.CreateTime, history.Amount, history.Amount, history.Telco, history.NumberCard);
+                    GameObject row = ObjectPool.Spawn(ObjectPool.instance.startupPools[10].prefab, holderCharging, Vector3.zero, Quaternion.identity);
+                    row.transform.localScale = Vector3.one;
+                    row.transform.localPosition = Vector3.zero;
+                    HistoryItemScript item = row.GetComponent<HistoryItemScript>();
+                    item.UpdateChargingInfor(i + 1, history.CreateTime, history.Amount, history.Amount, history.Telco, history.NumberCard);
                 }
             }
             else
