@@ -54,8 +54,8 @@ namespace BrareVo.Home.AccountBox
             // The rows in listVip must match the tiers one to one. Otherwise nothing is updated.
             if (vipDetails.Length != listVip.Length) return;
 
-            var dValue = 0;
-            var dMax = 0;
+            var pointsIntoTier = 0;
+            var tierWidth = 0;
             var curIndex = 0;
             
             for (int i = 0; i < vipDetails.Length; i++)
@@ -71,30 +71,29 @@ namespace BrareVo.Home.AccountBox
                 {
                     curIndex = i;
 
-                    dValue = AppConfig.ClientConfig.UserInfo.VIP_POINT - vipDetails[i].MinVip;
+                    pointsIntoTier = AppConfig.ClientConfig.UserInfo.VIP_POINT - vipDetails[i].MinVip;
 
                     if (i <= vipDetails.Length - 2)
                     {
-                        dMax = vipDetails[i + 1].MinVip - vipDetails[i].MinVip;
+                        tierWidth = vipDetails[i + 1].MinVip - vipDetails[i].MinVip;
                     }
                     else
                     {
-                        dMax = 0;
+                        tierWidth = 0;
                     }
                 }
             }
 
             // Each tier gets an equal slice of the slider. Example: MinVip 0, 100, 300, 600 gives
-            // delta 1/3. With 200 points, curIndex is 1, dValue 100 and dMax 200, so the value is
-            // 1/3 + 0.5 × 1/3 = 0.5.
+            // delta 1/3. With 200 points, curIndex is 1, pointsIntoTier 100 and tierWidth 200, so
+            // the value is 1/3 + 0.5 × 1/3 = 0.5.
             var delta = 1f / (vipDetails.Length - 1);
-            var cValue = curIndex * delta;
-            if (dValue > 0)
+            var tierStart = curIndex * delta;
+            if (pointsIntoTier > 0)
             {
-                var ccv = (dValue / (float)dMax) * delta;
-                progressVip.value = cValue + ccv;
+                progressVip.value = tierStart + (pointsIntoTier / (float)tierWidth) * delta;
             }
-            else progressVip.value = cValue;
+            else progressVip.value = tierStart;
         }
     }
 }
