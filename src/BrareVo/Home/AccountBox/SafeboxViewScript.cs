@@ -132,8 +132,8 @@ namespace BrareVo.Home.AccountBox
                 // Dots are stripped as digit-group separators before parsing, e.g. "1.500.000"
                 // becomes 1500000.
                 var cashText = inputWithdrawCash.text.Replace(".", string.Empty).Trim();
-                long currentCash;
-                if (long.TryParse(cashText, out currentCash) && currentCash > AppConfig.ClientConfig.UserInfo.CASH_SAFE)
+                long pendingCash;
+                if (long.TryParse(cashText, out pendingCash) && pendingCash > AppConfig.ClientConfig.UserInfo.CASH_SAFE)
                 {
                     inputWithdrawCash.text = global::Utilites.MoneyHelper.FormatAbsoluteWithoutUnit(AppConfig.ClientConfig.UserInfo.CASH_SAFE);
                 }
