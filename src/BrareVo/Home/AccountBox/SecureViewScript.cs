@@ -58,52 +58,52 @@ namespace BrareVo.Home.AccountBox
 
         private void BtnGetOTPClicked()
         {
-            var code = inputPhoneNumber.text.Trim();
+            var phone = inputPhoneNumber.text.Trim();
 
-            string s = string.Empty;
-            if (string.IsNullOrEmpty(code))
+            string error = string.Empty;
+            if (string.IsNullOrEmpty(phone))
             {
-                s = "Quý khách chưa nhập Số điện thoại";
+                error = "Quý khách chưa nhập Số điện thoại";
             }
             else
             {
         		// The typed number is captured here and sent only if the fee prompt is confirmed.
         		DialogExViewScript.Instance.ShowFullPopup("Bạn có muốn lấy OTP? Phí dịch vụ 500 Kon/ lần.", delegate
                     {
-                        if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestGetOTP(code);
+                        if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestGetOTP(phone);
                     });
             }
             
-            if (!string.IsNullOrEmpty(s))
-    			DialogExViewScript.Instance.ShowDialog(s, null, "popup_tittle_thongbao");
+            if (!string.IsNullOrEmpty(error))
+    			DialogExViewScript.Instance.ShowDialog(error, null, "popup_tittle_thongbao");
         }
 
         private void BtnSubmitClicked()
         {
-            var code = inputPhoneNumber.text.Trim();
+            var phone = inputPhoneNumber.text.Trim();
             var otp = inputOTP.text.Trim();
 
-            string s = string.Empty;
-            if (string.IsNullOrEmpty(code))
+            string error = string.Empty;
+            if (string.IsNullOrEmpty(phone))
             {
-				s = "Quý khách chưa nhập Số điện thoại";
+				error = "Quý khách chưa nhập Số điện thoại";
             }
             else if (string.IsNullOrEmpty(otp))
             {
-				s = "Quý khách chưa nhập Mã xác thực";
+				error = "Quý khách chưa nhập Mã xác thực";
             }
             else
             {
-                var val = int.Parse(otp);
+                var otpCode = int.Parse(otp);
                 // Only the phone slot and the code are filled. The nickname, password and avatar
                 // slots are left empty.
-                if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestChangeInfor(string.Empty, string.Empty, string.Empty, code, string.Empty, val);
+                if (AccountBoxViewScript.Instance) AccountBoxViewScript.Instance.RequestChangeInfor(string.Empty, string.Empty, string.Empty, phone, string.Empty, otpCode);
                 inputPhoneNumber.text = string.Empty;
                 inputOTP.text = string.Empty;
             }
             
-            if (!string.IsNullOrEmpty(s))
-    			DialogExViewScript.Instance.ShowDialog(s, null, "popup_tittle_thongbao");
+            if (!string.IsNullOrEmpty(error))
+    			DialogExViewScript.Instance.ShowDialog(error, null, "popup_tittle_thongbao");
         }
     }
 }
