@@ -87,7 +87,7 @@ namespace BrareVo.LoginScene.View
         private LoginSceneWidget currentActiveWidget;
 
         // FB
-        private FacebookHelper FB;
+        private FacebookHelper facebookHelper;
 
 
 
@@ -118,7 +118,7 @@ namespace BrareVo.LoginScene.View
             RegisterUpdateEvent(OnRegisterSuccess);
             RegisterUpdateEvent(OnRegisterFBSuccess);
             RegisterUpdateEvent(ShowCaptchaImage);
-            // FB is set in Awake, before any Facebook handler can run.
+            // facebookHelper is set in Awake, before any Facebook handler can run.
             InitFacebook();
         }
 
@@ -369,7 +369,7 @@ namespace BrareVo.LoginScene.View
         #region FB_INTERGRATE
         void InitFacebook()
         {
-            FB = FacebookHelper.Instance;
+            facebookHelper = FacebookHelper.Instance;
         }
 
         public void LoginFBClick()
@@ -380,11 +380,11 @@ namespace BrareVo.LoginScene.View
             // straight to the permission check.
             if (AccessToken.CurrentAccessToken != null)
             {
-                FB.CheckFriendPermission(HandleCheckPermissionListener);
+                facebookHelper.CheckFriendPermission(HandleCheckPermissionListener);
             }
             else
             {
-                FB.LoginFB(OnFacebookLogin);
+                facebookHelper.LoginFB(OnFacebookLogin);
             }
         }
 
@@ -393,9 +393,9 @@ namespace BrareVo.LoginScene.View
         /// </summary>
         void OnFacebookLogin(ILoginResult result)
         {
-            if (FB.IsLoggedIn)
+            if (facebookHelper.IsLoggedIn)
             {
-                FB.CheckFriendPermission(HandleCheckPermissionListener);
+                facebookHelper.CheckFriendPermission(HandleCheckPermissionListener);
             }
             else
             {
@@ -415,7 +415,7 @@ namespace BrareVo.LoginScene.View
 
         void OnFacebookLogin()
         {
-            FB.CheckFriendPermission(HandleCheckPermissionListener);
+            facebookHelper.CheckFriendPermission(HandleCheckPermissionListener);
         }
 
         /// <summary>
@@ -428,13 +428,13 @@ namespace BrareVo.LoginScene.View
             {
                 // The requested fields are the keys read back in GetFBDataCallback. Add a field
                 // here before reading it there.
-                FB.API("/me?fields=id,name,verified,first_name,last_name,email,link,gender,locale", HttpMethod.GET, GetFBDataCallback);
+                facebookHelper.API("/me?fields=id,name,verified,first_name,last_name,email,link,gender,locale", HttpMethod.GET, GetFBDataCallback);
             }
             else
             {
                 // Xoá quyền đã cho
-                FB.API("me/permissions", HttpMethod.DELETE, RemovePermissionCallback);
-                FB.LogoutFB();
+                facebookHelper.API("me/permissions", HttpMethod.DELETE, RemovePermissionCallback);
+                facebookHelper.LogoutFB();
                 DialogExViewScript.Instance.ShowLoading(false);
             }
         }
@@ -511,7 +511,7 @@ namespace BrareVo.LoginScene.View
 
         private void SendFullFBFriendsInGame(string userName)
         {
-            FB.LoadFBFriends(delegate (bool isSuccess, List<FacebookHelper.FacebookInvitableFriend> friendList)
+            facebookHelper.LoadFBFriends(delegate (bool isSuccess, List<FacebookHelper.FacebookInvitableFriend> friendList)
             {
                 if (isSuccess)
                 {
