@@ -311,8 +311,7 @@ namespace BrareVo.LoginScene.View
         {
             // The loading overlay stays on while the next scene is loaded from its asset bundle.
             ShowLoading(true);
-            AssetBundles.TagAssetBundle.Tag_Scene tag_Scene_DuaCho = AssetBundles.TagAssetBundle.Tag_Scene.TAG_SCENE_DUACHO;
-            LoadAssetBundle.LoadScene(tag_Scene_DuaCho, AssetBundles.TagAssetBundle.SceneName.DOG_RACING_SCENE, null, 0.2f);
+            LoadAssetBundle.LoadScene(AssetBundles.TagAssetBundle.Tag_Scene.TAG_SCENE_DUACHO, AssetBundles.TagAssetBundle.SceneName.DOG_RACING_SCENE, null, 0.2f);
         }
 
         private void OnRegisterSuccess(params object[] param)
