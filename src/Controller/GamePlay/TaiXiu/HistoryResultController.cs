@@ -32,8 +32,7 @@ namespace Controller.GamePlay.TaiXiu
         private void RequestHistory(params object[] param)
         {
             DataListener listener = new DataListener(HandlerResponseHistory);
-            BSF7_Request request_RankUser = new BSF7_Request();
-            Network.Network.SendOperation(request_RankUser, listener);
+            Network.Network.SendOperation(new BSF7_Request(), listener);
         }
 
         private IEnumerator HandlerResponseHistory(string coderun, Dictionary<byte, object> data)
@@ -45,12 +44,12 @@ namespace Controller.GamePlay.TaiXiu
                 yield break;
             }
 
-            int lenght = response.Histories.Length;
+            int count = response.Histories.Length;
             //Nếu lấy nhiều hơn 10 thì sẽ bug hiện UI
-            if (lenght > 10)
-                lenght = 10;
+            if (count > 10)
+                count = 10;
             // Each entry spawns one row, in the order received.
-            for (int i = 0; i < lenght; i++)
+            for (int i = 0; i < count; i++)
             {
                 View.OnUpdateView("ShowResult", response.Histories[i]);
             }
