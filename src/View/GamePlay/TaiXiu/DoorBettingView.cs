@@ -47,8 +47,7 @@ namespace View.GamePlay.TaiXiu
         {
             // A random local point with 20 px side and 35 px top/bottom margins. A 200×150 door
             // gives x in [-80, 80] and y in [-40, 40].
-            Vector2 _pos = new Vector2(UnityEngine.Random.Range((-size.x / 2) + 20, size.x / 2 - 20), UnityEngine.Random.Range((-size.y / 2) + 35, size.y / 2 - 35));
-            return _pos;
+            return new Vector2(UnityEngine.Random.Range((-size.x / 2) + 20, size.x / 2 - 20), UnityEngine.Random.Range((-size.y / 2) + 35, size.y / 2 - 35));
         }
 
         public void UpdateTotalMoney(long money)
@@ -82,14 +81,14 @@ namespace View.GamePlay.TaiXiu
             txtMybet.text = string.Empty;
         }
 
-        public IEnumerator GatherChipToDealer(Transform parrent)
+        public IEnumerator GatherChipToDealer(Transform parent)
         {
             int count = listChipInDoor.Count;
             // Labels clear before the chips move.
             ResetDataBet();
             for (int i = 0; i < count; i++)
             {
-                listChipInDoor[i].transform.SetParent(parrent);
+                listChipInDoor[i].transform.SetParent(parent);
                 // The WaitForCompletion result is not yielded, so every chip moves at once. The 1
                 // s wait covers the 0.5 s tweens before recycling.
                 listChipInDoor[i].transform.DOLocalMove(Vector3.zero, 0.5f).SetEase(Ease.Linear).WaitForCompletion();
@@ -113,9 +112,8 @@ namespace View.GamePlay.TaiXiu
                 {
                     if (listChipInDoor[i] == null)
                         continue;
-                    string name = listChipInDoor[i].OWNER;
-                    Transform t = TaiXiuViewScript.Instance.GetPlayer(name);
-                    if (t == null)
+                    Transform seat = TaiXiuViewScript.Instance.GetPlayer(listChipInDoor[i].OWNER);
+                    if (seat == null)
                     {
                         if (listChipInDoor[i] != null)
                             Co.ObjectPool.Recycle(listChipInDoor[i].gameObject);
@@ -123,7 +121,7 @@ namespace View.GamePlay.TaiXiu
                     }
                     if (listChipInDoor[i] != null)
                     {
-                        listChipInDoor[i].transform.SetParent(t);
+                        listChipInDoor[i].transform.SetParent(seat);
                         listChipInDoor[i].transform.DOLocalMove(Vector3.zero, 0.5f).SetEase(Ease.Linear).WaitForCompletion();
                     }
                 }
