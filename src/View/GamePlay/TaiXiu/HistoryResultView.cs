@@ -76,10 +76,10 @@ namespace View.GamePlay.TaiXiu
         private void ShowResult(params object[] param)
         {
             // param[0] must be a BSFHistory.
-            BSFHistory model = (BSFHistory)param[0];
+            BSFHistory history = (BSFHistory)param[0];
 
-            GameObject history = Co.ObjectPool.Spawn(Co.ObjectPool.instance.startupPools[9].prefab, gridParent, Vector3.zero, Quaternion.identity);
-            history.GetComponent<ItemHistoryResult>().InitData(model.Dices);
+            GameObject row = Co.ObjectPool.Spawn(Co.ObjectPool.instance.startupPools[9].prefab, gridParent, Vector3.zero, Quaternion.identity);
+            row.GetComponent<ItemHistoryResult>().InitData(history.Dices);
         }
     }
 }

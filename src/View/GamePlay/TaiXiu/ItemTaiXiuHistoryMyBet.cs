@@ -49,11 +49,11 @@ namespace View.GamePlay.TaiXiu
             {
                 // Each entry is "door-amount". "3-5000" shows the mapped name for door 3 and the
                 // text "5000" as given. Any other shape leaves that row blank.
-                string[] curr = doorbet[i].Split('-');
-                if (curr.Length == 2)
+                string[] doorAndAmount = doorbet[i].Split('-');
+                if (doorAndAmount.Length == 2)
                 {
-                    txtDoor[i].text = dictionary[byte.Parse(curr[0])];
-                    txtMoneyBet[i].text = curr[1];
+                    txtDoor[i].text = dictionary[byte.Parse(doorAndAmount[0])];
+                    txtMoneyBet[i].text = doorAndAmount[1];
                 }
             }
             for (int i = 0; i < 3; i++)

@@ -59,7 +59,7 @@ namespace View.GamePlay.TaiXiu
             StartCoroutine(ImageLoader.HTTPLoadImage(imgAvatar, avatar, null));
         }
 
-        public void UdpateAvatar(string avatar)
+        public void UpdateAvatar(string avatar)
         {
             StartCoroutine(ImageLoader.HTTPLoadImage(imgAvatar, avatar, null));
         }

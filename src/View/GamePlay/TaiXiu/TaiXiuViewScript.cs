@@ -293,12 +293,12 @@ namespace View.GamePlay.TaiXiu
         /// </summary>
         private void ThrowChip(Transform from, string owner, DoorBettingView door, long money)
         {
-            GameObject obj = ObjectPool.Spawn(ObjectPool.instance.startupPools[POOL_CHIP].prefab, from, Vector3.zero, Quaternion.identity);
-            ChipPlayerInfo chip = obj.GetComponent<ChipPlayerInfo>();
+            GameObject chipObject = ObjectPool.Spawn(ObjectPool.instance.startupPools[POOL_CHIP].prefab, from, Vector3.zero, Quaternion.identity);
+            ChipPlayerInfo chip = chipObject.GetComponent<ChipPlayerInfo>();
             chip.OWNER = owner;
             chip.Init(money);
-            obj.transform.SetParent(door.transform);
-            obj.transform.DOLocalMove(door.GetPos(), 0.5f).SetEase(Ease.Linear);
+            chipObject.transform.SetParent(door.transform);
+            chipObject.transform.DOLocalMove(door.GetPos(), 0.5f).SetEase(Ease.Linear);
             door.listChipInDoor.Add(chip);
         }
 
