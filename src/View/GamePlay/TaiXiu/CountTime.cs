@@ -57,7 +57,7 @@ namespace View.GamePlay.TaiXiu
                 }
             }
             if (TaiXiuViewScript.Instance)
-                TaiXiuViewScript.Instance.ShowState((byte)1);
+                TaiXiuViewScript.Instance.ShowState(1);
             txtCountTime.text = string.Format("0");
         }
     }
