@@ -52,7 +52,7 @@ namespace View.GamePlay.Slot {
             btnSound, btnNote;
 
         /// <summary>
-        /// True when a new spin may start. It also keeps the jackpot polling loop in RequestJackPot
+        /// True when a new spin may start. It also keeps the jackpot polling loop in IERequestJackpot
         /// running. RollCell sets it false and HighLightResult sets it back to true.
         /// </summary>
         private bool IsRollCell;
@@ -240,7 +240,7 @@ namespace View.GamePlay.Slot {
             if (coroutineEffectTotal != null)
                 StopCoroutine(coroutineEffectTotal);
 
-            DisableButton(false);
+            EnableButtons(false);
             RollCell();
         }
 
@@ -345,7 +345,7 @@ namespace View.GamePlay.Slot {
         private void BtnClickAuto() {
             if (SlotData.state_auto == SlotData.SATE_AUTO.NONE) {
                 SlotData.state_auto = SlotData.SATE_AUTO.AUTO;
-                DisableButton(false);
+                EnableButtons(false);
                 UIUtils.Enable(btnSpeedUp, false);
                 btnAuto.GetComponent<Image>().sprite = _atlasSlotAngryBird.sprStopAuto;
                 if (SlotData.state_slot == SlotData.STATE_SLOT.SPIN)
@@ -357,12 +357,12 @@ namespace View.GamePlay.Slot {
                 btnAuto.GetComponent<Image>().sprite = _atlasSlotAngryBird.sprAuto;
                 if (SlotData.state_slot == SlotData.STATE_SLOT.SPIN)
                     return;
-                DisableButton(true);
+                EnableButtons(true);
                 UIUtils.Enable(btnSpeedUp, true);
             }
         }
 
-        private void DisableButton(bool isEnable) {
+        private void EnableButtons(bool isEnable) {
             UIUtils.Enable(btnRoll, isEnable);
             UIUtils.Enable(btnBlind, isEnable);
             UIUtils.Enable(btnBack, isEnable);
@@ -385,7 +385,7 @@ namespace View.GamePlay.Slot {
             if (SlotData.state_slot == SlotData.STATE_SLOT.SPIN)
                 return;
 
-            DisableButton(!SlotData.isSpeedUp);
+            EnableButtons(!SlotData.isSpeedUp);
             if (SlotData.state_auto == SlotData.SATE_AUTO.AUTO)
                 RollCell();
         }
@@ -645,14 +645,14 @@ namespace View.GamePlay.Slot {
         private void RequestJackpot() {
             if (coroutineRequestJackpot != null)
                 StopCoroutine(coroutineRequestJackpot);
-            coroutineRequestJackpot = StartCoroutine(RequestJackPot());
+            coroutineRequestJackpot = StartCoroutine(IERequestJackpot());
         }
 
         /// <summary>
         /// Requests the jackpot every 3 s while no spin is running. The loop exits once a spin
         /// starts, so RequestJackpot must be called again afterwards.
         /// </summary>
-        private IEnumerator RequestJackPot() {
+        private IEnumerator IERequestJackpot() {
             while (IsRollCell) {
                 Controller.OnHandleUIEvent("RequestJackpot");
                 yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(3));
@@ -738,7 +738,7 @@ namespace View.GamePlay.Slot {
             // only in manual mode.
             IsRollCell = true;
             if (SlotData.state_auto == SlotData.SATE_AUTO.NONE) {
-                DisableButton(true);
+                EnableButtons(true);
                 UIUtils.Enable(btnSpeedUp);
                 UIUtils.Enable(btnAuto);
             }
@@ -991,7 +991,7 @@ namespace View.GamePlay.Slot {
             HasResponse = false;
             SlotData.isSpeedUp = false;
             SlotData.state_auto = SlotData.SATE_AUTO.NONE;
-            DisableButton(true);
+            EnableButtons(true);
             UIUtils.Enable(btnSpeedUp);
             btnSpeedUp.GetComponent<Image>().sprite = _atlasSlotAngryBird.sprSpeedUp;
             UIUtils.Enable(btnAuto);
