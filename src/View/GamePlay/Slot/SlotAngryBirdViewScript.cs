@@ -16,7 +16,7 @@ using View.DialogEx;
 namespace View.GamePlay.Slot {
     /// <summary>
     /// Screen script for the slot game. A spin runs as RollCell, then IERollCell plus a server
-    /// request (or DumData in trial), then ShowResultGame, which starts StopRollCell and
+    /// request (or DummyData in trial), then ShowResultGame, which starts StopRollCell and
     /// HighLightResult side by side.
     /// </summary>
     public  class SlotAngryBirdViewScript : CoreBase.ScreenScript{
@@ -27,7 +27,7 @@ namespace View.GamePlay.Slot {
         /// </summary>
         public static SlotAngryBirdViewScript Instance;
 
-        #region Variblie
+        #region Variables
 
         [SerializeField] private SlotAngryBirdColumnSpinView[] _columnSpin3x3;
         [SerializeField] private SlotAngryBirdColumnResultView[] _columnResult3x3;
@@ -45,7 +45,7 @@ namespace View.GamePlay.Slot {
         private Text txtMoneySub;
         private Animator _animText;
         private Animator _animMenuOption;
-        private Transform parentFeautures;
+        private Transform parentFeatures;
         private Transform tranX4Jackpot;
         
         private UIButton btnRoll, btnAuto, btnSpeedUp, btnBlind, btnSetting, btnBack, btnTrial, btnTop, btnHelp, btnMusic,
@@ -181,7 +181,7 @@ namespace View.GamePlay.Slot {
             _animText = txtMoneySub.GetComponent<Animator>();
             _highLightEffect = transform.Find("Effect").GetComponent<HighLightResultView>();
             _animMenuOption = transform.Find("Header/MenuOption").GetComponent<Animator>();
-            parentFeautures = transform.Find("Feautures");
+            parentFeatures = transform.Find("Feautures");
             tranX4Jackpot = transform.Find("bgContentGamePlay/x4Jackpot");
             
             txtCurMoney = txtMoneyPlayer.GetComponent<Text>();
@@ -317,7 +317,7 @@ namespace View.GamePlay.Slot {
             if (SlotData.state_game == SlotData.STATE_GAME.NORMAL) {
                 Controller.OnHandleUIEvent("RequestRollCell");
             }
-            else DumData();
+            else DummyData();
         }
 
         /// <summary>
@@ -400,12 +400,12 @@ namespace View.GamePlay.Slot {
         /// </summary>
         private void BtnHelpClick()
         {
-            if (parentFeautures.Find("PanelHelp") == null)
+            if (parentFeatures.Find("PanelHelp") == null)
             {
                 LoadAssetBundle.LoadPrefab(TagAssetBundle.Tag_Prefab.TAG_PREFAB_ANGRYBIRD, "PanelHelp",
                     (help =>
                     {
-                        help.transform.SetParent(parentFeautures);
+                        help.transform.SetParent(parentFeatures);
                         help.transform.localScale = Vector3.one;
                         help.transform.localPosition = Vector3.zero;
                         help.name = "PanelHelp";
@@ -414,8 +414,8 @@ namespace View.GamePlay.Slot {
             }
             else
             {
-                parentFeautures.Find("PanelHelp").gameObject.SetActive(true);
-                parentFeautures.Find("PanelHelp").GetComponent<HelpSlotAngryBirdView>().OpenHelp(true);
+                parentFeatures.Find("PanelHelp").gameObject.SetActive(true);
+                parentFeatures.Find("PanelHelp").GetComponent<HelpSlotAngryBirdView>().OpenHelp(true);
             }
         }
 
@@ -459,12 +459,12 @@ namespace View.GamePlay.Slot {
 
         private void BtnClickNote()
         {
-            if (parentFeautures.Find("PanelHistory") == null)
+            if (parentFeatures.Find("PanelHistory") == null)
             {
                 LoadAssetBundle.LoadPrefab(TagAssetBundle.Tag_Prefab.TAG_PREFAB_ANGRYBIRD, "PanelHistory",
                     (history =>
                     {
-                        history.transform.SetParent(parentFeautures);
+                        history.transform.SetParent(parentFeatures);
                         history.transform.localScale = Vector3.one;
                         history.transform.localPosition = Vector3.zero;
                         history.name = "PanelHistory";
@@ -473,19 +473,19 @@ namespace View.GamePlay.Slot {
             }
             else
             {
-                parentFeautures.Find("PanelHistory").gameObject.SetActive(true);
-                parentFeautures.Find("PanelHistory").GetComponent<HistorySlotAngrybirdView>().OpenHistory();
+                parentFeatures.Find("PanelHistory").gameObject.SetActive(true);
+                parentFeatures.Find("PanelHistory").GetComponent<HistorySlotAngrybirdView>().OpenHistory();
             }
         }
 
         private void BtnClickTop()
         {
-            if (parentFeautures.Find("PanelRichestMan") == null)
+            if (parentFeatures.Find("PanelRichestMan") == null)
             {
                 LoadAssetBundle.LoadPrefab(TagAssetBundle.Tag_Prefab.TAG_PREFAB_ANGRYBIRD, "PanelRichestMan",
                     (history =>
                     {
-                        history.transform.SetParent(parentFeautures);
+                        history.transform.SetParent(parentFeatures);
                         history.transform.localScale = Vector3.one;
                         history.transform.localPosition = Vector3.zero;
                         history.name = "PanelRichestMan";
@@ -494,8 +494,8 @@ namespace View.GamePlay.Slot {
             }
             else
             {
-                parentFeautures.Find("PanelRichestMan").gameObject.SetActive(true);
-                parentFeautures.Find("PanelRichestMan").GetComponent<RichestManViewScript>().OpenRichestMan("SLOT3");
+                parentFeatures.Find("PanelRichestMan").gameObject.SetActive(true);
+                parentFeatures.Find("PanelRichestMan").GetComponent<RichestManViewScript>().OpenRichestMan("SLOT3");
             }
         }
 
@@ -517,14 +517,14 @@ namespace View.GamePlay.Slot {
 
         #endregion
 
-        #region DUM_DATA
+        #region DUMMY_DATA
 
         /// <summary>
         /// Canned trial results scaled to the current bet. k uses integer division: BLIND 1000
         /// gives k = 10 and the first entry pays 340 * 10 = 3400. A BLIND under 100 gives k = 0, so
         /// every amount is zero.
         /// </summary>
-        private void DumData() {
+        private void DummyData() {
             int k = SlotData.BLIND / 100;
             SlotData.dataTrials = new[] {
                 new DataTrial(0, 340 * k,
@@ -575,9 +575,9 @@ namespace View.GamePlay.Slot {
             };
             // The integer overload of Random.Range excludes its upper bound, so this picks 0 to 8,
             // one of the nine entries.
-            int rd = Random.Range(0, 9);
-            ShowResultGame(new object[] { SlotData.dataTrials[rd].totalmoney, SlotData.dataTrials[rd].result3x3, SlotData.dataTrials[rd].winLine,
-                SlotData.dataTrials[rd].wintype, SlotData.dataTrials[rd].result2x3,  });
+            int pick = Random.Range(0, 9);
+            ShowResultGame(new object[] { SlotData.dataTrials[pick].totalmoney, SlotData.dataTrials[pick].result3x3, SlotData.dataTrials[pick].winLine,
+                SlotData.dataTrials[pick].wintype, SlotData.dataTrials[pick].result2x3,  });
         }
 
         #endregion
@@ -743,8 +743,8 @@ namespace View.GamePlay.Slot {
                 UIUtils.Enable(btnAuto);
             }
 
-            float timedelay1 = SlotData.isSpeedUp ? TIME_DELAY_SPEEDUP : TIME_DELAY_NORMAL;
-            yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(timedelay1));
+            float timedelayNext = SlotData.isSpeedUp ? TIME_DELAY_SPEEDUP : TIME_DELAY_NORMAL;
+            yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(timedelayNext));
             // Exits if a new spin began during the wait, because the state is then SPIN.
             if (SlotData.state_slot != SlotData.STATE_SLOT.RESULT) {
                 yield break;
@@ -1000,7 +1000,7 @@ namespace View.GamePlay.Slot {
 
         #endregion
 
-        #region HANLE_EVENT
+        #region HANDLE_EVENT
 
         /// <summary>
         /// Public lookups into the atlas component for the 3x3 and 2x3 symbol images.
