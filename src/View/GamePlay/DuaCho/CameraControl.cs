@@ -25,7 +25,7 @@ namespace View.GamePlay.DuaCho
             if (TIMER < 20f)
             {
                 // Offset grows by 768 for each elapsed second; with TIMER 15, x = -3840.
-                var x = 0 - (768f * (20f - TIMER));
+                var x = -(768f * (20f - TIMER));
                 transform.localPosition = new Vector3(x, 0, 0);
             }
             else
@@ -40,7 +40,7 @@ namespace View.GamePlay.DuaCho
             if (TIMER <= 0) return;
             // Linear ease keeps the speed steady, reaching -15360 exactly when the remaining TIMER
             // seconds run out.
-            transform.DOLocalMoveX(0 - (768f * 20f), TIMER).OnComplete(() => { }).SetEase(Ease.Linear)
+            transform.DOLocalMoveX(-(768f * 20f), TIMER).OnComplete(() => { }).SetEase(Ease.Linear)
                 .WaitForCompletion();
         }
 
