@@ -126,7 +126,7 @@ namespace View.GamePlay.TaiXiu
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
             // Reached even if the loop throws, so labels reset and the list clears either way.

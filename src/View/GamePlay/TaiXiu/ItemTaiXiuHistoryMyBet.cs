@@ -31,7 +31,7 @@ namespace View.GamePlay.TaiXiu
             txtTotalMoney = transform.Find("txtResult").GetComponent<Text>();
         }
 
-        public void ShowDetail(long session, long totalmoney, string[] doorbet, byte[] dices, Dictionary<byte, string> dictionary)
+        public void ShowDetail(long session, long totalmoney, string[] doorbet, byte[] dices, Dictionary<byte, string> mapDoor)
         {
             if (txtTotalMoney == null)
             {
@@ -52,7 +52,7 @@ namespace View.GamePlay.TaiXiu
                 string[] doorAndAmount = doorbet[i].Split('-');
                 if (doorAndAmount.Length == 2)
                 {
-                    txtDoor[i].text = dictionary[byte.Parse(doorAndAmount[0])];
+                    txtDoor[i].text = mapDoor[byte.Parse(doorAndAmount[0])];
                     txtMoneyBet[i].text = doorAndAmount[1];
                 }
             }

@@ -143,8 +143,7 @@ namespace View.GamePlay.TaiXiu
         {
             BSFHistory history = (BSFHistory)param[0];
             GameObject itemHistory = ObjectPool.Spawn(ObjectPool.instance.startupPools[2].prefab, tranParentItem, Vector3.zero, Quaternion.identity);
-            ItemTaiXiuHistory taiXiuHis = itemHistory.GetComponent<ItemTaiXiuHistory>();
-            taiXiuHis.InitData(history.GameSession, history.WinSlots, history.Dices, mapSlotID);
+            itemHistory.GetComponent<ItemTaiXiuHistory>().InitData(history.GameSession, history.WinSlots, history.Dices, mapSlotID);
 
             //scroll list to top
             scrollRect.normalizedPosition = Vector2.up; 
