@@ -258,19 +258,19 @@ namespace BrareVo.TrenDuoi
         private void Init()
         {
             // Child 0 is a hidden template. Clones are appended after it, so it stays child 0.
-            GameObject go1 = tfLayoutButtonBet.GetChild(0).gameObject;
-            go1.SetActive(false);
+            GameObject chipTemplate = tfLayoutButtonBet.GetChild(0).gameObject;
+            chipTemplate.SetActive(false);
 
             for (int i = 0; i < bets.Count; i++)
             {
                 // Copy of i for the closure. Capturing i itself would make every button read
                 // bets[bets.Count] after the loop.
                 int index = i;
-                GameObject go2 = Instantiate(go1, tfLayoutButtonBet);
-                go2.gameObject.SetActive(true);
-                go2.transform.localScale = Vector3.one;
-                go2.transform.Find("Text").GetComponent<Text>().text = Utils.abbreviateNumber(bets[i]);
-                go2.GetComponent<Button>().onClick.AddListener(delegate ()
+                GameObject chip = Instantiate(chipTemplate, tfLayoutButtonBet);
+                chip.SetActive(true);
+                chip.transform.localScale = Vector3.one;
+                chip.transform.Find("Text").GetComponent<Text>().text = Utils.abbreviateNumber(bets[i]);
+                chip.GetComponent<Button>().onClick.AddListener(delegate ()
                 {
                     BtnBetClicked(bets[index]);
                 });
