@@ -59,7 +59,7 @@ public class TrenDuoiController : UIController
     {
         var response = new MBS0_Push(data);
 
-        View.OnUpdateView("Push_MBS0", (object)response);
+        View.OnUpdateView("Push_MBS0", response);
 
         yield return null;
     }

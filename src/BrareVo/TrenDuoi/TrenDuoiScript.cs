@@ -178,7 +178,7 @@ namespace BrareVo.TrenDuoi
                 {
                     if (lastPush.WinCash > 0)
                     {
-                        textWinCashEffect.text = "+" + Utils.formatNumber((long)lastPush.WinCash);
+                        textWinCashEffect.text = "+" + Utils.formatNumber(lastPush.WinCash);
                         imgWinCashEffect.gameObject.SetActive(true);
                         imgWinCashEffect.GetComponent<TrenDuoiAnimateListener>().onEnded = delegate ()
                         {
@@ -212,7 +212,7 @@ namespace BrareVo.TrenDuoi
                 {
                     if (lastPush.WinCash > 0)
                     {
-                        textWinCashEffect.text = "+" + Utils.formatNumber((long)lastPush.WinCash);
+                        textWinCashEffect.text = "+" + Utils.formatNumber(lastPush.WinCash);
                         imgWinCashEffect.gameObject.SetActive(true);
                         imgWinCashEffect.GetComponent<TrenDuoiAnimateListener>().onEnded = delegate ()
                         {
