@@ -48,7 +48,7 @@ namespace BrareVo.TrenDuoi
             }
 
             int countUp = 0;
-            Text text = null;
+            Text lastColumn = null;
             for (int i = histories.Length - 1; i >= 0; i--)
             {
                 string side = histories[i] == 1 ? "T" : "X";
@@ -57,15 +57,15 @@ namespace BrareVo.TrenDuoi
                     countUp++;
                 }
                 // A new column starts whenever the side changes.
-                if (text != null && text.text.EndsWith(side))
+                if (lastColumn != null && lastColumn.text.EndsWith(side))
                 {
-                    text.text += "\n" + side;
+                    lastColumn.text += "\n" + side;
                 }
                 else
                 {
-                    text = Instantiate(columnTemplate, tfLayoutColumns);
-                    text.gameObject.SetActive(true);
-                    text.text = side;
+                    lastColumn = Instantiate(columnTemplate, tfLayoutColumns);
+                    lastColumn.gameObject.SetActive(true);
+                    lastColumn.text = side;
                 }
             }
 
