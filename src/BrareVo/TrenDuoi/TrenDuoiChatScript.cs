@@ -101,13 +101,13 @@ namespace BrareVo.TrenDuoi
                 }
             }
 
-            var go1 = Instantiate(chatItemTemp, tfLayoutListChat);
-            go1.SetActive(true);
-            chatItemPool.Add(go1);
+            var row = Instantiate(chatItemTemp, tfLayoutListChat);
+            row.SetActive(true);
+            chatItemPool.Add(row);
             // The row is added before indexing, so Count is again the last child index.
-            go1.transform.SetSiblingIndex(chatItemPool.Count);
+            row.transform.SetSiblingIndex(chatItemPool.Count);
 
-            return go1;
+            return row;
         }
 
         public void Show(bool show)
@@ -117,9 +117,9 @@ namespace BrareVo.TrenDuoi
 
         void ShowErrorDialog(params object[] param)
         {
-            var code = (string)param[0];
+            var message = (string)param[0];
 
-            DialogExViewScript.Instance.ShowDialog(code, null, "popup_tittle_thongbao", "popup_ok_dongy", true, DialogExViewScript.depth.nomarl, -1f);
+            DialogExViewScript.Instance.ShowDialog(message, null, "popup_tittle_thongbao", "popup_ok_dongy", true, DialogExViewScript.depth.nomarl, -1f);
         }
 
         void OnInputMsgEndEdit(string msg)
