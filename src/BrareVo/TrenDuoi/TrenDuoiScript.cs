@@ -682,20 +682,20 @@ namespace BrareVo.TrenDuoi
             }
 
             // Up (bettingButton 0) is sent as gate 1, and down as gate 0.
-            long intCash = 0;
+            long cash = 0;
             byte gate = 0;
             if (bettingButton == 0)
             {
-                intCash = (long)System.Convert.ToDouble(textUserCoinUp.text.Replace(",", string.Empty).Trim());
+                cash = (long)System.Convert.ToDouble(textUserCoinUp.text.Replace(",", string.Empty).Trim());
                 gate = 1;
             }
             else if (bettingButton == 1)
             {
-                intCash = (long)System.Convert.ToDouble(textUserCoinDown.text.Replace(",", string.Empty).Trim());
+                cash = (long)System.Convert.ToDouble(textUserCoinDown.text.Replace(",", string.Empty).Trim());
                 gate = 0;
             }
 
-            if (intCash <= 0)
+            if (cash <= 0)
             {
                 toast.Show("Bạn cần chọn mức cược.");
                 return;
@@ -703,7 +703,7 @@ namespace BrareVo.TrenDuoi
 
             // Checked against locally stored cash before sending. On shortage, the dialog's
             // confirm opens the top-up popup.
-            if (ClientConfig.UserInfo.CASH < intCash)
+            if (ClientConfig.UserInfo.CASH < cash)
             {
                 DialogExViewScript.Instance.ShowDialog("Số dư không đủ, vui lòng nạp thêm.", delegate ()
                 {
@@ -717,7 +717,7 @@ namespace BrareVo.TrenDuoi
             // All bet buttons stay disabled until Response_MBS2 re-enables them, so one bet cannot
             // be sent twice while waiting.
             InteractableAllButtonBets(false);
-            Controller.OnHandleUIEvent("Request_MBS2", gate, intCash);
+            Controller.OnHandleUIEvent("Request_MBS2", gate, cash);
         }
 
         private bool isNan;
@@ -741,10 +741,10 @@ namespace BrareVo.TrenDuoi
 
         private void Response_MBS2(object[] param)
         {
-            MBS2_Response ret = (MBS2_Response)param[0];
+            MBS2_Response response = (MBS2_Response)param[0];
             // On success, the bet is added to the shown own and total amounts without waiting for
             // the next poll.
-            if (ret.ErrorCode == 0)
+            if (response.ErrorCode == 0)
             {
                 if (bettingButton == 0)
                 {
@@ -781,11 +781,11 @@ namespace BrareVo.TrenDuoi
                     }
                     UpdateCashText(textTotalCoinDown, totalMoney + cash, 0.3f);
                 }
-                ClientConfig.UserInfo.CASH = ret.CurrentCash;
+                ClientConfig.UserInfo.CASH = response.CurrentCash;
             }
             else
             {
-                toast.Show(ret.ErrorMsg);
+                toast.Show(response.ErrorMsg);
             }
             // Pending amounts are cleared on success and on failure. The chosen side is kept.
             textUserCoinUp.text = "0";
