@@ -825,14 +825,14 @@ namespace BrareVo.TrenDuoi
         /// <summary>
         /// One running tween per Text, so a new value replaces the old animation.
         /// </summary>
-        private Dictionary<Text, Tweener> dicManagerLongTo = new Dictionary<Text, Tweener>();
+        private Dictionary<Text, Tweener> cashTweens = new Dictionary<Text, Tweener>();
         void UpdateCashText(Text text, long newCash, float duration = 0.3f)
         {
-            if (dicManagerLongTo.ContainsKey(text))
+            if (cashTweens.ContainsKey(text))
             {
                 // Kill(false) stops without completing, so the old OnComplete cannot overwrite the
                 // new value.
-                dicManagerLongTo[text].Kill(false);
+                cashTweens[text].Kill(false);
             }
             long _newCash = newCash;
             string _unit = string.Empty;
@@ -862,13 +862,13 @@ namespace BrareVo.TrenDuoi
             {
                 text.text = string.Format("{0}{1}", Utils.formatNumber(_newCash), _unit);
             });
-            if (dicManagerLongTo.ContainsKey(text))
+            if (cashTweens.ContainsKey(text))
             {
-                dicManagerLongTo[text] = tweener;
+                cashTweens[text] = tweener;
             }
             else
             {
-                dicManagerLongTo.Add(text, tweener);
+                cashTweens.Add(text, tweener);
             }
         }
     }
