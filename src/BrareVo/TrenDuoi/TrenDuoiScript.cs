@@ -834,33 +834,33 @@ namespace BrareVo.TrenDuoi
                 // new value.
                 cashTweens[text].Kill(false);
             }
-            long _newCash = newCash;
-            string _unit = string.Empty;
+            long shownCash = newCash;
+            string unit = string.Empty;
             // Values of 1,000,000 or more are shown in thousands using integer division: 2,345,678
             // becomes 2,345 with "K".
-            if (_newCash >= 1000000)
+            if (shownCash >= 1000000)
             {
-                _newCash = _newCash / 1000;
-                _unit = "K";
+                shownCash = shownCash / 1000;
+                unit = "K";
             }
             // The tween starts from whatever number the text currently shows, in the new value's
             // unit: a plain number that turns to thousands is divided by 1000 first, and thousands
             // that turn plain are multiplied by 1000.
             long startValue = Utils.StringToLong(text.text);
-            if (_unit == "K" && !text.text.Contains("K"))
+            if (unit == "K" && !text.text.Contains("K"))
             {
                 startValue = startValue / 1000;
             }
-            else if (_unit == string.Empty && text.text.Contains("K"))
+            else if (unit == string.Empty && text.text.Contains("K"))
             {
                 startValue = startValue * 1000;
             }
-            Tweener tweener = DOTween.To(() => startValue, x => startValue = x, _newCash, duration).OnUpdate(delegate ()
+            Tweener tweener = DOTween.To(() => startValue, x => startValue = x, shownCash, duration).OnUpdate(delegate ()
             {
-                text.text = string.Format("{0}{1}", Utils.formatNumber(startValue), _unit);
+                text.text = string.Format("{0}{1}", Utils.formatNumber(startValue), unit);
             }).OnComplete(delegate ()
             {
-                text.text = string.Format("{0}{1}", Utils.formatNumber(_newCash), _unit);
+                text.text = string.Format("{0}{1}", Utils.formatNumber(shownCash), unit);
             });
             if (cashTweens.ContainsKey(text))
             {
