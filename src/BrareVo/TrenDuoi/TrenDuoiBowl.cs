@@ -15,7 +15,7 @@ namespace BrareVo.TrenDuoi
 
         float scaleFactor = 1;
 
-        Vector2 posBeginDrag;
+        Vector2 dragOffset;
 
         Vector2 startPos;
 
@@ -108,18 +108,18 @@ namespace BrareVo.TrenDuoi
         {
             var origin = (Vector2)this.transform.localPosition;
 
-            posBeginDrag = Vector2.zero;
+            dragOffset = Vector2.zero;
             // Keeps the grab offset so the bowl does not jump to the pointer. Pointer (500,300) px
             // at scale 2 with the bowl at (100,50) gives an offset of (150,100).
-            posBeginDrag.x = eventData.position.x / scaleFactor - origin.x;
-            posBeginDrag.y = eventData.position.y / scaleFactor - origin.y;
+            dragOffset.x = eventData.position.x / scaleFactor - origin.x;
+            dragOffset.y = eventData.position.y / scaleFactor - origin.y;
         }
 
         public void OnDrag(PointerEventData eventData)
         {
             var resultPos = eventData.position / scaleFactor;
-            resultPos.x -= posBeginDrag.x;
-            resultPos.y -= posBeginDrag.y;
+            resultPos.x -= dragOffset.x;
+            resultPos.y -= dragOffset.y;
             this.transform.localPosition = resultPos;
 
             // Either axis reaching 140 opens the bowl. Dragging back does not close it; only
