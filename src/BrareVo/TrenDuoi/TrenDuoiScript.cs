@@ -178,7 +178,7 @@ namespace BrareVo.TrenDuoi
                 {
                     if (lastPush.WinCash > 0)
                     {
-                        textWinCashEffect.text = "+" + Utils.formatNumber((long)lastPush.WinCash);
+                        textWinCashEffect.text = "+" + Utils.formatNumber(lastPush.WinCash);
                         imgWinCashEffect.gameObject.SetActive(true);
                         imgWinCashEffect.GetComponent<TrenDuoiAnimateListener>().onEnded = delegate ()
                         {
@@ -212,7 +212,7 @@ namespace BrareVo.TrenDuoi
                 {
                     if (lastPush.WinCash > 0)
                     {
-                        textWinCashEffect.text = "+" + Utils.formatNumber((long)lastPush.WinCash);
+                        textWinCashEffect.text = "+" + Utils.formatNumber(lastPush.WinCash);
                         imgWinCashEffect.gameObject.SetActive(true);
                         imgWinCashEffect.GetComponent<TrenDuoiAnimateListener>().onEnded = delegate ()
                         {
@@ -258,19 +258,19 @@ namespace BrareVo.TrenDuoi
         private void Init()
         {
             // Child 0 is a hidden template. Clones are appended after it, so it stays child 0.
-            GameObject go1 = tfLayoutButtonBet.GetChild(0).gameObject;
-            go1.SetActive(false);
+            GameObject chipTemplate = tfLayoutButtonBet.GetChild(0).gameObject;
+            chipTemplate.SetActive(false);
 
             for (int i = 0; i < bets.Count; i++)
             {
                 // Copy of i for the closure. Capturing i itself would make every button read
                 // bets[bets.Count] after the loop.
                 int index = i;
-                GameObject go2 = Instantiate(go1, tfLayoutButtonBet);
-                go2.gameObject.SetActive(true);
-                go2.transform.localScale = Vector3.one;
-                go2.transform.Find("Text").GetComponent<Text>().text = Utils.abbreviateNumber(bets[i]);
-                go2.GetComponent<Button>().onClick.AddListener(delegate ()
+                GameObject chip = Instantiate(chipTemplate, tfLayoutButtonBet);
+                chip.SetActive(true);
+                chip.transform.localScale = Vector3.one;
+                chip.transform.Find("Text").GetComponent<Text>().text = Utils.abbreviateNumber(bets[i]);
+                chip.GetComponent<Button>().onClick.AddListener(delegate ()
                 {
                     BtnBetClicked(bets[index]);
                 });
@@ -682,20 +682,20 @@ namespace BrareVo.TrenDuoi
             }
 
             // Up (bettingButton 0) is sent as gate 1, and down as gate 0.
-            long intCash = 0;
+            long cash = 0;
             byte gate = 0;
             if (bettingButton == 0)
             {
-                intCash = (long)System.Convert.ToDouble(textUserCoinUp.text.Replace(",", string.Empty).Trim());
+                cash = (long)System.Convert.ToDouble(textUserCoinUp.text.Replace(",", string.Empty).Trim());
                 gate = 1;
             }
             else if (bettingButton == 1)
             {
-                intCash = (long)System.Convert.ToDouble(textUserCoinDown.text.Replace(",", string.Empty).Trim());
+                cash = (long)System.Convert.ToDouble(textUserCoinDown.text.Replace(",", string.Empty).Trim());
                 gate = 0;
             }
 
-            if (intCash <= 0)
+            if (cash <= 0)
             {
                 toast.Show("Bạn cần chọn mức cược.");
                 return;
@@ -703,7 +703,7 @@ namespace BrareVo.TrenDuoi
 
             // Checked against locally stored cash before sending. On shortage, the dialog's
             // confirm opens the top-up popup.
-            if (ClientConfig.UserInfo.CASH < intCash)
+            if (ClientConfig.UserInfo.CASH < cash)
             {
                 DialogExViewScript.Instance.ShowDialog("Số dư không đủ, vui lòng nạp thêm.", delegate ()
                 {
@@ -717,7 +717,7 @@ namespace BrareVo.TrenDuoi
             // All bet buttons stay disabled until Response_MBS2 re-enables them, so one bet cannot
             // be sent twice while waiting.
             InteractableAllButtonBets(false);
-            Controller.OnHandleUIEvent("Request_MBS2", gate, intCash);
+            Controller.OnHandleUIEvent("Request_MBS2", gate, cash);
         }
 
         private bool isNan;
@@ -741,10 +741,10 @@ namespace BrareVo.TrenDuoi
 
         private void Response_MBS2(object[] param)
         {
-            MBS2_Response ret = (MBS2_Response)param[0];
+            MBS2_Response response = (MBS2_Response)param[0];
             // On success, the bet is added to the shown own and total amounts without waiting for
             // the next poll.
-            if (ret.ErrorCode == 0)
+            if (response.ErrorCode == 0)
             {
                 if (bettingButton == 0)
                 {
@@ -781,11 +781,11 @@ namespace BrareVo.TrenDuoi
                     }
                     UpdateCashText(textTotalCoinDown, totalMoney + cash, 0.3f);
                 }
-                ClientConfig.UserInfo.CASH = ret.CurrentCash;
+                ClientConfig.UserInfo.CASH = response.CurrentCash;
             }
             else
             {
-                toast.Show(ret.ErrorMsg);
+                toast.Show(response.ErrorMsg);
             }
             // Pending amounts are cleared on success and on failure. The chosen side is kept.
             textUserCoinUp.text = "0";
@@ -825,50 +825,50 @@ namespace BrareVo.TrenDuoi
         /// <summary>
         /// One running tween per Text, so a new value replaces the old animation.
         /// </summary>
-        private Dictionary<Text, Tweener> dicManagerLongTo = new Dictionary<Text, Tweener>();
+        private Dictionary<Text, Tweener> cashTweens = new Dictionary<Text, Tweener>();
         void UpdateCashText(Text text, long newCash, float duration = 0.3f)
         {
-            if (dicManagerLongTo.ContainsKey(text))
+            if (cashTweens.ContainsKey(text))
             {
                 // Kill(false) stops without completing, so the old OnComplete cannot overwrite the
                 // new value.
-                dicManagerLongTo[text].Kill(false);
+                cashTweens[text].Kill(false);
             }
-            long _newCash = newCash;
-            string _unit = string.Empty;
+            long shownCash = newCash;
+            string unit = string.Empty;
             // Values of 1,000,000 or more are shown in thousands using integer division: 2,345,678
             // becomes 2,345 with "K".
-            if (_newCash >= 1000000)
+            if (shownCash >= 1000000)
             {
-                _newCash = _newCash / 1000;
-                _unit = "K";
+                shownCash = shownCash / 1000;
+                unit = "K";
             }
             // The tween starts from whatever number the text currently shows, in the new value's
             // unit: a plain number that turns to thousands is divided by 1000 first, and thousands
             // that turn plain are multiplied by 1000.
             long startValue = Utils.StringToLong(text.text);
-            if (_unit == "K" && !text.text.Contains("K"))
+            if (unit == "K" && !text.text.Contains("K"))
             {
                 startValue = startValue / 1000;
             }
-            else if (_unit == string.Empty && text.text.Contains("K"))
+            else if (unit == string.Empty && text.text.Contains("K"))
             {
                 startValue = startValue * 1000;
             }
-            Tweener tweener = DOTween.To(() => startValue, x => startValue = x, _newCash, duration).OnUpdate(delegate ()
+            Tweener tweener = DOTween.To(() => startValue, x => startValue = x, shownCash, duration).OnUpdate(delegate ()
             {
-                text.text = string.Format("{0}{1}", Utils.formatNumber(startValue), _unit);
+                text.text = string.Format("{0}{1}", Utils.formatNumber(startValue), unit);
             }).OnComplete(delegate ()
             {
-                text.text = string.Format("{0}{1}", Utils.formatNumber(_newCash), _unit);
+                text.text = string.Format("{0}{1}", Utils.formatNumber(shownCash), unit);
             });
-            if (dicManagerLongTo.ContainsKey(text))
+            if (cashTweens.ContainsKey(text))
             {
-                dicManagerLongTo[text] = tweener;
+                cashTweens[text] = tweener;
             }
             else
             {
-                dicManagerLongTo.Add(text, tweener);
+                cashTweens.Add(text, tweener);
             }
         }
     }
