@@ -13,7 +13,7 @@ public class ButtonMiniGameDragHandler : MonoBehaviour, IBeginDragHandler, IDrag
     [SerializeField]
     private RectTransform rtSpaceParent;
 
-    private Vector2 posBeginDrag;
+    private Vector2 dragOffset;
 
     private Vector2 oldPosition;
 
@@ -39,19 +39,19 @@ public class ButtonMiniGameDragHandler : MonoBehaviour, IBeginDragHandler, IDrag
     {
         this.oldPosition = this.rt.anchoredPosition;
         Vector2 anchoredPosition = this.rt.anchoredPosition;
-        this.posBeginDrag = Vector2.zero;
+        this.dragOffset = Vector2.zero;
         // Stores the pointer's offset from the button in canvas units, so the button keeps its
         // grip point instead of jumping to the pointer. Example: scaleFactor 2, pointer x 600
         // gives 300; anchored x 100 gives offset 200.
-        this.posBeginDrag.x = eventData.position.x / this.scaleFactor - anchoredPosition.x;
-        this.posBeginDrag.y = eventData.position.y / this.scaleFactor - anchoredPosition.y;
+        this.dragOffset.x = eventData.position.x / this.scaleFactor - anchoredPosition.x;
+        this.dragOffset.y = eventData.position.y / this.scaleFactor - anchoredPosition.y;
     }
 
     public void OnDrag(PointerEventData eventData)
     {
         Vector2 position = eventData.position / this.scaleFactor;
-        position.x -= this.posBeginDrag.x;
-        position.y -= this.posBeginDrag.y;
+        position.x -= this.dragOffset.x;
+        position.y -= this.dragOffset.y;
         this.rt.anchoredPosition = position;
         // Any move past 10 units on either axis from the drag start counts as a drag. The flag
         // then stays true until the next pointer down.
