@@ -143,8 +143,6 @@ namespace BrareVo.Pokemon
         bool isSpinning, isAutoSpin, isBoost, isTestSpin;
         float boostTimeScale = .5f;
 
-        static Action aee;
-
         protected override Interface.IController CreateController()
         {
             return new PokemonController(this);
