@@ -167,7 +167,7 @@ namespace BrareVo.Pokemon
         {
             base.InitGameScriptInStart();
             // Keeps the device awake so long auto-spin runs are not interrupted.
-            Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
             // Blinds come from the "SLOT5" game config when present. Otherwise a single bet of 100
             // is used.
             if (ButtonMiniGameScript.DicGameConfig != null && ButtonMiniGameScript.DicGameConfig.ContainsKey("SLOT5"))
