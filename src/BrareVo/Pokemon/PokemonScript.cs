@@ -498,9 +498,8 @@ namespace BrareVo.Pokemon
 
             AppConfig.ClientConfig.UserInfo.CASH = curResponseSpin.CurrentCash;
 
-            byte[][] map = curResponseSpin.MainSlots;
             if (coroutineSpin != null) StopCoroutine(coroutineSpin);
-            coroutineSpin = StartCoroutine(_StartAnimateSpin(map));
+            coroutineSpin = StartCoroutine(_StartAnimateSpin(curResponseSpin.MainSlots));
         }
 
         /// <summary>
@@ -524,18 +523,15 @@ namespace BrareVo.Pokemon
                     tfFreeSpin.gameObject.SetActive(false);
                 }
             }
-            byte[][] map = curResponseSpin.MainSlots;
             if (coroutineSpin != null) StopCoroutine(coroutineSpin);
-            coroutineSpin = StartCoroutine(_StartAnimateSpin(map));
+            coroutineSpin = StartCoroutine(_StartAnimateSpin(curResponseSpin.MainSlots));
         }
 
         void Response_UpdateJackpotSLT0(params object[] param)
         {
             SLT0_Response response = (SLT0_Response)param[0];
-            long jackPot = response.Jackpot;
-            UpdateTextJackpot(jackPot);
-            string icon = response.IconEvent;
-            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(icon));
+            UpdateTextJackpot(response.Jackpot);
+            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(response.IconEvent));
         }
 
         void Response_ControllerStarted(params object[] param)
