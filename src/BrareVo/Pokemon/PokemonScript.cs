@@ -830,29 +830,29 @@ namespace BrareVo.Pokemon
                             // of that reel.
                             if (curResponseSpin.MainSlots[idx][line[idx]] == winLine.Icon)
                             {
-                                Animator tfContent = null;
+                                Animator cellAnimator = null;
                                 switch (line[idx])
                                 {
                                     case 0:
                                         {
-                                            tfContent = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 1:
                                         {
-                                            tfContent = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 2:
                                         {
-                                            tfContent = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                 }
 
-                                if (tfContent != null)
+                                if (cellAnimator != null)
                                 {
-                                    tfContent.Play("AnimItemWinEffect");
+                                    cellAnimator.Play("AnimItemWinEffect");
                                 }
                             }
                         }
@@ -867,29 +867,29 @@ namespace BrareVo.Pokemon
                         {
                             if (curResponseSpin.MainSlots[idx][line[idx]] == winLine.Icon)
                             {
-                                Animator tfContent = null;
+                                Animator cellAnimator = null;
                                 switch (line[idx])
                                 {
                                     case 0:
                                         {
-                                            tfContent = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 1:
                                         {
-                                            tfContent = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 2:
                                         {
-                                            tfContent = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                 }
 
-                                if (tfContent != null)
+                                if (cellAnimator != null)
                                 {
-                                    tfContent.Play("AnimItemWinIdle");
+                                    cellAnimator.Play("AnimItemWinIdle");
                                 }
                             }
                         }
