@@ -595,7 +595,7 @@ namespace BrareVo.Pokemon
 
             // Short pause after the last reel stops before the result sequence starts.
             yield return new WaitForSecondsRealtime(.5f);
-            Spined();
+            SpinEnded();
             yield return null;
         }
 
@@ -604,7 +604,7 @@ namespace BrareVo.Pokemon
             AppConfig.ClientConfig.Sound.PlaySound(AppConfig.ClientConfig.Sound.SoundId.Slot_ItemMoved);
         }
 
-        void Spined()
+        void SpinEnded()
         {
             // With no stored response there is nothing to show, and the buttons stay as they are.
             if (curResponseSpin == null) return;
