@@ -65,9 +65,9 @@ namespace BrareVo.Pokemon
 
             for (int i = 0; i < btnBalls.childCount; i++)
             {
-                var temp = btnBalls.GetChild(i);
-                var ball = temp.GetComponent<PokemonBall>();
-                temp.GetComponent<Button>().onClick.AddListener(() =>
+                var tfBall = btnBalls.GetChild(i);
+                var ball = tfBall.GetComponent<PokemonBall>();
+                tfBall.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     // Ignores clicks once every prize is given out, including after the countdown
                     // has moved curNumber to the end.
