@@ -32,7 +32,7 @@ namespace BrareVo.Pokemon
 
         private Image imgBackground;
 
-        private GameObject itemTemp;
+        private GameObject itemTemplate;
 
         private float TIME_SHOW_UP = 0.35f;
 
@@ -56,14 +56,14 @@ namespace BrareVo.Pokemon
             imgBackground = background.GetComponent<Image>();
             // The first child of listContent is the row template. It stays inactive and is copied
             // for every row.
-            itemTemp = listContent.GetChild(0).gameObject;
-            itemTemp.SetActive(false);
+            itemTemplate = listContent.GetChild(0).gameObject;
+            itemTemplate.SetActive(false);
 
             // Twenty rows are made up front; GetGameObjectItem adds more when a response holds
             // more histories.
             for (int i = 0; i < 20; i++)
             {
-                var item = Object.Instantiate(itemTemp, listContent);
+                var item = Object.Instantiate(itemTemplate, listContent);
                 itemPools.Add(item);
             }
 
@@ -76,19 +76,19 @@ namespace BrareVo.Pokemon
         /// </summary>
         private GameObject GetGameObjectItem()
         {
-            foreach (GameObject pool in itemPools)
+            foreach (GameObject item in itemPools)
             {
-                if (!pool.activeSelf)
+                if (!item.activeSelf)
                 {
-                    pool.SetActive(true);
-                    return pool;
+                    item.SetActive(true);
+                    return item;
                 }
             }
 
-            var temp = Instantiate(itemTemp, listContent);
-            itemPools.Add(temp);
-            temp.SetActive(true);
-            return temp;
+            var clone = Instantiate(itemTemplate, listContent);
+            itemPools.Add(clone);
+            clone.SetActive(true);
+            return clone;
         }
 
         private void AddButtonListener()
