@@ -63,8 +63,7 @@ namespace BrareVo.Pokemon
             // more histories.
             for (int i = 0; i < 20; i++)
             {
-                var item = Object.Instantiate(itemTemplate, listContent);
-                itemPools.Add(item);
+                itemPools.Add(Object.Instantiate(itemTemplate, listContent));
             }
 
             RegisterUpdateEvent(Response_SLF3);
@@ -152,8 +151,7 @@ namespace BrareVo.Pokemon
 
             foreach (var history in histories)
             {
-                var item = GetGameObjectItem();
-                item.GetComponent<PokemonItemHistoryScript>().SetData(history);
+                GetGameObjectItem().GetComponent<PokemonItemHistoryScript>().SetData(history);
             }
         }
     }
