@@ -27,20 +27,20 @@ namespace BrareVo.Pokemon
                 var posNext = trPoints.GetChild(i + 1).GetComponent<RectTransform>().anchoredPosition;
 
                 //ham tinh goc theo vector
-                Vector2 normDir = posNext - posCur;
+                Vector2 direction = posNext - posCur;
                 // Atan2 gives the segment's angle. From (0,0) to (100,100) that is 45°, with a
                 // length of about 141.4.
-                float angleRad = Mathf.Atan2(normDir.y, normDir.x);
+                float angleRad = Mathf.Atan2(direction.y, direction.x);
                 float angleDeg = angleRad * Mathf.Rad2Deg;
 
                 // Ham tinh khoang cach giua 2 diem
-                float dtce = Vector2.Distance(posCur, posNext);
+                float distance = Vector2.Distance(posCur, posNext);
 
-                GameObject go_Image = GameObject.Instantiate(goImage, trImages);
-                go_Image.SetActive(true);
-                var rect_image = go_Image.GetComponent<RectTransform>();
+                GameObject goSegment = GameObject.Instantiate(goImage, trImages);
+                goSegment.SetActive(true);
+                var rect_image = goSegment.GetComponent<RectTransform>();
                 var sizeDelta = rect_image.sizeDelta;
-                sizeDelta.x = dtce;
+                sizeDelta.x = distance;
                 rect_image.sizeDelta = sizeDelta;
                 rect_image.transform.Rotate(new Vector3(0, 0, angleDeg));
                 // Placed at the start point. The image's pivot decides whether it then spans
@@ -58,9 +58,9 @@ namespace BrareVo.Pokemon
                 }
                 if (i == trPoints.childCount - 2)
                 {
-                    GameObject is_go_DotEnd = GameObject.Instantiate(goDot, trDots);
-                    is_go_DotEnd.SetActive(true);
-                    is_go_DotEnd.GetComponent<RectTransform>().anchoredPosition = posNext;
+                    GameObject goDotEnd = GameObject.Instantiate(goDot, trDots);
+                    goDotEnd.SetActive(true);
+                    goDotEnd.GetComponent<RectTransform>().anchoredPosition = posNext;
 
                 }
                 #endregion
