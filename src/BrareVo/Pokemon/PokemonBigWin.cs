@@ -45,10 +45,10 @@ namespace BrareVo.Pokemon
                 finished = null;
             }
 
-            Hidden();
+            Hide();
         }
 
-        private void Hidden()
+        private void Hide()
         {
             winCash = 0;
             finished = null;
