@@ -143,8 +143,6 @@ namespace BrareVo.Pokemon
         bool isSpinning, isAutoSpin, isBoost, isTestSpin;
         float boostTimeScale = .5f;
 
-        static Action aee;
-
         protected override Interface.IController CreateController()
         {
             return new PokemonController(this);
@@ -169,7 +167,7 @@ namespace BrareVo.Pokemon
         {
             base.InitGameScriptInStart();
             // Keeps the device awake so long auto-spin runs are not interrupted.
-            Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
             // Blinds come from the "SLOT5" game config when present. Otherwise a single bet of 100
             // is used.
             if (ButtonMiniGameScript.DicGameConfig != null && ButtonMiniGameScript.DicGameConfig.ContainsKey("SLOT5"))
@@ -500,9 +498,8 @@ namespace BrareVo.Pokemon
 
             AppConfig.ClientConfig.UserInfo.CASH = curResponseSpin.CurrentCash;
 
-            byte[][] map = curResponseSpin.MainSlots;
             if (coroutineSpin != null) StopCoroutine(coroutineSpin);
-            coroutineSpin = StartCoroutine(_StartAnimateSpin(map));
+            coroutineSpin = StartCoroutine(_StartAnimateSpin(curResponseSpin.MainSlots));
         }
 
         /// <summary>
@@ -526,18 +523,15 @@ namespace BrareVo.Pokemon
                     tfFreeSpin.gameObject.SetActive(false);
                 }
             }
-            byte[][] map = curResponseSpin.MainSlots;
             if (coroutineSpin != null) StopCoroutine(coroutineSpin);
-            coroutineSpin = StartCoroutine(_StartAnimateSpin(map));
+            coroutineSpin = StartCoroutine(_StartAnimateSpin(curResponseSpin.MainSlots));
         }
 
         void Response_UpdateJackpotSLT0(params object[] param)
         {
             SLT0_Response response = (SLT0_Response)param[0];
-            long jackPot = response.Jackpot;
-            UpdateTextJackpot(jackPot);
-            string icon = response.IconEvent;
-            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(icon));
+            UpdateTextJackpot(response.Jackpot);
+            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(response.IconEvent));
         }
 
         void Response_ControllerStarted(params object[] param)
@@ -601,7 +595,7 @@ namespace BrareVo.Pokemon
 
             // Short pause after the last reel stops before the result sequence starts.
             yield return new WaitForSecondsRealtime(.5f);
-            Spined();
+            SpinEnded();
             yield return null;
         }
 
@@ -610,7 +604,7 @@ namespace BrareVo.Pokemon
             AppConfig.ClientConfig.Sound.PlaySound(AppConfig.ClientConfig.Sound.SoundId.Slot_ItemMoved);
         }
 
-        void Spined()
+        void SpinEnded()
         {
             // With no stored response there is nothing to show, and the buttons stay as they are.
             if (curResponseSpin == null) return;
@@ -836,29 +830,29 @@ namespace BrareVo.Pokemon
                             // of that reel.
                             if (curResponseSpin.MainSlots[idx][line[idx]] == winLine.Icon)
                             {
-                                Animator tfContent = null;
+                                Animator cellAnimator = null;
                                 switch (line[idx])
                                 {
                                     case 0:
                                         {
-                                            tfContent = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 1:
                                         {
-                                            tfContent = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 2:
                                         {
-                                            tfContent = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                 }
 
-                                if (tfContent != null)
+                                if (cellAnimator != null)
                                 {
-                                    tfContent.Play("AnimItemWinEffect");
+                                    cellAnimator.Play("AnimItemWinEffect");
                                 }
                             }
                         }
@@ -873,29 +867,29 @@ namespace BrareVo.Pokemon
                         {
                             if (curResponseSpin.MainSlots[idx][line[idx]] == winLine.Icon)
                             {
-                                Animator tfContent = null;
+                                Animator cellAnimator = null;
                                 switch (line[idx])
                                 {
                                     case 0:
                                         {
-                                            tfContent = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult1.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 1:
                                         {
-                                            tfContent = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult2.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                     case 2:
                                         {
-                                            tfContent = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
+                                            cellAnimator = columns[idx].imgResult3.transform.parent.GetComponent<Animator>();
                                         }
                                         break;
                                 }
 
-                                if (tfContent != null)
+                                if (cellAnimator != null)
                                 {
-                                    tfContent.Play("AnimItemWinIdle");
+                                    cellAnimator.Play("AnimItemWinIdle");
                                 }
                             }
                         }
