@@ -195,7 +195,7 @@ namespace BrareVo.CaoThap
         #region FUNCTION
         void Init()
         {
-            AddButtonListenner();
+            AddButtonListener();
         }
         void InitBtnBets()
         {
@@ -240,7 +240,7 @@ namespace BrareVo.CaoThap
         /// Called once, from Init in Start; calling it again would stack a second listener on every
         /// button.
         /// </summary>
-        private void AddButtonListenner()
+        private void AddButtonListener()
         {
             if (btnClose)
             {
@@ -264,7 +264,7 @@ namespace BrareVo.CaoThap
             }
             if (btnHight)
             {
-                btnHight.onClick.AddListener(BtnHightClicked);
+                btnHight.onClick.AddListener(BtnHighClicked);
             }
             if (btnLow)
             {
@@ -353,7 +353,7 @@ namespace BrareVo.CaoThap
 
             this.Controller.OnHandleUIEvent("Request_HOL1", bets[this.betIdx]);
         }
-        private void BtnHightClicked()
+        private void BtnHighClicked()
         {
             btnHight.interactable = false;
             btnLow.interactable = false;
@@ -970,9 +970,9 @@ namespace BrareVo.CaoThap
         }
         /// <summary>
         /// Close stays locked from the start of the spin until ShowResult completes. The result
-        /// sprite is set before the one-second wait, and cbFinised runs only after the reveal.
+        /// sprite is set before the one-second wait, and cbFinished runs only after the reveal.
         /// </summary>
-        IEnumerator _StartSpin(byte curCard, Action cbFinised)
+        IEnumerator _StartSpin(byte curCard, Action cbFinished)
         {
             btnClose.interactable = false;
 
@@ -982,7 +982,7 @@ namespace BrareVo.CaoThap
             card.ShowResult(() =>
             {
                 this.btnClose.interactable = true;
-                cbFinised();
+                cbFinished();
             });
         }
         /// <summary>
