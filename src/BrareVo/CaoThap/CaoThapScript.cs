@@ -574,15 +574,15 @@ namespace BrareVo.CaoThap
 
             // Only the last ten cards are shown; with 14 cards in the history, display starts at
             // index 4.
-            int b = 0;
+            int first = 0;
             if (history.Length > 10)
             {
-                b = history.Length - 10;
+                first = history.Length - 10;
             }
 
-            for (int i = b; i < history.Length; i++)
+            for (int i = first; i < history.Length; i++)
             {
-                GameObject temp = Instantiate(hisTemplate, tfHistories);
+                GameObject row = Instantiate(hisTemplate, tfHistories);
                 string[] sCards = new[] { string.Empty, "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
 
                 string sHistory = history[i].ToString();
@@ -601,9 +601,9 @@ namespace BrareVo.CaoThap
                 ushort number = Convert.ToUInt16(sHistory.Substring(0, sHistory.Length - 1));
                 if (number == 14) number = 1;
 
-                temp.transform.GetChild(0).GetComponent<Text>().text = sCards[number];
-                temp.transform.GetChild(1).GetComponent<Image>().sprite = sprCardSuit;
-                temp.SetActive(true);
+                row.transform.GetChild(0).GetComponent<Text>().text = sCards[number];
+                row.transform.GetChild(1).GetComponent<Image>().sprite = sprCardSuit;
+                row.SetActive(true);
             }
         }
         void UpdateCardAces(byte cardAces)
