@@ -91,7 +91,7 @@ namespace BrareVo.CaoThap
             }
 
             hisTemplate = tfHistories.GetChild(0).gameObject;
-            hisTemplate.gameObject.SetActive(false);
+            hisTemplate.SetActive(false);
 
             inGame.onEnableListener = () =>
             {
@@ -439,7 +439,7 @@ namespace BrareVo.CaoThap
             }
             else
             {
-                imgCurCard.sprite = sprCards[CardToPos((int)response.CurrentCard)];
+                imgCurCard.sprite = sprCards[CardToPos(response.CurrentCard)];
                 btnPlay.gameObject.SetActive(false);
 
                 for (int i = 0; i < this.tfButtonPayBets.childCount; i++)
@@ -977,7 +977,7 @@ namespace BrareVo.CaoThap
             btnClose.interactable = false;
 
             card.Spin();
-            card.SetResult(sprCards[CardToPos((int)curCard)]);
+            card.SetResult(sprCards[CardToPos(curCard)]);
             yield return new WaitForSecondsRealtime(1f);
             card.ShowResult(() =>
             {
