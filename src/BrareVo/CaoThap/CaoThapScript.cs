@@ -877,8 +877,8 @@ namespace BrareVo.CaoThap
                 return -1;
             }
 
-            string sCards = card.ToString();
-            int type = int.Parse(sCards.Substring(sCards.Length - 1, 1));
+            string sCard = card.ToString();
+            int type = int.Parse(sCard.Substring(sCard.Length - 1, 1));
             switch (type)
             {
                 // Suit digit to block: 0→4, 1→2, 2→3, 3→1. CardToString repeats this switch, so
@@ -897,12 +897,10 @@ namespace BrareVo.CaoThap
                     break;
             }
 
-            ushort number = Convert.ToUInt16(sCards.Substring(0, sCards.Length - 1));
+            ushort number = Convert.ToUInt16(sCard.Substring(0, sCard.Length - 1));
             if (number == 14) number = 1;
 
-            int pos = (type - 1) * 13 + (number - 1);
-
-            return pos;
+            return (type - 1) * 13 + (number - 1);
         }
 
         public string CardToString(int card)
