@@ -616,30 +616,29 @@ namespace BrareVo.MiniPoker
         /// </summary>
         public int CardToPos(int card)
         {
-            string cs = card.ToString();
-            int header = int.Parse(cs.Substring(cs.Length - 1, 1));
-            switch (header)
+            string digits = card.ToString();
+            int suit = int.Parse(digits.Substring(digits.Length - 1, 1));
+            switch (suit)
             {
                 case 0:
-                    header = 4;
+                    suit = 4;
                     break;
                 case 1:
-                    header = 2;
+                    suit = 2;
                     break;
                 case 2:
-                    header = 3;
+                    suit = 3;
                     break;
                 case 3:
-                    header = 1;
+                    suit = 1;
                     break;
             }
-            int number = int.Parse(cs.Substring(0, cs.Length - 1));
+            int number = int.Parse(digits.Substring(0, digits.Length - 1));
             if (number == 14)
             {
                 number = 1;
             }
-            int pos = (header - 1) * 13 + (number - 1);
-            return pos;
+            return (suit - 1) * 13 + (number - 1);
         }
         #endregion
 
