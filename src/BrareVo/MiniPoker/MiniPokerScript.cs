@@ -236,9 +236,9 @@ namespace BrareVo.MiniPoker
         {
             btnSpin.interactable = interactable;
             btnClose.interactable = interactable;
-            foreach (Transform tran in btnPays)
+            foreach (Transform btnPay in btnPays)
             {
-                tran.GetComponent<Button>().interactable = interactable;
+                btnPay.GetComponent<Button>().interactable = interactable;
             }
         }
 
@@ -450,8 +450,8 @@ namespace BrareVo.MiniPoker
         {
             // Child 0 is the template. It is deactivated first, so the loop destroys only the
             // active clones and keeps the template.
-            GameObject btnObj = btnPays.GetChild(0).gameObject;
-            btnObj.SetActive(false);
+            GameObject btnTemplate = btnPays.GetChild(0).gameObject;
+            btnTemplate.SetActive(false);
             for (int i = 0; i < btnPays.childCount; i++)
             {
                 if (btnPays.GetChild(i).gameObject.activeSelf)
@@ -470,7 +470,7 @@ namespace BrareVo.MiniPoker
                 // A copy of the loop variable for the click handler. A for loop variable is shared
                 // across iterations, so without the copy every button would see the final value.
                 var _i = i;
-                var btn = Instantiate<GameObject>(btnObj, btnPays);
+                var btn = Instantiate<GameObject>(btnTemplate, btnPays);
                 btn.SetActive(true);
                 btn.transform.Find("Text").GetComponent<Text>().text = Utils.abbreviateNumber(bets[i], 2);
                 btn.GetComponent<Image>().sprite = (i == betIdx) ? sprBtnPaySelected : sprBtnPayNormal;
