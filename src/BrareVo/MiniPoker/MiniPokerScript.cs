@@ -496,8 +496,7 @@ namespace BrareVo.MiniPoker
 
         private void ShowToast(params object[] param)
         {
-            string name = (string)param[0];
-            toast.Show(name);
+            toast.Show((string)param[0]);
         }
 
         /// <summary>
