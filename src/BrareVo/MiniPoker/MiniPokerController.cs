@@ -33,12 +33,12 @@ namespace BrareVo.MiniPoker
             // Convert.ToInt32 accepts any convertible blind value in param[0], including a string
             // or long, where a direct cast would throw.
             int blind = System.Convert.ToInt32(param[0]);
-            MPK2_Request mPK2_Request = new MPK2_Request
+            MPK2_Request request = new MPK2_Request
             {
                 Blind = blind
             };
             DataListener onResponse = new DataListener(OnResponse_SpinMPK2);
-            Network.Network.SendOperation(mPK2_Request, onResponse);
+            Network.Network.SendOperation(request, onResponse);
         }
 
         IEnumerator OnResponse_SpinMPK2(string coderun, Dictionary<byte, object> data)
@@ -61,13 +61,13 @@ namespace BrareVo.MiniPoker
         {
             int blind = System.Convert.ToInt32(param[0]);
             // The jackpot request carries the fixed game id "MINI_POKER" together with the blind.
-            SLT0_Request slT0_Request = new SLT0_Request
+            SLT0_Request request = new SLT0_Request
             {
                 Blind = blind,
                 GameId = "MINI_POKER"
             };
             DataListener onResponse = new DataListener(OnResponse_UpdateJackpotSLT0);
-            Network.Network.SendOperation(slT0_Request, onResponse);
+            Network.Network.SendOperation(request, onResponse);
         }
 
         IEnumerator OnResponse_UpdateJackpotSLT0(string coderun, Dictionary<byte, object> data)
