@@ -53,7 +53,6 @@ namespace BrareVo.MiniPoker
         #region OTHER
         void Request_ChangeBet(params object[] param)
         {
-            int index = (int)param[0];
             View.OnUpdateView("Response_ChangeBet");
         }
 
