@@ -32,8 +32,8 @@ namespace BrareVo.MiniPoker
         {
             string[] arrType = { string.Empty, "♠", "♦", "♣", "♥" };
             string[] arrValue = { string.Empty, "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
-            string _card = card.ToString();
-            int type = int.Parse(_card.Substring((_card.Length - 1), 1));
+            string digits = card.ToString();
+            int type = int.Parse(digits.Substring(digits.Length - 1, 1));
             switch (type)
             {
                 case 0:
@@ -49,7 +49,7 @@ namespace BrareVo.MiniPoker
                     type = 1;
                     break;
             }
-            int value = int.Parse(_card.Substring(0, _card.Length - 1));
+            int value = int.Parse(digits.Substring(0, digits.Length - 1));
             if (value == 14) value = 1;
             return arrValue[value] + arrType[type];
         }
