@@ -430,9 +430,8 @@ namespace BrareVo.MiniPoker
                 textJackpot.text = Utils.formatNumber(jackpot);
             });
 
-            string eventName = response.IconEvent;
             // The event image is shown only while the server sends an event icon name.
-            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(eventName));
+            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(response.IconEvent));
         }
 
         private void Response_ControllerStarted(params object[] param)
