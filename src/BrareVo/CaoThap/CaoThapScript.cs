@@ -91,7 +91,7 @@ namespace BrareVo.CaoThap
             }
 
             hisTemplate = tfHistories.GetChild(0).gameObject;
-            hisTemplate.gameObject.SetActive(false);
+            hisTemplate.SetActive(false);
 
             inGame.onEnableListener = () =>
             {
@@ -195,7 +195,7 @@ namespace BrareVo.CaoThap
         #region FUNCTION
         void Init()
         {
-            AddButtonListenner();
+            AddButtonListener();
         }
         void InitBtnBets()
         {
@@ -240,7 +240,7 @@ namespace BrareVo.CaoThap
         /// Called once, from Init in Start; calling it again would stack a second listener on every
         /// button.
         /// </summary>
-        private void AddButtonListenner()
+        private void AddButtonListener()
         {
             if (btnClose)
             {
@@ -264,7 +264,7 @@ namespace BrareVo.CaoThap
             }
             if (btnHight)
             {
-                btnHight.onClick.AddListener(BtnHightClicked);
+                btnHight.onClick.AddListener(BtnHighClicked);
             }
             if (btnLow)
             {
@@ -353,7 +353,7 @@ namespace BrareVo.CaoThap
 
             this.Controller.OnHandleUIEvent("Request_HOL1", bets[this.betIdx]);
         }
-        private void BtnHightClicked()
+        private void BtnHighClicked()
         {
             btnHight.interactable = false;
             btnLow.interactable = false;
@@ -439,7 +439,7 @@ namespace BrareVo.CaoThap
             }
             else
             {
-                imgCurCard.sprite = sprCards[CardToPos((int)response.CurrentCard)];
+                imgCurCard.sprite = sprCards[CardToPos(response.CurrentCard)];
                 btnPlay.gameObject.SetActive(false);
 
                 for (int i = 0; i < this.tfButtonPayBets.childCount; i++)
@@ -574,15 +574,15 @@ namespace BrareVo.CaoThap
 
             // Only the last ten cards are shown; with 14 cards in the history, display starts at
             // index 4.
-            int b = 0;
+            int first = 0;
             if (history.Length > 10)
             {
-                b = history.Length - 10;
+                first = history.Length - 10;
             }
 
-            for (int i = b; i < history.Length; i++)
+            for (int i = first; i < history.Length; i++)
             {
-                GameObject temp = Instantiate(hisTemplate, tfHistories);
+                GameObject row = Instantiate(hisTemplate, tfHistories);
                 string[] sCards = new[] { string.Empty, "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
 
                 string sHistory = history[i].ToString();
@@ -601,9 +601,9 @@ namespace BrareVo.CaoThap
                 ushort number = Convert.ToUInt16(sHistory.Substring(0, sHistory.Length - 1));
                 if (number == 14) number = 1;
 
-                temp.transform.GetChild(0).GetComponent<Text>().text = sCards[number];
-                temp.transform.GetChild(1).GetComponent<Image>().sprite = sprCardSuit;
-                temp.SetActive(true);
+                row.transform.GetChild(0).GetComponent<Text>().text = sCards[number];
+                row.transform.GetChild(1).GetComponent<Image>().sprite = sprCardSuit;
+                row.SetActive(true);
             }
         }
         void UpdateCardAces(byte cardAces)
@@ -877,8 +877,8 @@ namespace BrareVo.CaoThap
                 return -1;
             }
 
-            string sCards = card.ToString();
-            int type = int.Parse(sCards.Substring(sCards.Length - 1, 1));
+            string sCard = card.ToString();
+            int type = int.Parse(sCard.Substring(sCard.Length - 1, 1));
             switch (type)
             {
                 // Suit digit to block: 0→4, 1→2, 2→3, 3→1. CardToString repeats this switch, so
@@ -897,12 +897,10 @@ namespace BrareVo.CaoThap
                     break;
             }
 
-            ushort number = Convert.ToUInt16(sCards.Substring(0, sCards.Length - 1));
+            ushort number = Convert.ToUInt16(sCard.Substring(0, sCard.Length - 1));
             if (number == 14) number = 1;
 
-            int pos = (type - 1) * 13 + (number - 1);
-
-            return pos;
+            return (type - 1) * 13 + (number - 1);
         }
 
         public string CardToString(int card)
@@ -970,19 +968,19 @@ namespace BrareVo.CaoThap
         }
         /// <summary>
         /// Close stays locked from the start of the spin until ShowResult completes. The result
-        /// sprite is set before the one-second wait, and cbFinised runs only after the reveal.
+        /// sprite is set before the one-second wait, and cbFinished runs only after the reveal.
         /// </summary>
-        IEnumerator _StartSpin(byte curCard, Action cbFinised)
+        IEnumerator _StartSpin(byte curCard, Action cbFinished)
         {
             btnClose.interactable = false;
 
             card.Spin();
-            card.SetResult(sprCards[CardToPos((int)curCard)]);
+            card.SetResult(sprCards[CardToPos(curCard)]);
             yield return new WaitForSecondsRealtime(1f);
             card.ShowResult(() =>
             {
                 this.btnClose.interactable = true;
-                cbFinised();
+                cbFinished();
             });
         }
         /// <summary>

@@ -236,9 +236,9 @@ namespace BrareVo.MiniPoker
         {
             btnSpin.interactable = interactable;
             btnClose.interactable = interactable;
-            foreach (Transform tran in btnPays)
+            foreach (Transform btnPay in btnPays)
             {
-                tran.GetComponent<Button>().interactable = interactable;
+                btnPay.GetComponent<Button>().interactable = interactable;
             }
         }
 
@@ -430,9 +430,8 @@ namespace BrareVo.MiniPoker
                 textJackpot.text = Utils.formatNumber(jackpot);
             });
 
-            string eventName = response.IconEvent;
             // The event image is shown only while the server sends an event icon name.
-            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(eventName));
+            imgEventX4.gameObject.SetActive(!string.IsNullOrEmpty(response.IconEvent));
         }
 
         private void Response_ControllerStarted(params object[] param)
@@ -450,8 +449,8 @@ namespace BrareVo.MiniPoker
         {
             // Child 0 is the template. It is deactivated first, so the loop destroys only the
             // active clones and keeps the template.
-            GameObject btnObj = btnPays.GetChild(0).gameObject;
-            btnObj.SetActive(false);
+            GameObject btnTemplate = btnPays.GetChild(0).gameObject;
+            btnTemplate.SetActive(false);
             for (int i = 0; i < btnPays.childCount; i++)
             {
                 if (btnPays.GetChild(i).gameObject.activeSelf)
@@ -470,7 +469,7 @@ namespace BrareVo.MiniPoker
                 // A copy of the loop variable for the click handler. A for loop variable is shared
                 // across iterations, so without the copy every button would see the final value.
                 var _i = i;
-                var btn = Instantiate<GameObject>(btnObj, btnPays);
+                var btn = Instantiate<GameObject>(btnTemplate, btnPays);
                 btn.SetActive(true);
                 btn.transform.Find("Text").GetComponent<Text>().text = Utils.abbreviateNumber(bets[i], 2);
                 btn.GetComponent<Image>().sprite = (i == betIdx) ? sprBtnPaySelected : sprBtnPayNormal;
@@ -496,8 +495,7 @@ namespace BrareVo.MiniPoker
 
         private void ShowToast(params object[] param)
         {
-            string name = (string)param[0];
-            toast.Show(name);
+            toast.Show((string)param[0]);
         }
 
         /// <summary>
@@ -616,30 +614,29 @@ namespace BrareVo.MiniPoker
         /// </summary>
         public int CardToPos(int card)
         {
-            string cs = card.ToString();
-            int header = int.Parse(cs.Substring(cs.Length - 1, 1));
-            switch (header)
+            string digits = card.ToString();
+            int suit = int.Parse(digits.Substring(digits.Length - 1, 1));
+            switch (suit)
             {
                 case 0:
-                    header = 4;
+                    suit = 4;
                     break;
                 case 1:
-                    header = 2;
+                    suit = 2;
                     break;
                 case 2:
-                    header = 3;
+                    suit = 3;
                     break;
                 case 3:
-                    header = 1;
+                    suit = 1;
                     break;
             }
-            int number = int.Parse(cs.Substring(0, cs.Length - 1));
+            int number = int.Parse(digits.Substring(0, digits.Length - 1));
             if (number == 14)
             {
                 number = 1;
             }
-            int pos = (header - 1) * 13 + (number - 1);
-            return pos;
+            return (suit - 1) * 13 + (number - 1);
         }
         #endregion
 
