@@ -394,7 +394,7 @@ namespace BrareVo.MiniPoker
                 }
                 Broadcast.BroadcastReceiver.Instance.BroadcastMessage(Broadcast.MessageCode.APP, Broadcast.MessageType.CashChanged, null);
             }
-            // The stored balance is then replaced by the server's value, and Spined applies it
+            // The stored balance is then replaced by the server's value, and SpinEnded applies it
             // again after the columns stop.
             AppConfig.ClientConfig.UserInfo.CASH = response.CurrentCash;
         }
@@ -540,7 +540,7 @@ namespace BrareVo.MiniPoker
                 {
                     if (idx == (columns.Count - 1))
                     {
-                        Spined(response);
+                        SpinEnded(response);
                     }
                 };
                 columns[i].ShowResult();
@@ -549,7 +549,7 @@ namespace BrareVo.MiniPoker
             yield return null;
         }
 
-        private void Spined(GameProtocol.MPK.MPK2_Response response)
+        private void SpinEnded(GameProtocol.MPK.MPK2_Response response)
         {
             AppConfig.ClientConfig.UserInfo.CASH = response.CurrentCash;
             // isSpinning is cleared here, but the buttons stay locked until the win effect calls
