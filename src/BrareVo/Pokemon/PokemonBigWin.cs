@@ -45,10 +45,10 @@ namespace BrareVo.Pokemon
                 finished = null;
             }
 
-            Hide();
+            Hidden();
         }
 
-        private void Hide()
+        private void Hidden()
         {
             winCash = 0;
             finished = null;
