@@ -52,8 +52,8 @@ namespace View.GamePlay.Slot {
             btnSound, btnNote;
 
         /// <summary>
-        /// True when a new spin may start. It also keeps the jackpot polling loop in IERequestJackpot
-        /// running. RollCell sets it false and HighLightResult sets it back to true.
+        /// True when a new spin may start. It also keeps the jackpot polling loop in
+        /// IERequestJackpot running. RollCell sets it false and HighLightResult sets it back to true.
         /// </summary>
         private bool IsRollCell;
         private bool IsUpSpeed;
